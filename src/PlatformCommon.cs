@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty class with no members, state or behaviour.
+/// </summary>
+public class PlatformCommon
+{
+}

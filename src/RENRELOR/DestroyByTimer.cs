@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace RENRELOR
+{
+    public class DestroyByTimer : MonoBehaviour
+    {
+        [SerializeField]
+        private float timer = 4f;
+
+        private void Start()
+        {
+            Destroy(gameObject, timer);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace RENRELOR
+{
+	public interface IInputHandler
+	{
+		void GetAxisMovement ();
+
+		void GetAxisRotation ();
+
+		void GetActions ();
+
+	}
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface IMailBox : IStatic, ISender, ISubscriber
+	{
+		void CheckNotifications ();
+	}
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+	public interface IModelEntity 
+	{
+		int ID { get; }
+
+		string ModelPath { get; }
+	}
+}

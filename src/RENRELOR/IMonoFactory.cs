@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface IMonoFactory 
+	{
+		string Path { get; set; }
+	}
+}

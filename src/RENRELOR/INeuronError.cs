@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface INeuronError 
+	{
+		float Calculate (float ideal,float[] result);
+	}
+}

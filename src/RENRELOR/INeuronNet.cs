@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface INeuronNet
+	{
+		void Calculate ();
+	}
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface IPlatformsFactory : IStatic, ISender, ISubscriber
+	{
+		Platform GetLastPlatformActive{ get;}
+	}
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface IRewards : ISubscriber, ISender
+	{
+		IUIDailyAwards DailyRewards { get; }
+	}
+}

@@ -1,0 +1,13 @@
+namespace RENRELOR
+{
+	public interface IStatic : ISender, ISubscriber
+	{
+		bool IsEmpty { get; }
+
+		StaticType StaticType { get; }
+
+		void SaveInstance ();
+
+		void DeleteInstance ();
+	}
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface ISubStore  : ISubscriber
+	{
+		void Init (IStore store);
+	}
+}

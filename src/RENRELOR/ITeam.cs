@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface ITeam 
+	{
+		int Team { get; set; }
+	}
+}

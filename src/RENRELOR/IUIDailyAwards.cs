@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace RENRELOR
+{
+	public interface IUIDailyAwards 
+	{
+		bool Obtained { get; set; }
+		
+		List<IUIDailyBonus> Days { get; }
+		
+		void SetIndex (int index);
+	}
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+	public interface IUIItemBottom : IUIItem
+	{
+		float Discount { get; }
+	}
+}

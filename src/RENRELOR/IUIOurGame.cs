@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+	public interface IUIOurGame : IUIItem
+	{
+		string BundleID { get; }
+
+		CurrencyValue Reward { get; }
+
+	}
+}

@@ -1,0 +1,9 @@
+using RENRELOR;
+
+namespace RENRELOR
+{
+	public interface IUIRanksInfo
+	{
+		IUIRankInfo[] Items { get; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public interface IUIRateGame
+    {
+        CurrencyValue Reward { get; }
+
+        bool Full { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+    public interface IUISmile : IUIItem
+    {
+        void Clear();
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public interface IUIStatItem
+    {
+        StatisticParameter Parameter { get; }
+
+        int ValueInt { get; }
+    }
+}

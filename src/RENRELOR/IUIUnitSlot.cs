@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+    public interface IUIUnitSlot : IUIItemBottom, IUIItem
+    {
+        int Count { get; }
+    }
+}

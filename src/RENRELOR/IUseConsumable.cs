@@ -1,0 +1,7 @@
+namespace RENRELOR
+{
+    public interface IUseConsumable
+    {
+        void Use();
+    }
+}

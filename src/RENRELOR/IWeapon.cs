@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public interface IWeapon
+    {
+        void Use();
+
+        void UpdateTimer();
+    }
+}

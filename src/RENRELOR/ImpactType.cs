@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+    public enum ImpactType
+    {
+        Permanent,
+        Timer,
+        Periodic,
+        BuffDestroyer
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum InitializedSocialService
+    {
+        None,
+        False,
+        True
+    }
+}

@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum InputSender
+    {
+        None,
+        UI,
+        Manager,
+        External,
+        Archive
+    }
+}

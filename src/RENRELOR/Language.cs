@@ -1,0 +1,14 @@
+namespace RENRELOR
+{
+    public enum Language
+    {
+        Russian,
+        English,
+        China,
+        Japanese,
+        Spanish,
+        Portuguese,
+        Italian,
+        German
+    }
+}

@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum MapType
+    {
+        None,
+        Loader,
+        Hangar,
+        Battle,
+        Tutorial
+    }
+}

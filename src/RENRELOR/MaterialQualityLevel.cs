@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum MaterialQualityLevel
+{
+    MobileDefault, 
+    MobileMax, 
+    StanaloneMax
+}
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum Method
+    {
+        None,
+        Awake,
+        Start
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum ModifierType
+    {
+        Sum,
+        Multiply,
+        Replace
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum ModuleSwitchType
+{
+    None, 
+    SwitchShader, 
+    SwitchGameObject
+}
+}

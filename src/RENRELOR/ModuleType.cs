@@ -1,0 +1,12 @@
+namespace RENRELOR
+{
+    public enum ModuleType
+    {
+        None,
+        Cannon,
+        Reloader,
+        Armor,
+        Engine,
+        Tracks
+    }
+}

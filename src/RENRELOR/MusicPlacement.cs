@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+    public enum MusicPlacement
+    {
+        None,
+        Map,
+        Loading,
+        BattleResult
+    }
+}

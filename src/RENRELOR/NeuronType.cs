@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum NeuronType
+    {
+        None,
+        Input,
+        Hidden,
+        Output,
+        Bias
+    }
+}

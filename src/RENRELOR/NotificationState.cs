@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+    public enum NotificationState
+    {
+        Inactive,
+        Warning,
+        InProgress,
+        Default
+    }
+}

@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+    public enum NotificationType
+    {
+        Module,
+        Crew,
+        Tasks,
+        Actions
+    }
+}

@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum PhysicEffectType
+{
+    None, 
+    Shot, 
+    Hit, 
+    Acceleration, 
+    Steering
+}
+}

@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum RatingArea
+    {
+        World,
+        Country,
+        Region,
+        Team,
+        Friends
+    }
+}

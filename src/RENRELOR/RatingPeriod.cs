@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+    public enum RatingPeriod
+    {
+        AllTime,
+        Week,
+        Month,
+        Year
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum RequestScoresType
+    {
+        None,
+        User,
+        EndBattle
+    }
+}

@@ -1,0 +1,13 @@
+namespace RENRELOR
+{
+    public enum ServerDataType
+    {
+        None,
+        Slots,
+        SummaryData,
+        ProfileData,
+        BonusesData,
+        RewardsData,
+        Notifications
+    }
+}

@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum ServerRegion
+    {
+        Debug,
+        USA,
+        Asia,
+        Europe,
+        Russia
+    }
+}

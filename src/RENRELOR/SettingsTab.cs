@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum SettingsTab
+    {
+        Main,
+        Graphics,
+        Controls,
+        Markers,
+        Sound
+    }
+}

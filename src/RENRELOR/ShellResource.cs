@@ -1,0 +1,9 @@
+using System;
+
+namespace RENRELOR
+{
+    [Serializable]
+    public class ShellResource : Resource
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace RENRELOR
+{
+    public enum SlomoState
+{
+    None, 
+    Full
+}
+}

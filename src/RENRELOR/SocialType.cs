@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum SocialType
+    {
+        None = -1,
+        Facebook,
+        VK,
+        Mail,
+        OK
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum SoundContinuousType
+    {
+        None,
+        Movement,
+        Turn
+    }
+}

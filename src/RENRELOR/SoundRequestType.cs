@@ -1,0 +1,10 @@
+namespace RENRELOR
+{
+    public enum SoundRequestType
+    {
+        None,
+        UI,
+        Simple,
+        Continuous
+    }
+}

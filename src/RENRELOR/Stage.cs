@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum Stage
+{
+    WaitForResponse, 
+    OpenRoom, 
+    Battle
+}
+}

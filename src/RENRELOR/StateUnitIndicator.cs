@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum StateUnitIndicator
+{
+    None, 
+    UnitDestroy, 
+    UnitSendMessageForChat
+}
+}

@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum StatisticItemType
+    {
+        None,
+        Empty,
+        Simple,
+        Self,
+        Target
+    }
+}

@@ -1,0 +1,8 @@
+namespace RENRELOR
+{
+    public enum StatisticUpdateMode
+    {
+        Replace,
+        Addition
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum StoreItemType
+    {
+        Vehicle,
+        Consumable,
+        Module
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum TankOwner
+    {
+        Russia,
+        NATO,
+        China
+    }
+}

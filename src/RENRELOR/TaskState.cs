@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum TaskState
+{
+    None, 
+    Begin, 
+    End
+}
+}

@@ -1,0 +1,8 @@
+namespace RENRELOR
+{
+    public enum TaskType
+    {
+        OneBattle,
+        Accumulative
+    }
+}

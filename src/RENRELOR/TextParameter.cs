@@ -1,0 +1,9 @@
+namespace RENRELOR
+{
+    public enum TextParameter
+{
+    Color, 
+    Size, 
+    Style
+}
+}

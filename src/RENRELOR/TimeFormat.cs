@@ -1,0 +1,11 @@
+namespace RENRELOR
+{
+    public enum TimeFormat
+{
+    Full, 
+    Seconds, 
+    Minutes, 
+    Hours, 
+    Dayes
+}
+}

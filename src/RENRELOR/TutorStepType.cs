@@ -1,0 +1,19 @@
+namespace RENRELOR
+{
+    public enum TutorStepType
+    {
+        Click,
+        BuyShell,
+        BuyCamouflage,
+        GoToBattle,
+        LookAt,
+        CheckPoints,
+        Attack,
+        Gretings,
+        Rotate,
+        Move,
+        Repair,
+        Shoot,
+        Zoom
+    }
+}
