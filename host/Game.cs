@@ -1,0 +1,55 @@
+// The host's game session: the scenes (Scenes.cs), the clock, and the device's commands.
+using System;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+    public class Game
+    {
+        public const float FrameTime = 1f / 30f;
+
+        public bool Quit { get { return EngineLoop.QuitRequested; } }
+
+        public void Start()
+        {
+            EngineLoop.DataPath = AppContext.BaseDirectory;
+            EngineLoop.BuildScene = SceneTable.Build;
+            SceneTable.BuildFirst();
+            Run(FrameTime);
+        }
+
+        // Runs frames until the given game time has passed.
+        public void Run(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Ceiling(seconds / FrameTime - 1e-4));
+            for (int i = 0; i < frames && !Quit; i++)
+            {
+                EngineLoop.Frame(FrameTime);
+            }
+        }
+
+        // One line of the device's input; returns what it prints.
+        public string Command(string line)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return "";
+            }
+            string rest = words.Length > 1 ? words[1] : "";
+            switch (words[0].ToLowerInvariant())
+            {
+                case "wait":
+                    Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                    return "";
+                case "quit":
+                    EngineLoop.QuitRequested = true;
+                    return "";
+                default:
+                    return "unknown command: " + words[0] + "\n";
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// The start: does Unity's and the device's part. It builds the first scene's objects, builds each scene the game
+// loads from a short table, runs frames on a simulated clock, and reads standard input as the device.
+using System;
+using System.IO;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var game = new Game();
+            game.Start();
+            TextReader input = Console.In;
+            string line;
+            while (!game.Quit && (line = input.ReadLine()) != null)
+            {
+                Console.Out.Write(game.Command(line));
+            }
+            return 0;
+        }
+    }
+}
