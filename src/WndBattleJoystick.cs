@@ -2,6 +2,7 @@ using UnityEngine;
 using RENRELOR;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Rewired;
+using Player = Rewired.Player;
 
 public class WndBattleJoystick : RENRELOR.ARController
 {

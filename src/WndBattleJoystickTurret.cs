@@ -2,6 +2,7 @@ using UnityEngine;
 using RENRELOR;
 using Rewired;
 using Rewired.ComponentControls;
+using Player = Rewired.Player;
 
 public class WndBattleJoystickTurret : ARController, ISubscriber
 {

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Photon;
+using MonoBehaviour = UnityEngine.MonoBehaviour;
 using Rewired;
 using System;
 using System.Collections;

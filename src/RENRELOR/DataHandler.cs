@@ -8,6 +8,7 @@
  * half-second delay.
  */
 using Photon;
+using MonoBehaviour = UnityEngine.MonoBehaviour;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
