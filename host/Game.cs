@@ -44,12 +44,57 @@ namespace Host
                 case "wait":
                     Run(float.Parse(rest, CultureInfo.InvariantCulture));
                     return "";
+                case "screen":
+                    return Device.Screen();
+                case "tap":
+                {
+                    string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+                    string result = Device.Tap(parts.Length > 0 ? parts[0] : "", parts.Length > 1 ? parts[1] : "");
+                    Run(FrameTime);
+                    return result;
+                }
+                case "key":
+                    EngineLoop.SetKey(ParseKey(rest), true);
+                    Run(FrameTime);
+                    EngineLoop.SetKey(ParseKey(rest), false);
+                    Run(FrameTime);
+                    return "";
+                case "hold":
+                {
+                    string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    EngineLoop.SetKey(ParseKey(parts[0]), true);
+                    Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                    EngineLoop.SetKey(ParseKey(parts[0]), false);
+                    Run(FrameTime);
+                    return "";
+                }
+                case "stick":
+                {
+                    // stick <action> <value>: an axis of the on-screen sticks and the keyboard (Unity and Rewired).
+                    string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    float value = float.Parse(parts[1], CultureInfo.InvariantCulture);
+                    EngineLoop.SetAxis(parts[0], value);
+                    Rewired.ReInput.SetAxis(parts[0], value);
+                    Run(FrameTime);
+                    return "";
+                }
+                case "type":
+                {
+                    string result = Device.Type(rest);
+                    Run(FrameTime);
+                    return result;
+                }
                 case "quit":
                     EngineLoop.QuitRequested = true;
                     return "";
                 default:
                     return "unknown command: " + words[0] + "\n";
             }
+        }
+
+        private static KeyCode ParseKey(string name)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), name.Trim(), true);
         }
     }
 }

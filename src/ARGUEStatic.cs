@@ -6,6 +6,7 @@ using System.Linq;
 
 using PSY2;
 using RENRELOR;
+using CONSOLE = RENRELOR.CONSOLE;
 
 public class ARGUEStatic : MonoBehaviour, IUI, IPSYEventHandler
 {

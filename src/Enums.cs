@@ -25,6 +25,7 @@ public enum PSYUpdateType
     Sec5,
     Micro100,
     Micro50,
+    Sec10,
 }
 
 #region PSYGUI
@@ -239,7 +240,8 @@ public enum PSYEvent
     BankInited,
     PreLoading,
     FullScreenSale,
-    CursorEnabled
+    CursorEnabled,
+    PlatformRemind
 }
 #endregion
 
@@ -265,7 +267,16 @@ public enum PSYAnimationEvent
     Custom4,
     Cease,
     Actuate,
-	Custom5
+	Custom5,
+    Custom7,
+    Custom13,
+    Custom14,
+    GlobalDelayStop,
+    GlobalDelayResume,
+    Loaded,
+    Invite,
+    SettingsCtrlOn,
+    SettingsCtrlOff
 }
 #endregion
 #region PSYViewEvent

@@ -170,7 +170,7 @@ using RENRELOR;
                 IConsumable decal = current.InstalledConsumables.GetBySlot(1);
                 if (camo != null)
                 {
-                    camo = StaticContainer.MainData.GetCamouflageByID(camo.ID);
+                    camo = (IConsumable)StaticContainer.MainData.GetCamouflageByID(camo.ID);
                     camoDict[current.ID] = camo as ICamouflage;
                 }
                 if (decal != null)

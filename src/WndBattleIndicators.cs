@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using RENRELOR;
+using CONSOLE = RENRELOR.CONSOLE;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class WndBattleIndicators : RENRELOR.ARController

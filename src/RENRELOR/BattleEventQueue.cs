@@ -194,7 +194,7 @@ namespace RENRELOR
                         AddEvent(stat.Parameter, t, stat.UnitID, shot.ConsumableID, shot.Damage);
                     }
                     return;
-                case StatisticParameter.Damage:
+                case StatisticParameter.Hits:
                     {
                         t = BattleEventType.Hit;
                         var shot = (StatisticItemHit)stat;

@@ -428,6 +428,27 @@ namespace RENRELOR
             Debug.LogError("TimersUpdate: " + Name);
         }
 
+        public bool HasBuff(Setting buffType)
+        {
+            return GetBuff(buffType, false) != null;
+        }
+
+        public bool CanUse()
+        {
+            Debug.LogError("CanUse in Entity!! " + name);
+            return false;
+        }
+
+        public void Init(IConsumableEntity _entity)
+        {
+            Debug.LogError("Init in Entity!! " + name);
+        }
+
+        public List<IUIParameter> GetAppliedDeltas(IUnitHangar veh)
+        {
+            return GetWorkConsumable().GetAppliedDeltas(veh);
+        }
+
         public Clamper GetDelta(Setting paramName, Clamper origValue)
         {
             for (int index = 0; index < Settings.Count; ++index)

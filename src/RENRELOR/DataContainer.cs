@@ -422,12 +422,12 @@ namespace RENRELOR
 
             if (unitFromServer.ContainsKey("maxSilverShells"))
             {
-                unit.SetConsumableLimit(ConsumableType.AntimissileArmor, unitFromServer.ExtractOrDefault("maxSilverShells", 0));
+                unit.SetConsumableLimit((int)ConsumableType.AntimissileArmor, unitFromServer.ExtractOrDefault("maxSilverShells", 0));
             }
 
             if (unitFromServer.ContainsKey("maxGoldShells"))
             {
-                unit.SetConsumableLimit(ConsumableType.AntimissileChassis, unitFromServer.ExtractOrDefault("maxGoldShells", 0));
+                unit.SetConsumableLimit((int)ConsumableType.AntimissileChassis, unitFromServer.ExtractOrDefault("maxGoldShells", 0));
             }
 
             bool hidden = unitFromServer.ExtractOrDefault("hidden", false);

@@ -504,7 +504,7 @@ namespace RENRELOR
             {
                 if (units[i].Status == Status.Bought)
                 {
-					availableUnits.Add (units [i]);
+					availableUnits.Add ((IUIUnit)units [i]);
                 }
             }
 			Debug.Log( "[Purchased vehicles:] " + availableUnits.Count, this);

@@ -42,7 +42,7 @@ namespace RENRELOR
 
         void ChangeExpa(int delta);
 
-        Clamper GetDamageByShell(IConsumable consumable, bool current);
+        Clamper GetDamageByShell(IConsumable consumable, bool current = false);
 
         void ApplyCrewParameters();
     }

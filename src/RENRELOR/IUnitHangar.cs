@@ -45,7 +45,7 @@ namespace RENRELOR
 
         Dictionary<StatisticParameter, AwardParameter> AwardsDictionary { get; }
 
-        List<IUIParameter> UIParameters(bool baseParameters, bool appliedDeltas = false);
+        List<IUIParameter> UIParameters(bool baseParameters = false, bool appliedDeltas = false);
 
         void Init();
 

@@ -5,6 +5,7 @@ namespace RENRELOR
         Permanent,
         Timer,
         Periodic,
-        BuffDestroyer
+        BuffDestroyer,
+        Immedate
     }
 }

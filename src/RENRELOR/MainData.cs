@@ -500,7 +500,7 @@ namespace RENRELOR
 
         private void LoadUnits()
         {
-            if (units != null && units.Length > 0)
+            if (this.units != null && this.units.Length > 0)
             {
                 return;
             }

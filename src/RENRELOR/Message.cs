@@ -162,6 +162,12 @@ namespace RENRELOR
         Drown,
         ServerApproved,
         FullScreenSale,
-        CursorEnabled
+        CursorEnabled,
+        InputAction,
+        ButtonClick,
+        Kill,
+        AddToInterfaceWindows,
+        RemoveMapIndicator,
+        ChatButtonClick
     }
 }

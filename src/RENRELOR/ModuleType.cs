@@ -7,6 +7,7 @@ namespace RENRELOR
         Reloader,
         Armor,
         Engine,
-        Tracks
+        Tracks,
+        Default
     }
 }

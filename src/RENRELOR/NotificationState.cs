@@ -5,6 +5,7 @@ namespace RENRELOR
         Inactive,
         Warning,
         InProgress,
-        Default
+        Default,
+        None
     }
 }

@@ -5,6 +5,8 @@ namespace RENRELOR
         Module,
         Crew,
         Tasks,
-        Actions
+        Actions,
+        ItemSelected,
+        Upgrade
     }
 }

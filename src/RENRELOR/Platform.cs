@@ -23,7 +23,7 @@ namespace RENRELOR
 
         public abstract bool IsInitialized { get; }
 
-        public abstract Tanks.Models.Player Player { get; set; }
+        public abstract Player Player { get; set; }
 
         public abstract SocialNetworkInfo SocialNetworkInfo { get; set; }
 

@@ -37,7 +37,7 @@ namespace RENRELOR
             set;
         }
 
-        public override Tanks.Models.Player Player
+        public override Player Player
         {
             get;
             set;
@@ -161,7 +161,7 @@ namespace RENRELOR
                 // The event carries TypePlatform and is raised as soon as Activate returns a
                 // platform, before sign-in finishes.
                 if (GooglePlayGames.PlayGamesPlatform.Activate() != null)
-                    Event(Tanks.Enums.Message.PlatformInitializationFinished, TypePlatform);
+                    Event(Message.PlatformInitializationFinished, TypePlatform);
                 Social.localUser.Authenticate((bool success) =>
                     {
                         // The callback runs before the battle check, so callers get the result

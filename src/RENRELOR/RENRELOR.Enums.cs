@@ -160,14 +160,16 @@ namespace RENRELOR
         Spectator,
         CameraAlign,
         CruiseControl,
-        BattleChat
+        BattleChat,
+        Next
     }
 
     public enum ButtonMode
     {
         Down,
         Press,
-        Up
+        Up,
+        isDown
     }
 
     public enum ButtonType
@@ -216,6 +218,8 @@ namespace RENRELOR
         Simple,
         Moderator,
         Clan,
+        My,
+        Other
     }
 
     public enum ConditionTarget
@@ -241,13 +245,16 @@ namespace RENRELOR
         None,
         VehicleChanger = 4,
         ShellChanger,
+        AntimissileArmor,
+        AntimissileChassis
     }
 
     public enum ControlsType
     {
         MouseAndKeyboard,
         Mobile,
-        Gamepad
+        Gamepad,
+        Desktop
     }
 
     public enum CurrencyType
@@ -342,7 +349,8 @@ namespace RENRELOR
         Units,
         Silver,
         Gold,
-        Premium
+        Premium,
+        VipSale
     }
 
     public enum EffectTarget
@@ -390,7 +398,9 @@ namespace RENRELOR
         Desert,
         Winter,
         Grass,
-        City
+        City,
+        Default,
+        None
     }
 
     [System.Flags]
@@ -444,7 +454,8 @@ namespace RENRELOR
         #region Sound
         MusicVolume = 401,
         EffectsVolume,
-        SpeechVolume
+        SpeechVolume,
+        All
         #endregion
     }
 

@@ -181,7 +181,7 @@ namespace RENRELOR
         Buff GetBuff(Setting type, bool clone = true);
         void Init(IConsumableEntity _entity);
         void ChangeAmount(int delta);
-        void Load(int unitID);
+        void Load(int unitID = -1);
         Settings GetDeltas(IUnitHangar veh);
         List<IUIParameter> GetAppliedDeltas(IUnitHangar veh);
         Clamper GetDelta(Setting paramName, Clamper origValue);

@@ -4,6 +4,7 @@ namespace RENRELOR
     {
         None,
         User,
-        EndBattle
+        EndBattle,
+        Universal
     }
 }

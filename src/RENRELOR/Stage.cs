@@ -4,6 +4,7 @@ namespace RENRELOR
 {
     WaitForResponse, 
     OpenRoom, 
-    Battle
+    Battle,
+    None
 }
 }

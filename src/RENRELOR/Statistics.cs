@@ -250,7 +250,7 @@ namespace RENRELOR
                     _temp.Parameter = newCell.First().Parameter;
                     _temp.UnitID = -1;
                     _temp.Value = newCell.Sum(c => c.Value);
-                    return _temp;
+                    return (IStatisticItem)_temp;
                 }).ToList();
             return modifiedList;
         }
@@ -264,7 +264,7 @@ namespace RENRELOR
                     _temp.Parameter = newCell.First().Parameter;
                     _temp.UnitID = newCell.First().UnitID;
                     _temp.Value = newCell.Sum(c => c.Value);
-                    return _temp;
+                    return (IStatisticItem)_temp;
                 }).ToList();
             return modifiedList;
         }

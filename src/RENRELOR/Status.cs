@@ -12,6 +12,8 @@ namespace RENRELOR
         Failed,
         Canceled,
         Completed,
-        Default
+        Default,
+        Available,
+        Upgrade
     }
 }

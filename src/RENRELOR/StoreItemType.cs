@@ -4,6 +4,8 @@ namespace RENRELOR
     {
         Vehicle,
         Consumable,
-        Module
+        Module,
+        Tank,
+        Unit
     }
 }

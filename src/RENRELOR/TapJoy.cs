@@ -77,6 +77,7 @@ namespace RENRELOR {
 
         void Awake() {
             DontDestroyOnLoad(this);
+            SaveInstance();
             Dispatcher.Subscribe(EventId.ServerDataReceived, Init, 3);
         }
 

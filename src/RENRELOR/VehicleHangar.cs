@@ -1250,7 +1250,7 @@ namespace RENRELOR
                             }
                             else
                             {
-                                consumables.Add(currentConsumable);
+                                consumables.Add((IUIConsumable)currentConsumable);
                             }
 
                             if (actionType == StoreActionType.SuccessBuy)
@@ -1291,7 +1291,7 @@ namespace RENRELOR
                             {
                                 consumable = (IConsumableHangar)StaticContainer.MainData.GetConsumableByID(currentID);
                             }
-                            consumables.Add(consumable);
+                            consumables.Add((IUIConsumable)consumable);
                             ConsumableStoreCallback(currentID, slotID, count, actionType);
                         }
                         Event(Message.ConsumableBought, consumables, true);

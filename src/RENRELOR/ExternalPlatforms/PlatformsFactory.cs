@@ -78,6 +78,7 @@ namespace RENRELOR.ExternalPlatforms {
 			// Keeps the factory and its child platform clones alive across scene loads, so logins
 			// and lastPlatformActive survive a change of scene.
 			DontDestroyOnLoad(this);
+			SaveInstance();
 		}
 
         void Start() {
@@ -88,6 +89,7 @@ namespace RENRELOR.ExternalPlatforms {
 
             // определим источники платформ, которые есть
             this.CheckPlatformSources();
+            foreach (TypeExternalPlatform type in platformSources.Keys) this.AddPlatform(type);
 
             if (!this.PlatformExists(TypeExternalPlatform.Facebook)) {
                 Debug.Log("TF: Adding FaceBook Platform");

@@ -50,12 +50,17 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key, int defaultValue)
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return Data.strings.TryGetValue(key, out string value) ? value : defaultValue;
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
         {
             return Data.ints.TryGetValue(key, out int value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue)
+        public static float GetFloat(string key, float defaultValue = 0f)
         {
             return Data.floats.TryGetValue(key, out float value) ? value : defaultValue;
         }

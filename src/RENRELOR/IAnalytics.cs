@@ -1,0 +1,9 @@
+/*
+ * The analytics service (StaticType.Analytics).
+ */
+namespace RENRELOR
+{
+    public interface IAnalytics : IStatic
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * A player taking part in a battle.
+ */
+namespace RENRELOR
+{
+    public interface IPlayer
+    {
+    }
+}

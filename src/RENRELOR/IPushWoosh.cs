@@ -1,0 +1,9 @@
+/*
+ * The push-notification service (StaticType.PushWoosh).
+ */
+namespace RENRELOR
+{
+    public interface IPushWoosh : IStatic
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * A unit's sounds: they react to the effect requests of the unit.
+ */
+namespace RENRELOR
+{
+    public interface ISoundSettings : ISubscriber
+    {
+    }
+}

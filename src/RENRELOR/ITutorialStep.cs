@@ -1,0 +1,9 @@
+/*
+ * One step of the hangar tutorial.
+ */
+namespace RENRELOR
+{
+    public interface ITutorialStep
+    {
+    }
+}
