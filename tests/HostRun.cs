@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Program.Tests
+{
+    // Runs the program as the README starts it (the host), in its own process and data folder, with typed input.
+    public static class HostRun
+    {
+        public static string NewDataFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tank-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // Returns what the program printed on standard output; its log goes to Log.
+        public static string Run(string input, string dataFolder = null)
+        {
+            dataFolder = dataFolder ?? NewDataFolder();
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+                WorkingDirectory = dataFolder,
+            };
+            start.Environment["UNITY_PERSISTENT_DATA"] = dataFolder;
+            using (Process process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                process.StandardInput.Write(input.Replace("\r", "") + "\nquit\n");
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                if (!process.WaitForExit(120000))
+                {
+                    process.Kill();
+                }
+                Log = error.Result;
+                return output;
+            }
+        }
+
+        [ThreadStatic]
+        public static string Log;
+    }
+}
