@@ -69,12 +69,36 @@ namespace UnityEngine
             CallOnStarted(h => h.Update);
             Coroutines.Resume(WaitKind.NextFrame);
             CallOnStarted(h => h.LateUpdate);
+            GUI.BeginPass(guiKey);
+            guiKey = KeyCode.None;
+            CallOnStarted(h => h.OnGUI);
+            GUI.EndPass();
             Coroutines.Resume(WaitKind.EndOfFrame);
             Physics.UpdateTriggers();
             RunDestroys();
             Coroutines.RemoveFinished();
             behaviours.RemoveAll(b => b.destroyed);
             Input.EndFrame();
+        }
+
+        private static KeyCode guiKey;
+
+        // A key event for the next frame's OnGUI pass (IMGUI), apart from the Input state.
+        public static void SendGuiKey(KeyCode key)
+        {
+            guiKey = key;
+        }
+
+        // Text typed into the focused IMGUI text field in the next frame's OnGUI pass.
+        public static void TypeGui(string text)
+        {
+            GUI.Type(text);
+        }
+
+        // What the last OnGUI pass showed: window titles, labels and text fields.
+        public static string GuiScreen()
+        {
+            return GUI.Shown;
         }
 
         public static void SetKey(KeyCode key, bool down)

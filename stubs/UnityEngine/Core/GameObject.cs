@@ -97,6 +97,7 @@ namespace UnityEngine
                 return m_Transform;
             }
             Component component = (Component)Lifecycle.CreateInstance(type);
+            SavedFields.FillDefaults(component);
             Attach(component);
             if (component is MonoBehaviour behaviour && activeInHierarchy)
             {

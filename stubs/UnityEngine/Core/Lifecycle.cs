@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Type, Hooks> cache = new Dictionary<Type, Hooks>();
 
-        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnTriggerEnter, OnTriggerExit;
+        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnGUI, FixedUpdate, OnDisable, OnDestroy, OnTriggerEnter, OnTriggerExit;
 
         internal static Hooks Of(Type type)
         {
@@ -25,6 +25,7 @@ namespace UnityEngine
                     Start = Find(type, "Start", null),
                     Update = Find(type, "Update", null),
                     LateUpdate = Find(type, "LateUpdate", null),
+                    OnGUI = Find(type, "OnGUI", null),
                     FixedUpdate = Find(type, "FixedUpdate", null),
                     OnDisable = Find(type, "OnDisable", null),
                     OnDestroy = Find(type, "OnDestroy", null),

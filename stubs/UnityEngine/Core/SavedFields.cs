@@ -122,6 +122,41 @@ namespace UnityEngine
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
+        // As Unity's serializer leaves a new script: saved fields that are null become an empty array or list, an empty
+        // string, or a new [Serializable] object (filled the same way, to Unity's depth limit).
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            if (depth > 7)
+            {
+                return;
+            }
+            foreach (FieldInfo field in SerializedFields(target.GetType()))
+            {
+                Type t = field.FieldType;
+                if (t.IsValueType || typeof(Object).IsAssignableFrom(t) || field.GetValue(target) != null)
+                {
+                    continue;
+                }
+                if (t == typeof(string))
+                {
+                    field.SetValue(target, string.Empty);
+                }
+                else if (t.IsArray)
+                {
+                    field.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                }
+                else
+                {
+                    object value = CreateRaw(t);
+                    field.SetValue(target, value);
+                    if (ListElement(t) == null)
+                    {
+                        FillDefaults(value, depth + 1);
+                    }
+                }
+            }
+        }
+
         internal static Type ListElement(Type t)
         {
             return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;

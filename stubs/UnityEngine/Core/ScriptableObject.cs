@@ -11,6 +11,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject created = (ScriptableObject)Lifecycle.CreateInstance(type);
+            SavedFields.FillDefaults(created);
             Lifecycle.AwakenScriptable(created);
             return created;
         }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUIContent, GUIUtility, TextEditor,
 // Event, TextAnchor) and its text measuring (TextGenerator, TextGenerationSettings). Controls keep
-// their state; nothing is drawn and no IMGUI control is ever clicked.
+// their state; nothing is drawn and no IMGUI control is ever clicked. Each frame's OnGUI pass records the
+// windows, labels and fields it shows (as text), and carries the key and text the device sent to IMGUI.
 using System;
 using System.Collections.Generic;
 
@@ -21,7 +22,7 @@ namespace UnityEngine
 
     public class GUIContent
     {
-        private readonly string text;
+        internal readonly string text;
 
         public GUIContent(string text)
         {
@@ -48,9 +49,12 @@ namespace UnityEngine
     {
         private static readonly Event blank = new Event();
 
+        // The device's key event for this frame's OnGUI pass (a blank event outside it).
+        internal static Event pending;
+
         public static Event current
         {
-            get { return blank; }
+            get { return pending ?? blank; }
         }
 
         public EventType type { get; set; }
@@ -97,30 +101,82 @@ namespace UnityEngine
         private static string nextControlName;
         private static string focusedControl;
 
+        // Text the device typed into the focused (or first) text field, taken by the next TextField call.
+        private static string typed;
+        private static System.Text.StringBuilder shown = new System.Text.StringBuilder();
+        private static string lastShown = string.Empty;
+
+        /// <summary>What the last OnGUI pass showed, rich-text tags removed.</summary>
+        internal static string Shown
+        {
+            get { return lastShown; }
+        }
+
+        internal static void Type(string text)
+        {
+            typed = text;
+        }
+
+        internal static void BeginPass(KeyCode key)
+        {
+            shown.Clear();
+            Event.pending = key == KeyCode.None ? null : new Event { type = EventType.KeyDown, keyCode = key };
+        }
+
+        internal static void EndPass()
+        {
+            Event.pending = null;
+            typed = null;
+            lastShown = System.Text.RegularExpressions.Regex.Replace(shown.ToString(), "<[^>]*>", string.Empty);
+        }
+
         /// <summary>Runs the window's contents at once, as Unity does inside OnGUI, and keeps its place.</summary>
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content)
         {
+            shown.Append("== ").Append(content == null ? string.Empty : content.text).Append('\n');
             func(id);
             return clientRect;
         }
 
         public static void Label(Rect position, string text)
         {
+            Show(text);
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            Show(text);
         }
 
-        /// <summary>The text is returned unchanged: nothing types into IMGUI fields here.</summary>
+        private static void Show(string text)
+        {
+            foreach (string line in (text ?? string.Empty).Split('\n'))
+            {
+                if (line.Length > 0)
+                {
+                    shown.Append("  ").Append(line).Append('\n');
+                }
+            }
+        }
+
+        /// <summary>Returns the text the device typed into this field this frame, otherwise the text unchanged.</summary>
         public static string TextField(Rect position, string text)
         {
+            string name = nextControlName;
+            nextControlName = null;
+            if (typed != null && (focusedControl == null || focusedControl == name))
+            {
+                text = typed;
+                typed = null;
+            }
+            shown.Append("  [").Append(name).Append(": ").Append(text).Append("]\n");
             return text;
         }
 
         /// <summary>Never pressed: no IMGUI control is clicked here.</summary>
         public static bool Button(Rect position, string text)
         {
+            nextControlName = null;
             return false;
         }
 
