@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class GameLayerTests
+    {
+        [Fact]
+        public void DispatcherCallsListenersInPriorityOrderUntilTheyLeave()
+        {
+            var heard = new List<string>();
+            Dispatcher.EventSubscribeHandler late = (id, info) => heard.Add("late " + ((EventInfo_II)info).int2);
+            Dispatcher.EventSubscribeHandler early = (id, info) => heard.Add("early " + ((EventInfo_II)info).int1);
+            Dispatcher.Subscribe(EventId.TankKilled, late, 5);
+            Dispatcher.Subscribe(EventId.TankKilled, early, 1);
+
+            Dispatcher.Send(EventId.TankKilled, new EventInfo_II(7, 9));
+            Dispatcher.Send(EventId.TankKilled, new EventInfo_II(1, 2), Dispatcher.EventTargetType.ToOthers);
+            Dispatcher.Unsubscribe(EventId.TankKilled, late);
+            Dispatcher.Send(EventId.TankKilled, new EventInfo_II(3, 4));
+            Dispatcher.Unsubscribe(EventId.TankKilled, early);
+
+            Assert.Equal(new[] { "early 7", "late 9", "early 3" }, heard);
+        }
+
+        [Fact]
+        public void ShippedStartUpDataIsRead()
+        {
+            EngineLoop.DataPath = AppContext.BaseDirectory;
+            GameData.Load();
+            Assert.Equal(3, ((List<object>)GameData.vehiclesDataStorage["tanks"]).Count);
+            Assert.Equal(3, GameData.mapsList.Count);
+            Assert.Equal(3, GameData.chatMinAccessLevel);
+        }
+
+        [Fact]
+        public void ProfileIsKeptBetweenRuns()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", HostRun.NewDataFolder());
+            EngineLoop.DataPath = AppContext.BaseDirectory;
+            try
+            {
+                ProfileInfo.Load();
+                Assert.Equal("Player", ProfileInfo.PlayerName);
+                ProfileInfo.PlayerName = "Ranger";
+                ProfileInfo.SaveToServer(null);
+                ProfileInfo.PlayerName = string.Empty;
+
+                ProfileInfo.Load();
+                Assert.Equal("Ranger", ProfileInfo.PlayerName);
+                Assert.True(ProfileInfo.vehicleUpgrades.ContainsKey(1));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
+            }
+        }
+    }
+}
