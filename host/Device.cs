@@ -70,6 +70,19 @@ namespace Host
                 return "no " + target + " in " + windowName + "\n";
             }
             PointerInput.Click(go, Vector2.zero);
+            // A tap on an input field focuses it (and ends the edit of the one focused before).
+            InputField tapped = go.GetComponent<InputField>();
+            if (tapped != null)
+            {
+                foreach (InputField other in UnityEngine.Object.FindObjectsOfType<InputField>())
+                {
+                    if (other != tapped)
+                    {
+                        other.DeactivateInputField();
+                    }
+                }
+                tapped.ActivateInputField();
+            }
             return "";
         }
 

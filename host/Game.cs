@@ -12,6 +12,9 @@ namespace Host
 
         public bool Quit { get { return EngineLoop.QuitRequested; } }
 
+        // Set when the quit came from the typed input rather than from the game.
+        public bool QuitTyped { get; private set; }
+
         public void Start()
         {
             EngineLoop.DataPath = AppContext.BaseDirectory;
@@ -84,7 +87,33 @@ namespace Host
                     Run(FrameTime);
                     return result;
                 }
+                case "gui":
+                {
+                    // gui | gui type <text> | gui key <KeyCode>: the IMGUI windows shown last frame; text or a key into them.
+                    string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+                    if (parts.Length == 0)
+                    {
+                        return EngineLoop.GuiScreen();
+                    }
+                    if (parts[0] == "type")
+                    {
+                        EngineLoop.TypeGui(parts.Length > 1 ? parts[1] : "");
+                    }
+                    else
+                    {
+                        EngineLoop.SendGuiKey(ParseKey(parts.Length > 1 ? parts[1] : ""));
+                    }
+                    Run(FrameTime);
+                    return "";
+                }
+                case "overlay":
+                {
+                    // The developer overlay: the UI manager's debug label (PSYGUI.Debug values).
+                    Transform label = Device.Manager != null ? Device.Manager.transform.Find("DebugLabel") : null;
+                    return label != null ? label.GetComponent<UnityEngine.UI.Text>().text + "\n" : "(no overlay)\n";
+                }
                 case "quit":
+                    QuitTyped = true;
                     EngineLoop.QuitRequested = true;
                     return "";
                 default:

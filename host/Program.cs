@@ -17,6 +17,10 @@ namespace Host
             {
                 Console.Out.Write(game.Command(line));
             }
+            if (game.Quit && !game.QuitTyped)
+            {
+                Console.Out.Write("(the game has quit)\n");
+            }
             return 0;
         }
     }

@@ -262,6 +262,10 @@ public class GameManager : MonoBehaviour, IGameManager
         StaticContainer.TeamManager.UnitCreated(vehicle);
         Dispatcher.Send(EventId.TankJoinedBattle, new EventInfo_I(vehicleData.playerId));
         Event(Message.UnitBattleCreated, vehicle);
+        if (vehicle.IsMine)
+        {
+            Event(Message.LayoutRequest, ARPage.Battle);
+        }
     }
 
     #endregion

@@ -16,8 +16,10 @@ public static class ProfileInfo
     /// <summary>
     /// A price as the data gives it: {"currency": CurrencyType, "value": amount}.
     /// </summary>
+    [Serializable]
     public class Price
     {
+        [SerializeField]
         private CurrencyValue value;
 
         public static Price FromDictionary(Dictionary<string, object> dict)
@@ -35,6 +37,8 @@ public static class ProfileInfo
     {
         public string Name;
     }
+
+    private static readonly ModuleType[] Modules = { ModuleType.Cannon, ModuleType.Reloader, ModuleType.Armor, ModuleType.Engine, ModuleType.Tracks };
 
     private const string FileName = "ProfileInfo.json";
     private const string DefaultProfilePath = "GameData/profile.json";
@@ -126,12 +130,9 @@ public static class ProfileInfo
 
             JsonPrefs levels = new JsonPrefs(vehicle.ValueObjectDict("moduleLevels"));
 
-            foreach (ModuleType module in Enum.GetValues(typeof(ModuleType)))
+            foreach (ModuleType module in Modules)
             {
-                if (module != ModuleType.None)
-                {
-                    upgrades.ModuleLevels[module] = levels.ValueInt(module.ToString());
-                }
+                upgrades.ModuleLevels[module] = levels.ValueInt(module.ToString());
             }
 
             foreach (object owned in vehicle.ValueObjectList("ownedCamouflages"))

@@ -357,6 +357,12 @@ public class PSYManager : PSYController
         {
             made = EngineLoop.Placeholder(type, path.Substring(path.LastIndexOf('/') + 1)).GetComponent<PSYController>();
             made.transform.SetParent(parent, false);
+            made.gameObject.AddComponent<CanvasGroup>(); // a PSY prefab's view fades through its CanvasGroup
+            PSYViewTable table = Resources.Load<PSYViewTable>("UI/Views/" + path.Substring(3));
+            if (table != null)
+            {
+                table.Apply(made.transform);
+            }
         }
         return made;
     }

@@ -55,7 +55,7 @@ public static class PSYTools
 
     public static List<T> ToList<T>(T[] array)
     {
-        return new List<T>(array);
+        return array == null ? null : new List<T>(array);
     }
 
     public static PSYParams ToParam(object value)
@@ -66,6 +66,18 @@ public static class PSYTools
     public static T GetAtRandom<T>(List<T> list)
     {
         return list[UnityEngine.Random.Range(0, list.Count)];
+    }
+
+    /// <summary>Shuffles the list in place (Fisher-Yates) with UnityEngine.Random, so a seeded InitState gives the same order.</summary>
+    public static void Shuffle<T>(this List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T item = list[i];
+            list[i] = list[j];
+            list[j] = item;
+        }
     }
 
     /// <summary>0 to max-1, or -max to max when symmetric.</summary>

@@ -116,6 +116,11 @@ namespace RENRELOR {
                                 Event(Message.RegistrationByEmailRejected);
                             }
                             break;
+
+                        case DataKey.RecoverPassForEmail:
+                            if (parameters.Get<bool>(0))
+                                Event(Message.MessageBox, MessageBoxType.Notification, string.Empty, "UI_PassRecoverySended");
+                            break;
                     }
                     break;
 

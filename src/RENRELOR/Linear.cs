@@ -13,7 +13,7 @@ namespace RENRELOR
 
 		public float Derivative(float input)
 		{
-			return 0;
+			return 1;
 		}
 	}
 }

@@ -20,6 +20,9 @@ namespace RENRELOR
 				case NeuronType.Output:
 					neuron = new OutputNeuron();
 					break;
+				case NeuronType.Bias:
+					neuron = new BiasNeuron();
+					break;
 			}
 			neuron.Init(id, initialData);
 			return neuron;

@@ -112,6 +112,10 @@ namespace RENRELOR
 		public void Calculate()
 		{
 			Init();
+			foreach (var neuron in neurons.Values)
+			{
+				if(neuron.Type != NeuronType.Input) neuron.Input = 0f;
+			}
 			CalculateLayer(NeuronType.Input);
 			CalculateLayer(NeuronType.Hidden);
 			CalculateLayer(NeuronType.Output);

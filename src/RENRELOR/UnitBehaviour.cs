@@ -175,6 +175,8 @@ namespace RENRELOR
         private void Start() 
         {          
             mainCamera = StaticType.MainCamera.Instance<IMainCamera>();
+            HPSystem = GetComponent<IHPSystem>();
+            Settings = HPSystem.Settings;
             mainCamera.SetTarget(this);
             StaticType.Input.AddSubscriber(this);
         }

@@ -910,6 +910,7 @@ namespace RENRELOR
                                     switch (actionType)
                                     {
                                         case StoreActionType.SuccessBuy:
+                                            module.SetRemainTime(module.NextLevel.UpgradeTime.Current, this);
                                             break;
                                         case StoreActionType.SuccessBoost:
                                             module.Boost();

@@ -105,7 +105,7 @@ namespace RENRELOR {
                 {
                     return Status.Installed;
                 }
-                return InProgress ? Status.Upgrade : Status.Available;
+                return InProgress ? Status.InProgress : Status.Unlocked;
             }
         }
         public int ID

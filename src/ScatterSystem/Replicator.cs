@@ -215,6 +215,7 @@ namespace ScatterSystem
                 Replica replica = replicas[x];
                 if (!replica.visibility) continue;
                 if (prototypes[replica.numPrototype].prefab == null) continue;
+                replica.clone = Instantiate(prototypes[replica.numPrototype].prefab, placingTo);
             }
 
             Randomize();

@@ -211,6 +211,11 @@ namespace RENRELOR.CONSOLE
 			historyCount = ( Screen.height / 4 - 48 ) / 14 + 1;
 		}
 
+		private void OnGUI()
+		{
+			Draw();
+		}
+
 		private void Switch()
 		{
 			console = !console;

@@ -199,8 +199,6 @@ namespace RENRELOR.NET
         {
             ExtensionMethods.AddPhotonTarget(this.gameObject);
 
-            CheckOnStart();
-
             AddSubscriber(StaticContainer.UI);
             AddSubscriber(StaticContainer.BuffDispatcher);
             AddSubscriber(StaticContainer.Input);
@@ -216,6 +214,8 @@ namespace RENRELOR.NET
             {
                 PhotonNetwork.room.SetCustomProperties(new Hashtable { { "Stage", (int)Stage } });
             }
+
+            CheckOnStart();
         }
 
         public void SetStage(Stage stage)

@@ -415,7 +415,7 @@ namespace RENRELOR
                         {
                             CheckTutorial();
                         }
-                        if (!dailyObtained && StaticContainer.MainData.Rewards != null)
+                        if (!dailyObtained && StaticContainer.MainData.Rewards != null && StaticContainer.MainData.Rewards.Days.Count > 0)
                         {
                             Event(Message.LayoutRequest, ARPage.DailyBonus, StaticContainer.MainData.Rewards);
                         }
@@ -537,8 +537,8 @@ namespace RENRELOR
                         }
                         PlayerPrefs.SetInt("Profile_Bloc", party);
                         GiveFirstUnit((TankOwner)party);
-                        Event(Message.SideSelected, party);
                         CheckBloc(true);
+                        Event(Message.SideSelected, party);
                     }
                     break;
 
@@ -750,6 +750,8 @@ namespace RENRELOR
             ExtensionMethods.AddSubscriber(StaticType.DataHandler, this);
             ExtensionMethods.AddSubscriber(StaticType.SceneManager, this);
             AddSubscriber(ExtensionMethods.Instance(StaticType.UI));
+            AddSubscriber(ExtensionMethods.Instance(StaticType.Bank));
+            AddSubscriber(ExtensionMethods.Instance(StaticType.NotificationDispatcher));
         }
 
         private void OnDestroy()

@@ -365,12 +365,10 @@ namespace RENRELOR
             if (!ProfileInfo.vehicleUpgrades.TryGetValue(unit.ID, out upgrades))
             {
                 upgrades = new VehicleUpgrades();
-                foreach (ModuleType type in Enum.GetValues(typeof(ModuleType)))
+                List<VehicleModule> modules = unit.Modules.Modules;
+                for (int i = 0; i < modules.Count; i++)
                 {
-                    if (type != ModuleType.None)
-                    {
-                        upgrades.ModuleLevels[type] = (int)unit.Modules[type].CurrentLevel.Current + 1;
-                    }
+                    upgrades.ModuleLevels[modules[i].Type] = (int)modules[i].CurrentLevel.Current + 1;
                 }
                 ProfileInfo.vehicleUpgrades[unit.ID] = upgrades;
             }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Application, RuntimePlatform and SystemLanguage: an Android phone player (not the editor),
-// with persistentDataPath under the current directory (or $UNITY_PERSISTENT_DATA). Quit only sets
+// with persistentDataPath under the current directory (or $UNITY_PERSISTENT_DATA), system language English
+// (or $UNITY_SYSTEM_LANGUAGE). Quit only sets
 // EngineLoop.QuitRequested; OpenURL and CaptureScreenshot do nothing.
 using System;
 using System.IO;
@@ -33,7 +34,15 @@ namespace UnityEngine
 
         public static string productName { get { return "Tanks"; } }
 
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        // English, or the language named (or numbered) by $UNITY_SYSTEM_LANGUAGE.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                SystemLanguage language;
+                return Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE"), out language) ? language : SystemLanguage.English;
+            }
+        }
 
         public static string persistentDataPath
         {

@@ -1,7 +1,12 @@
 // Stand-in for Unity's UnityEngine.Networking (UnityWebRequest, DownloadHandler,
-// DownloadHandlerTexture, DownloadHandlerAssetBundle), WWW and AssetBundle. This machine has no
-// network: every request completes at once with the error "no network", and no bundle can be had.
+// DownloadHandlerTexture, DownloadHandlerAssetBundle), WWW and AssetBundle. A UnityWebRequest is sent
+// at once (in the frame it is sent) to an http(s) server or a file:// path on this machine and ends
+// with its text or its error. A downloaded asset bundle is a JSON file {"assets": ["assets/.../name.ext", ...]}:
+// its assets load as blank assets of the asked type (art and sound carry no data here). WWW has no network.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
@@ -11,10 +16,12 @@ namespace UnityEngine.Networking
         {
         }
 
-        /// <summary>Nothing was received: empty.</summary>
+        internal string received = string.Empty;
+
+        /// <summary>What was received, empty when nothing was.</summary>
         public string text
         {
-            get { return string.Empty; }
+            get { return received; }
         }
     }
 
@@ -29,17 +36,23 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
+        /// <summary>The bundle the request received, or null when it failed or holds no asset list.</summary>
         public static AssetBundle GetContent(UnityWebRequest www)
         {
-            return null;
+            if (www.isError || string.IsNullOrEmpty(www.downloadHandler.text))
+            {
+                return null;
+            }
+            return AssetBundle.FromList(www.downloadHandler.text, www.url);
         }
     }
 
     public class UnityWebRequest
     {
-        private const string NoNetwork = "no network";
+        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         private bool done;
+        private string failure;
 
         private UnityWebRequest(string url, DownloadHandler handler)
         {
@@ -58,12 +71,12 @@ namespace UnityEngine.Networking
 
         public bool isError
         {
-            get { return done; }
+            get { return failure != null; }
         }
 
         public string error
         {
-            get { return done ? NoNetwork : null; }
+            get { return failure; }
         }
 
         /// <summary>-1 before the request is sent, 1 once it has ended.</summary>
@@ -74,7 +87,7 @@ namespace UnityEngine.Networking
 
         public ulong downloadedBytes
         {
-            get { return 0; }
+            get { return (ulong)downloadHandler.text.Length; }
         }
 
         public static UnityWebRequest Get(string uri)
@@ -92,9 +105,36 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, new DownloadHandlerAssetBundle());
         }
 
-        /// <summary>Ends the request at once with a network error; the operation is already done.</summary>
+        /// <summary>Fetches the address at once; the operation is already done.</summary>
         public AsyncOperation Send()
         {
+            try
+            {
+                Uri uri = new Uri(url);
+                if (uri.IsFile)
+                {
+                    downloadHandler.received = File.ReadAllText(uri.LocalPath);
+                }
+                else
+                {
+                    using (HttpResponseMessage response = client.GetAsync(uri).GetAwaiter().GetResult())
+                    {
+                        if (response.IsSuccessStatusCode)
+                        {
+                            downloadHandler.received = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                        }
+                        else
+                        {
+                            failure = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                failure = e is HttpRequestException || e is IOException || e is UnauthorizedAccessException || e is UriFormatException
+                    || e is System.Threading.Tasks.TaskCanceledException ? "Cannot connect to destination host" : e.Message;
+            }
             done = true;
             AsyncOperation operation = new AsyncOperation();
             operation.Complete();
@@ -135,15 +175,46 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        /// <summary>No bundle can be had here: null, as Unity gives for a file it cannot load.</summary>
+        private readonly HashSet<string> assets = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The bundle file at that path, or null, as Unity gives for a file it cannot load.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
-            return null;
+            return File.Exists(path) ? FromList(File.ReadAllText(path), path) : null;
         }
 
+        internal static AssetBundle FromList(string json, string source)
+        {
+            try
+            {
+                using (System.Text.Json.JsonDocument document = System.Text.Json.JsonDocument.Parse(json))
+                {
+                    AssetBundle bundle = new AssetBundle();
+                    bundle.m_Name = Path.GetFileName(source);
+                    foreach (System.Text.Json.JsonElement asset in document.RootElement.GetProperty("assets").EnumerateArray())
+                    {
+                        bundle.assets.Add(asset.GetString());
+                    }
+                    return bundle;
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>A blank asset of the asked type named after the listed asset, or null when it is not in the bundle.</summary>
         public T LoadAsset<T>(string name) where T : Object
         {
-            return null;
+            if (name == null || !assets.Contains(name) || typeof(T).IsAbstract || typeof(Component).IsAssignableFrom(typeof(T))
+                || typeof(T) == typeof(GameObject) || typeof(ScriptableObject).IsAssignableFrom(typeof(T)))
+            {
+                return null;
+            }
+            T asset = (T)Lifecycle.CreateInstance(typeof(T));
+            asset.m_Name = Path.GetFileNameWithoutExtension(name);
+            return asset;
         }
     }
 }

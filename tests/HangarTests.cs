@@ -1,0 +1,210 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Program.Tests
+{
+    // Hangar jobs (issue 11) run through the program: a returning player (side and nickname chosen, today's
+    // bonus taken, tutorial done) starts the game, presses a key on the loader and acts in the hangar.
+    public class HangarTests
+    {
+        private const string TwoTanks = "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":3,\"status\":\"Bought\"}";
+
+        // Saved state of a returning player; extraPrefs are more "name":int pairs, vehicles the saved vehicle states.
+        private static string Player(string extraPrefs = "", string vehicles = null)
+        {
+            string folder = HostRun.NewDataFolder();
+            long today = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
+                "{\"ints\":{\"ServerId\":0,\"Profile_Bloc\":0,\"Profile_NickChosen\":1,\"Profile_HangarTutorialCompleted\":1,"
+                + "\"Profile_DailyDate\":" + today + extraPrefs + "},\"floats\":{},\"strings\":{\"URL\":\"http://127.0.0.1:8080\"}}");
+            if (vehicles != null)
+            {
+                File.WriteAllText(Path.Combine(folder, "ProfileInfo.json"),
+                    "{\"playerId\":100001,\"playerName\":\"Tanker\",\"vehicleUpgrades\":[" + vehicles + "]}");
+            }
+            return folder;
+        }
+
+        private static string InHangar(string input, string folder)
+        {
+            return HostRun.Run("wait 3\ntap Loader\nwait 2\n" + input, folder);
+        }
+
+        // The part of the printed screen that shows one window.
+        private static string Window(string screen, string name)
+        {
+            int start = screen.LastIndexOf("== " + name + " ", StringComparison.Ordinal);
+            Assert.True(start >= 0, name + " not shown:\n" + screen + HostRun.Log);
+            int end = screen.IndexOf("\n== ", start + 1, StringComparison.Ordinal);
+            return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
+        }
+
+        [Fact]
+        public void SelectingAnotherOwnedTankMakesItTheHangarsVehicle()
+        {
+            string screen = InHangar("screen\ntap PanelBot Bottom#1\nwait 1\nscreen", Player("", TwoTanks));
+            string[] parts = screen.Split("== PanelBot ");
+            Assert.Contains("Vehicle: M4 Sherman", parts[1]);
+            Assert.Contains("Vehicle: T-34", Window(screen, "PanelTop"));
+            Assert.Contains("[Model] CurrentUnit set to 1 T-34", HostRun.Log);
+        }
+
+        [Fact]
+        public void TopPanelShowsBalanceExperienceNicknameAndPremiumTime()
+        {
+            long vipEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2 * 86400 + 3600;
+            string screen = InHangar("screen", Player(",\"Profile_Silver\":1234,\"Profile_Gold\":56,\"Profile_Expa\":78,\"Profile_VipEnd\":" + vipEnd,
+                "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string top = Window(screen, "PanelTop");
+            Assert.Contains("Text: Tanker", top);
+            Assert.Contains("VIPTime: 2d", top);
+            Assert.Contains("Value: 78\n  Value: 1234\n  Value: 56", top);
+        }
+
+        // Equipment slot 2 opens the shop on decals with the Star decal (1 000 silver) chosen.
+        private const string BuyStarDecal = "tap Equipment Equipment#2\nwait 2\ntap Shop buttonBuy\nwait 2\nscreen";
+
+        [Fact]
+        public void BuyingADecalChargesItsPriceAndPutsItOnTheTank()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar(BuyStarDecal, folder);
+            Assert.Contains("ButtonCaption: Installed", Window(screen, "Shop"));
+            Assert.Contains("\"Profile_Silver\": 4000", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            string profile = File.ReadAllText(Path.Combine(folder, "ProfileInfo.json"));
+            Assert.Contains("\"ownedDecals\":[{\"id\":501", profile);
+            Assert.Contains("\"decalId\":501", profile);
+        }
+
+        [Fact]
+        public void BuyingWithTooLittleMoneyShowsTheShortfallAndChargesNothing()
+        {
+            string folder = Player(",\"Profile_Silver\":400", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar(BuyStarDecal, folder);
+            string box = Window(screen, "MessageBox");
+            Assert.Contains("Title: Not enough money", box);
+            Assert.Contains("PriceValue_1: 600", box);
+            Assert.Contains("ButtonCaption: Buy", Window(screen, "Shop"));
+            Assert.Contains("\"Profile_Silver\": 400", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            Assert.DoesNotContain("\"id\":501", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+
+        // Three slots come free and two more are sold (100 and 200 gold); with one bought the last tile sells
+        // the second, and once both are bought that tile is an empty slot that leads to the tanks tree.
+        [Fact]
+        public void HangarSlotsAreSoldUpToTheMaximum()
+        {
+            string folder = Player(",\"Profile_Gold\":500,\"Profile_HangarSlots\":1", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot Bottom#4\nwait 2\nscreen\ntap PanelBot Bottom#4\nwait 2\nscreen", folder);
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Gold\": 300", prefs);
+            Assert.Contains("\"Profile_HangarSlots\": 2", prefs);
+            Assert.Contains("Value: 300", screen.Split("== TanksTree ")[0]);
+        }
+
+        // KV-1 is researched for 2 000 experience, bought for 30 000 silver and sold back for 15 000.
+        [Fact]
+        public void TankIsResearchedBoughtAndSoldFromTheTree()
+        {
+            string folder = Player(",\"Profile_Expa\":2500,\"Profile_Silver\":40000",
+                "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":2,\"status\":\"Unlocked\"}");
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\nscreen\ntap TanksTree button\nwait 2\n"
+                + "tap TanksTree button\nwait 2\nscreen\ntap TanksTree button\nwait 2\nscreen", folder);
+            string[] trees = screen.Split("== TanksTree ");
+            Assert.Contains("Text: UI_Research", trees[1]);
+            Assert.Contains("Value: Sell", trees[2]);
+            Assert.Contains("Text: UI_Buy", trees[3]);
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Expa\": 500", prefs);
+            Assert.Contains("\"Profile_Silver\": 25000", prefs);
+            Assert.Contains("\"vehicleId\":2,\"status\":\"Examined\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+
+        [Fact]
+        public void TreeListsANationsTanksAndPreviewsOne()
+        {
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\nscreen\ntap TanksTree Tab#1\nwait 1\ntap TanksTree eye\nwait 2\nscreen",
+                Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string[] trees = screen.Split("== TanksTree ");
+            Assert.Contains("Name: T-34", trees[1]);
+            Assert.Contains("Name: KV-1", trees[1]);
+            Assert.DoesNotContain("Name: M4 Sherman", trees[1]);
+            Assert.Contains("Name: M4 Sherman", trees[2]);
+            Assert.DoesNotContain("Name: T-34", trees[2]);
+            Assert.Contains("Title: M4 Sherman", trees[2]);
+            Assert.Contains("[tanksCont disabled]", trees[2]);
+            Assert.Contains("'Sherman(Clone)' try on camouflage", HostRun.Log);
+        }
+
+        [Fact]
+        public void LockedTankCannotBeResearched()
+        {
+            string folder = Player(",\"Profile_Expa\":2500", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\ntap TanksTree button\nwait 2\nscreen", folder);
+            string tree = Window(screen, "TanksTree");
+            Assert.Contains("[button disabled]", tree);
+            Assert.Contains("Text: UI_Locked", tree);
+            Assert.Contains("\"Profile_Expa\": 2500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
+        // The bank's premium tab sells 7 days of premium for 30 gold (Resources/GameData/gameData.json).
+        private const string BuyPremium = "tap PanelTop user\nwait 2\nscreen\ntap Donation button\nwait 5\nscreen";
+
+        [Fact]
+        public void PremiumIsBoughtInTheBankForGold()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            long before = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            string screen = InHangar(BuyPremium, folder);
+            string bank = Window(screen, "Donation");
+            Assert.Contains("Value: 30\n  Title: 7 days", bank);
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Gold\": 20", prefs);
+            int at = prefs.IndexOf("\"Profile_VipEnd\": ", StringComparison.Ordinal);
+            Assert.True(at > 0, prefs);
+            long vipEnd = long.Parse(prefs.Substring(at + 18).Split(',', '\n')[0]);
+            Assert.InRange(vipEnd, before + 604800 - 5, before + 604800 + 60);
+        }
+
+        [Fact]
+        public void BankRefusesAPurchaseTheBalanceCannotCover()
+        {
+            string folder = Player(",\"Profile_Gold\":25", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar(BuyPremium, folder);
+            string box = Window(screen, "MessageBox");
+            Assert.Contains("Title: Not enough money", box);
+            Assert.Contains("PriceValue_1: 5", box);
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Gold\": 25", prefs);
+            Assert.DoesNotContain("Profile_VipEnd", prefs);
+        }
+
+        // The first cannon upgrade costs 1 000 silver and is delivered in a minute; a speed-up costs 10 gold.
+        [Fact]
+        public void ModuleUpgradeIsDeliveredAndCanBeSpedUp()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 2\nscreen", folder);
+            string module = Window(screen, "Module");
+            Assert.Contains("Text: Delivery", module);
+            Assert.Contains("Value: Speed up 10", module);
+            Assert.Contains("\"awaitedModule\":\"Cannon\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+
+            screen = HostRun.Run("wait 3\ntap Loader\nwait 2\ntap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 2\nscreen", folder);
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Silver\": 4000", prefs);
+            Assert.Contains("\"Profile_Gold\": 40", prefs);
+            Assert.Contains("\"awaitedModule\":\"None\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+
+        [Fact]
+        public void DeliveredModuleRaisesItsLevelAndPrice()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 70\nscreen", folder);
+            Assert.Contains("Value: 3 000", Window(screen, "Module"));
+            Assert.Contains("\"Cannon\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+    }
+}
