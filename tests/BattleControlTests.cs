@@ -27,17 +27,17 @@ namespace Program.Tests
             "key BackQuote\ngui type window MatchMaker\ngui key Return\nkey BackQuote\n" +
             "wait 40\ntap UnitSelection Bottom\nwait 3\n";
 
-        // The tank turns a few degrees right on the stick, drives forward on cruise control (the
-        // battle's button) until it is tapped off, and stops inside the enemy base 200 m ahead on
-        // scn_winter; scn_desert's is 100 m further, driven on the stick. Standing there captures the
-        // base and the battle ends in victory.
+        // Cruise control (the battle's button) drives the tank with no stick held: turned a few degrees
+        // right on the stick, it cruises until the button is tapped again and stops inside the enemy
+        // base 200 m ahead on scn_winter; scn_desert's is 100 m further, the second cruise. Standing
+        // there captures the base and the battle ends in victory.
         [Fact]
-        public void DrivingIntoTheEnemyBaseWinsTheBattle()
+        public void CruiseControlTakesTheTankIntoTheEnemyBase()
         {
             string screen = HostRun.Run(ToBattle +
                 "stick Horizontal 1\nwait 0.067\nstick Horizontal 0\n" +
                 "tap CruiseControl button\nwait 13.3\ntap CruiseControl button\nwait 110\n" +
-                "stick Vertical 1\nwait 6.6\nstick Vertical 0\nwait 110\nscreen");
+                "tap CruiseControl button\nwait 6.6\ntap CruiseControl button\nwait 110\nscreen");
             Assert.Contains("== EndBattle (WndEndBattle)", screen);
             Assert.Contains("Title: Victory", screen);
         }

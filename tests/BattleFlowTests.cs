@@ -18,12 +18,14 @@ namespace Program.Tests
 
         private const string ToBattle = ToUnitSelection + "tap UnitSelection Bottom\nwait 2\n";
 
-        // From the team 0 spawn point at the left, into the middle lane and up to the enemy base of the winter map, a
-        // stay there, then on by the 100 m more that the desert map's base lies further away (the map is random).
-        private const string DriveToEnemyBase =
+        // Team 0 starts at the left spawn point; an S-bend takes the tank to the middle lane, and the drive ends inside the
+        // enemy base on the winter map, 100 m short of it on the desert map (the map is random). A further 100 m forward
+        // or back moves it between those two places.
+        private const string IntoTheLane =
             "stick Vertical 1\nstick Horizontal 1\nwait 1\nstick Horizontal 0\nwait 2\nstick Horizontal -1\nwait 1\n" +
-            "stick Horizontal 0\nwait 10\nstick Vertical 0\nwait 30\nscreen\n" + Next +
-            "wait 75\nstick Vertical 1\nwait 6.5\nstick Vertical 0\n";
+            "stick Horizontal 0\nwait 10\nstick Vertical 0\n";
+        private const string On100m = "stick Vertical 1\nwait 6.5\nstick Vertical 0\n";
+        private const string Back100m = "stick Vertical -1\nwait 14\nstick Vertical 0\n";
 
         // A line the device does not know: it prints a mark that splits the screens printed before and after it.
         private const string Next = "next\n";
@@ -59,27 +61,63 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void StayingInTheEnemyBaseShowsItsCaptureAndWinsTheBattle()
+        public void TheMiniMapShowsBothBasesAndTheOwnTankAndTheRosterListsIt()
         {
-            string[] screens = HostRun.Run(ToBattle + DriveToEnemyBase + "wait 110\nscreen", ReturningPlayer()).Split(NextPrinted);
+            string screen = HostRun.Run(ToBattle + "screen", ReturningPlayer());
+
+            string miniMap = Window(screen, "BattleMiniMap");
+            Assert.Equal(2, Regex.Matches(miniMap, @"\[BattleBaseIndicatorForMiniMap\]").Count);
+            Assert.Contains("[BattleMapIndicatorMineUnit]", miniMap);
+            Assert.Single(Regex.Matches(Window(screen, "BattleIndicatorCommands"), @"\[BattleIndicatorCommand\]"));
+        }
+
+        [Fact]
+        public void StayingInTheEnemyBaseShowsItsCaptureAndWinsTheBattleOnce()
+        {
+            // Winter: inside from the first drive on; desert: inside after the further 100 m.
+            string[] screens = HostRun.Run(ToBattle + IntoTheLane + "wait 30\nscreen\n" + Next + "wait 75\n" + On100m +
+                "wait 110\nscreen\n" + Next + "wait 500\nscreen", ReturningPlayer()).Split(NextPrinted);
 
             Assert.Null(Window(screens[0], "EndBattle"));
             Assert.Contains("[BattleBaseIndicator]", Window(screens[1], "BattleCaptureBases"));
             Assert.Contains("Title: Victory", Window(screens[1], "EndBattle"));
+            // The battle ends once: the clock, past its 600 s, gives no draw after the victory.
+            Assert.Contains("Title: Victory", Window(screens[2], "EndBattle"));
         }
 
         [Fact]
-        public void TheBattleClockRunsOutInADraw()
+        public void TheBattleClockRunsOutInADrawAndTheEndScreenLeadsToTheHangarResults()
         {
-            string[] screens = HostRun.Run(ToBattle + "wait 590\nscreen\n" + Next + "wait 15\nscreen", ReturningPlayer())
-                .Split(NextPrinted);
+            string[] screens = HostRun.Run(ToBattle + "wait 590\nscreen\n" + Next + "wait 15\nscreen\n" + Next +
+                "tap EndBattle button\nwait 8\nscreen", ReturningPlayer()).Split(NextPrinted);
 
             Assert.Null(Window(screens[0], "EndBattle"));
             Assert.Contains("Title: Draw", Window(screens[1], "EndBattle"));
+            Assert.NotNull(Window(screens[2], "Hangar"));
+            Assert.Null(Window(screens[2], "EndBattle"));
+            Assert.Null(Window(screens[2], "BattleJoystick"));
+            string result = Window(screens[2], "BattleResult");
+            Assert.Contains("Title: Battle result", result);
+            Assert.Contains("[PlayerResult]", result);
+            Assert.Contains("Name: Player", result);
         }
 
         [Fact]
-        public void LeavingTheBattleReturnsToTheHangarWithTheBattleResult()
+        public void TheBattleSettingsLeaveTheBattleForTheHangarResults()
+        {
+            string[] screens = HostRun.Run(ToBattle + "tap BattleCenter buttonSettings\nwait 1\nscreen\n" + Next +
+                "tap Settings buttonQuit\nwait 1\nscreen\n" + Next + "tap MessageBox buttonAccept\nwait 8\nscreen",
+                ReturningPlayer()).Split(NextPrinted);
+
+            Assert.NotNull(Window(screens[0], "Settings"));
+            Assert.Contains("Message: Return to the hangar?", Window(screens[1], "MessageBox"));
+            Assert.NotNull(Window(screens[2], "Hangar"));
+            Assert.Null(Window(screens[2], "BattleJoystick"));
+            Assert.Contains("[PlayerResult]", Window(screens[2], "BattleResult"));
+        }
+
+        [Fact]
+        public void LeavingFromTheUnitSelectionReturnsToTheHangarWithTheBattleResult()
         {
             string[] screens = HostRun.Run(ToUnitSelection + "tap UnitSelection buttonQuit\nwait 1\nscreen\n" + Next +
                 "tap MessageBox buttonAccept\nwait 6\nscreen", ReturningPlayer()).Split(NextPrinted);
@@ -94,14 +132,11 @@ namespace Program.Tests
         [Fact]
         public void LeavingTheEnemyBaseStartsItsCaptureAgainOnReturn()
         {
-            // Forward legs of 100 m and a reverse one of the same length take the tank into and out of the enemy base
-            // in turn on either map: 60 s inside, out, 60 s inside again (winter first, the desert after).
-            string leg = "stick Vertical 1\nwait 6.5\nstick Vertical 0\n";
-            string back = "stick Vertical -1\nwait 14\nstick Vertical 0\n";
-            string[] screens = HostRun.Run(ToBattle +
-                "stick Vertical 1\nstick Horizontal 1\nwait 1\nstick Horizontal 0\nwait 2\nstick Horizontal -1\nwait 1\n" +
-                "stick Horizontal 0\nwait 10\nstick Vertical 0\nwait 60\n" + leg + "wait 60\n" + back + "wait 60\nscreen\n" + Next +
-                leg + "wait 60\nscreen\n" + Next + "wait 45\n" + back + "wait 105\nscreen", ReturningPlayer()).Split(NextPrinted);
+            // Winter: 60 s in, out, 60 s in (screen 1), out; desert: out, 60 s in, out, 60 s in (screen 2). Neither has
+            // won with 120 s inside in all; 105 s after its last entry each has (the winter tank goes back in for them).
+            string[] screens = HostRun.Run(ToBattle + IntoTheLane + "wait 60\n" + On100m + "wait 60\n" + Back100m +
+                "wait 60\nscreen\n" + Next + On100m + "wait 60\nscreen\n" + Next + "wait 45\n" + Back100m + "wait 105\nscreen",
+                ReturningPlayer()).Split(NextPrinted);
 
             Assert.Null(Window(screens[0], "EndBattle"));
             Assert.Null(Window(screens[1], "EndBattle"));

@@ -62,7 +62,7 @@ namespace Program.Tests
             Assert.Contains("Value: 78\n  Value: 1234\n  Value: 56", top);
         }
 
-        // Equipment slot 2 opens the shop on decals with the Star decal (1 000 silver) chosen.
+        // The second slot of the camouflage group is the decal slot: the shop opens on decals with the Star decal (1 000 silver).
         private const string BuyStarDecal = "tap Equipment Equipment#2\nwait 2\ntap Shop buttonBuy\nwait 2\nscreen";
 
         [Fact]
@@ -75,6 +75,9 @@ namespace Program.Tests
             string profile = File.ReadAllText(Path.Combine(folder, "ProfileInfo.json"));
             Assert.Contains("\"ownedDecals\":[{\"id\":501", profile);
             Assert.Contains("\"decalId\":501", profile);
+
+            screen = InHangar("tap Equipment Equipment#2\nwait 2\nscreen", folder);
+            Assert.Contains("ButtonCaption: Installed", Window(screen, "Shop"));
         }
 
         [Fact]
@@ -101,6 +104,19 @@ namespace Program.Tests
             Assert.Contains("\"Profile_Gold\": 300", prefs);
             Assert.Contains("\"Profile_HangarSlots\": 2", prefs);
             Assert.Contains("Value: 300", screen.Split("== TanksTree ")[0]);
+        }
+
+        // A delivered module raises the "!" badge on the upgrades button of the tanks panel.
+        [Fact]
+        public void DeliveredModuleRaisesTheUpgradesBadge()
+        {
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap PanelTop btnBack\nwait 2\nscreen\nwait 70\nscreen",
+                Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string[] panels = screen.Split("== PanelBot ");
+            Assert.DoesNotContain("[notificator]", panels[1].Split("\n== ")[0]);
+            string panel = Window(screen, "PanelBot");
+            Assert.Contains("[notificator]", panel);
+            Assert.Contains("Value: !", panel);
         }
 
         // KV-1 is researched for 2 000 experience, bought for 30 000 silver and sold back for 15 000.
@@ -146,6 +162,58 @@ namespace Program.Tests
             Assert.Contains("[button disabled]", tree);
             Assert.Contains("Text: UI_Locked", tree);
             Assert.Contains("\"Profile_Expa\": 2500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
+        // The first consumables slot offers the repair kit (300 silver, sold back for 150). The tank's consumables are
+        // saved when the shop closes and read back at the next start.
+        [Fact]
+        public void ConsumableIsKeptForTheNextStartAndSoldBack()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            InHangar("tap Equipment Equipment#3\nwait 2\ntap Shop buttonBuy\nwait 2\ntap PanelTop btnBack\nwait 2", folder);
+            Assert.Contains("\"id\":201", File.ReadAllText(Path.Combine(folder, "JSONData", "1.txt")));
+
+            string screen = InHangar("tap Equipment Equipment#3\nwait 2\nscreen\ntap Shop buttonBuy\nwait 2\nscreen", folder);
+            string[] shops = screen.Split("== Shop ");
+            Assert.Contains("Title: Repair kit", shops[1]);
+            Assert.Contains("ButtonCaption: Sell", shops[1]);
+            Assert.Contains("ButtonCaption: Buy", shops[2]);
+            Assert.Contains("\"Profile_Silver\": 4850", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
+        [Fact]
+        public void AutoRefillOfConsumablesIsSwitchedOff()
+        {
+            string screen = InHangar("tap Equipment Equipment#3\nwait 2\nscreen\ntap Shop toggle\nwait 1\nscreen",
+                Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string[] shops = screen.Split("== Shop ");
+            Assert.Contains("[toggle selected]\n  ", shops[1]);
+            Assert.Contains("[toggle]\n  ", shops[2]);
+            Assert.Contains("Text: Auto-replenish", shops[2]);
+        }
+
+        // The first camouflage slot opens the shop on camouflages; the tanks panel lists them and the chosen one is
+        // put on the tank to try before it is bought.
+        [Fact]
+        public void CamouflageIsTriedOnInTheShop()
+        {
+            string screen = InHangar("tap Equipment Equipment#1\nwait 2\ntap PanelBot Bottom\nwait 1\nscreen",
+                Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            Assert.Contains("PriceValue: 2 000", Window(screen, "PanelBot"));
+            string shop = Window(screen, "Shop");
+            Assert.Contains("Title: Forest camouflage", shop);
+            Assert.Contains("ButtonCaption: Buy", shop);
+            Assert.Contains("[Model] T34(Clone) camouflage 401 Grass", HostRun.Log);
+        }
+
+        // The code has no crew screen to open: the crew link tells what the crew is for.
+        [Fact]
+        public void CrewLinkShowsTheCrewNotice()
+        {
+            string screen = InHangar("tap Hangar crewLink\nwait 2\nscreen", Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string box = Window(screen, "MessageBox");
+            Assert.Contains("Title: Crew", box);
+            Assert.Contains("Message: Train the crew to improve the tank.", box);
         }
 
         // The bank's premium tab sells 7 days of premium for 30 gold (Resources/GameData/gameData.json).

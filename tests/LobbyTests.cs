@@ -19,6 +19,10 @@ namespace Program.Tests
             return folder;
         }
 
+        // Ammunition bought for the current tank (Ammunition window), then back to the hangar.
+        private const string BuyAmmunition = "tap Equipment Equipment#6\nwait 2\ntap Ammunition plus1\ntap Ammunition plus1\n"
+            + "tap Ammunition button1\nwait 2\ntap PanelTop btnBack\nwait 2\n";
+
         private static int Count(string text, string part)
         {
             return Regex.Matches(text, Regex.Escape(part)).Count;
@@ -59,7 +63,8 @@ namespace Program.Tests
             Assert.Equal(1, Count(screen, "== MessageBox"));
             Assert.Contains("Title: Tasks", screen);
         }
-            [Fact]
+
+        [Fact]
         public void BattleButtonStaysShutWhileNoTankHasAmmunition()
         {
             string screen = HostRun.Run(ToHangar + "tap Equipment btnBattle\nwait 1\nscreen", ReturningPlayer());
@@ -87,12 +92,16 @@ namespace Program.Tests
         public void DailyBonusIsClaimedOnTodaysDayOnlyAndOncePerDay()
         {
             string folder = ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1");
-            string first = HostRun.Run(ToHangar + "tap DailyBonus button#1\nwait 1\nscreen\ntap DailyBonus button\nwait 1\nscreen", folder);
+            // "next" is a line the device does not know: its mark splits the screens before and after the claim.
+            string[] first = HostRun.Run(ToHangar + "tap DailyBonus button#1\nwait 1\nscreen\nnext\ntap DailyBonus button\nwait 1\nscreen", folder)
+                .Split("unknown command: next");
             string again = HostRun.Run(ToHangar + "screen", folder);
 
-            int claimed = first.IndexOf("== PanelTop");
-            Assert.True(first.IndexOf("== DailyBonus") < claimed, "another day's button closed the bonus");
-            Assert.Contains("Value: 5500", first.Substring(claimed));
+            // Another day's button (disabled) left the bonus open; today's claimed it.
+            Assert.Contains("== DailyBonus", first[0]);
+            Assert.Contains("Value: 5000", first[0]);
+            Assert.DoesNotContain("== DailyBonus", first[1]);
+            Assert.Contains("Value: 5500", first[1]);
             Assert.DoesNotContain("== DailyBonus", again);
             Assert.Contains("Value: 5500", again);
         }
@@ -105,7 +114,8 @@ namespace Program.Tests
             Assert.Contains("== Stat (WndStat)", screen);
             Assert.Contains("Text: Battles", screen);
         }
-            [Fact]
+
+        [Fact]
         public void StickersSendFromABoughtKitOnlyAndALockedKitAsksForMoney()
         {
             string screen = HostRun.Run(ToHangar + "tap Hangar chatButton\nwait 1\ntap Chat Sticker_0_Untagged\ntap Chat KitIcon_1\nwait 1\n"
@@ -117,6 +127,30 @@ namespace Program.Tests
             Assert.Contains("[KitIcon_1#1 selected]", screen);
             Assert.Contains("Title: Not enough money", screen);
             Assert.Contains("PriceValue_1: 50", screen);
+        }
+
+        [Fact]
+        public void BattleButtonStartsMatchmakingOnceATankHasAmmunitionAndAMapLoads()
+        {
+            string[] screens = HostRun.Run(ToHangar + BuyAmmunition + "tap Equipment btnBattle\nwait 1\nscreen\nnext\nwait 30\nscreen",
+                ReturningPlayer()).Split("unknown command: next");
+
+            Assert.Contains("== MatchMaker (WndMatchmaker)", screens[0]);
+            Assert.Contains("Text: Light", screens[0]);
+            Assert.DoesNotContain("== MatchMaker", screens[1]);
+            Assert.Contains("== UnitSelection", screens[1]);
+            Assert.Matches("LEVEL LOADED scn_\\w+ \\(RENRELOR.MapEntity\\) Battle; previous: Hangar", HostRun.Log);
+        }
+
+        [Fact]
+        public void LeavingTheMatchmakerStopsItBeforeAMapIsChosen()
+        {
+            string screen = HostRun.Run(ToHangar + BuyAmmunition + "tap Equipment btnBattle\nwait 1\ntap PanelTop btnBack\nwait 30\nscreen",
+                ReturningPlayer());
+
+            Assert.Contains("== Hangar (WndHangar)", screen);
+            Assert.DoesNotContain("== MatchMaker", screen);
+            Assert.DoesNotContain("Battle; previous: Hangar", HostRun.Log);
         }
     }
 }

@@ -10,7 +10,8 @@
  * prefab when the unit names none that exists) is instantiated through Photon at a spawn point of the
  * tank's team, given its TankData and registered with the battle controller and the team manager; a
  * tank the player had before is removed (Message.UnitBattleDestroyed). Subscribers then get
- * Message.UnitBattleCreated with the tank and the dispatcher EventId.TankJoinedBattle.
+ * Message.UnitBattleCreated with the tank and the dispatcher EventId.TankJoinedBattle; for the player's
+ * own tank the battle layout is asked for (Message.LayoutRequest ARPage.Battle), which closes the unit selection.
  *
  * A spawn point is any active scene object named SpawnPoint_0 (team 0) or SpawnPoint_1 (team 1); the
  * first one with no tank within a few metres is taken, its position and rotation used.

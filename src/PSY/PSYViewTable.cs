@@ -3,6 +3,7 @@
  * index of the views below it, by object name. A prefab-less window or item made as a blank
  * placeholder takes them from Resources/UI/Views/<Windows|Items>/<name> when that file exists.
  * A named view that the placeholder lacks (a prefab child no field refers to) is added below it.
+ * A view marked selectable is selected (or toggled) by a tap, as a prefab's toggle is.
  * A named part (a template object a GameObject field holds) gets the components its prefab carried.
  */
 using System;
@@ -17,6 +18,7 @@ public class PSYViewTable : ScriptableObject
         public string name;
         public PSYItem item;
         public int index;
+        public bool selectable;
     }
 
     public List<Entry> views = new List<Entry>();
@@ -46,6 +48,7 @@ public class PSYViewTable : ScriptableObject
             }
             view.item = entry.item;
             view.index = entry.index;
+            view.isSelectable |= entry.selectable;
         }
         Transform[] objects = root.GetComponentsInChildren<Transform>(true);
         foreach (Part part in parts)

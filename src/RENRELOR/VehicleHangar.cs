@@ -1825,6 +1825,7 @@ namespace RENRELOR
             {
                 Modules.Init(this);
                 CalculateSettings();
+                LoadConsumable();
             }
         }
 
