@@ -69,7 +69,15 @@ namespace Host
             {
                 return "no " + target + " in " + windowName + "\n";
             }
-            PointerInput.Click(go, Vector2.zero);
+            try
+            {
+                PointerInput.Click(go, Vector2.zero);
+            }
+            catch (Exception e)
+            {
+                // As Unity's event system does, a handler's exception is logged and the device goes on.
+                Debug.LogError(e.ToString());
+            }
             // A tap on an input field focuses it (and ends the edit of the one focused before).
             InputField tapped = go.GetComponent<InputField>();
             if (tapped != null)

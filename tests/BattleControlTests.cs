@@ -21,7 +21,8 @@ namespace Program.Tests
         }
 
         // From the start: hangar → (console) matchmaker → map loader → unit selection → battle.
-        // The matchmaker's own wait is 5-25 s; the tap picks the tank before its 30 s auto choice.
+        // The matchmaker's own wait is 5-25 s; the tap picks the tank, unless the selection's 30 s auto
+        // choice (after the shortest waits) already has.
         private const string ToBattle =
             "wait 2\ntap PickServer Text\nwait 2\nkey Space\nwait 3\n" +
             "key BackQuote\ngui type window MatchMaker\ngui key Return\nkey BackQuote\n" +

@@ -8,9 +8,9 @@ namespace Program.Tests
     // Jobs of issue 14 (battle flow, bases, score, end and results) run through the program as a player runs it.
     public class BattleFlowTests
     {
-        // A returning player (server, side and name picked and both tutorials done at an earlier start) opens the hangar, then asks for a
-        // battle from the console (layout MatchMaker, the page the hangar's battle button opens), waits for the
-        // matchmaker and the map, and picks the tank in the unit selection.
+        // A returning player (server, side and name picked and both tutorials done at an earlier start) opens the hangar,
+        // then asks for a battle from the console (layout MatchMaker, the page the hangar's battle button opens; the
+        // button stays off while the tank has no shells), waits for the matchmaker and the map, and picks the tank.
         private const string ToUnitSelection =
             "wait 3\ntap Loader\nwait 5\n" +
             "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\n" +
@@ -127,6 +127,18 @@ namespace Program.Tests
             Assert.NotNull(Window(screens[1], "Hangar"));
             Assert.Null(Window(screens[1], "BattleJoystick"));
             Assert.Contains("Title: Battle result", Window(screens[1], "BattleResult"));
+        }
+
+        [Fact]
+        public void TheOwnBaseCannotBeCaptured()
+        {
+            // The own base lies 20 m behind and 20 m to the right of the left spawn point on both maps: reversing on a
+            // left-turned hull takes the tank into it (the same drive captures it when its team is made the enemy's).
+            string screen = HostRun.Run(ToBattle + "stick Vertical -1\nstick Horizontal -1\nwait 1\nstick Horizontal 0\nwait 3\n" +
+                "stick Vertical 0\nwait 110\nscreen", ReturningPlayer());
+
+            Assert.NotNull(Window(screen, "BattleJoystick"));
+            Assert.Null(Window(screen, "EndBattle"));
         }
 
         [Fact]

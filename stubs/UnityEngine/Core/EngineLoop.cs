@@ -135,12 +135,13 @@ namespace UnityEngine
             return go;
         }
 
-        // Destroys every object at once (no callbacks) and clears the clock, coroutines, input and scene state.
+        // Destroys every object at once (OnDisable and OnDestroy run, as when the player quits) and clears the clock,
+        // coroutines, input and scene state.
         public static void Reset()
         {
             foreach (Transform root in roots.ToArray())
             {
-                Lifecycle.MarkDestroyed(root.m_GameObject);
+                Lifecycle.DestroyGameObject(root.m_GameObject, true);
             }
             roots.Clear();
             behaviours.Clear();
