@@ -7,8 +7,8 @@ namespace Program.Tests
     public class StartTests
     {
         // First start up to the login window: the server is picked with Enter (the list's row is disabled while the
-        // server has no ping here), the loader waits for any key, and the first side is chosen.
-        private const string ToLogin = "wait 1\nkey Return\nwait 2\ntap Loader\nwait 1\ntap PickParty button\nwait 1\n";
+        // server has no ping here), the loader waits for any key (a touch or a key), and the first side is chosen.
+        private const string ToLogin = "wait 1\nkey Return\nwait 2\nkey Escape\nwait 1\ntap PickParty button\nwait 1\n";
 
         private static string Prefs(string folder)
         {

@@ -163,11 +163,11 @@ namespace RENRELOR
         ServerApproved,
         FullScreenSale,
         CursorEnabled,
-        InputAction,
         ButtonClick,
         Kill,
         AddToInterfaceWindows,
         RemoveMapIndicator,
-        ChatButtonClick
+        ChatButtonClick,
+        InputAction = Button
     }
 }

@@ -169,7 +169,7 @@ namespace RENRELOR
         Down,
         Press,
         Up,
-        isDown
+        isDown = Down
     }
 
     public enum ButtonType
