@@ -15,7 +15,14 @@ namespace Host
             string line;
             while (!game.Quit && (line = input.ReadLine()) != null)
             {
-                Console.Out.Write(game.Command(line));
+                try
+                {
+                    Console.Out.Write(game.Command(line));
+                }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+                {
+                    Console.Out.Write("can't read the command: " + line + "\n");
+                }
             }
             if (game.Quit && !game.QuitTyped)
             {
