@@ -131,6 +131,14 @@ namespace Host
                         sb.Append("  ").Append(widget.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
                     }
                 }
+                // Plain Texts (the battle timer, the score) that no widget on their object already printed.
+                foreach (Text label in w.Value.GetComponentsInChildren<Text>())
+                {
+                    if (label.GetComponent<PSYWidget>() == null && !string.IsNullOrEmpty(label.text))
+                    {
+                        sb.Append("  ").Append(label.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+                    }
+                }
             }
             return sb.Length == 0 ? "(no windows)\n" : sb.ToString();
         }

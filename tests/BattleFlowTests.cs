@@ -61,6 +61,28 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheBattleTimerCountsDownBesideTheTeamScores()
+        {
+            string[] screens = HostRun.Run(ToBattle + "screen\n" + Next + "wait 60\nscreen", ReturningPlayer()).Split(NextPrinted);
+
+            string first = Window(screens[0], "BattleScoreOfCommand");
+            Assert.Matches(@"timer: 09:\d\d\n", first);
+            Assert.Contains("ourTeamCountLabels: 0", first);
+            Assert.Contains("enemyTeamCountLabels: 0", first);
+            Assert.Matches(@"timer: 08:\d\d\n", Window(screens[1], "BattleScoreOfCommand"));
+        }
+
+        [Fact]
+        public void AQuickChatButtonSendsItsMessageToTheTeamChat()
+        {
+            string screen = HostRun.Run(ToBattle + "tap BattleChat panelButton\nwait 1\ntap BattleChat Thanks\nwait 1\nscreen",
+                ReturningPlayer());
+
+            Assert.Contains("[Thanks]", Window(screen, "BattleChat"));
+            Assert.Contains("Thanks!", Window(screen, "BattleChatMessage"));
+        }
+
+        [Fact]
         public void TheMiniMapShowsBothBasesAndTheOwnTankAndTheRosterListsIt()
         {
             string screen = HostRun.Run(ToBattle + "screen", ReturningPlayer());
@@ -98,7 +120,7 @@ namespace Program.Tests
             Assert.Null(Window(screens[2], "BattleJoystick"));
             string result = Window(screens[2], "BattleResult");
             Assert.Contains("Title: Battle result", result);
-            Assert.Contains("[PlayerResult]", result);
+            Assert.Contains("[PlayerResult(Clone)]", result);
             Assert.Contains("Name: Player", result);
         }
 
@@ -113,7 +135,7 @@ namespace Program.Tests
             Assert.Contains("Message: Return to the hangar?", Window(screens[1], "MessageBox"));
             Assert.NotNull(Window(screens[2], "Hangar"));
             Assert.Null(Window(screens[2], "BattleJoystick"));
-            Assert.Contains("[PlayerResult]", Window(screens[2], "BattleResult"));
+            Assert.Contains("[PlayerResult(Clone)]", Window(screens[2], "BattleResult"));
         }
 
         [Fact]

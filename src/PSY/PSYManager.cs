@@ -402,7 +402,15 @@ public class PSYManager : PSYController
                 {
                     if (controller != null)
                     {
-                        controller.Tick(type);
+                        // Each window ticks on its own, as its own Update would: one's exception stops no other.
+                        try
+                        {
+                            controller.Tick(type);
+                        }
+                        catch (Exception ex)
+                        {
+                            Debug.LogError(ex);
+                        }
                     }
                 }
             }

@@ -124,6 +124,11 @@ public class PSYView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
     public void Enable(bool notify = true)
     {
         isEnabled = true;
+        if (!isEnabledSet)
+        {
+            // A view whose enabling is its animation set (not a greyed state) shows as it is enabled.
+            gameObject.SetActive(true);
+        }
         Report(PSYViewEvent.Enable, notify);
         PlayAnimation(PSYAnimationEvent.Enable);
     }
@@ -346,6 +351,12 @@ public class PSYView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
         {
             case PSYAnimationEvent.Close:
                 if (!isOpened)
+                {
+                    gameObject.SetActive(false);
+                }
+                break;
+            case PSYAnimationEvent.Disable:
+                if (!isEnabled && !isEnabledSet)
                 {
                     gameObject.SetActive(false);
                 }
