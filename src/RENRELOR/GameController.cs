@@ -393,7 +393,7 @@ namespace RENRELOR
                 IUnitBehaviour killer = StaticContainer.BattleController.GetUnitByPlayerID(attackerId);
                 if (killer != null && killer != victim)
                 {
-                    Event(Message.Destroy, killer, victim, killer.Team == StaticContainer.GameManager.Team ? 0 : 1);
+                    Event(Message.Kill, killer, victim, killer.Team == StaticContainer.GameManager.Team ? 0 : 1);
                 }
                 else
                 {

@@ -164,10 +164,10 @@ namespace RENRELOR
         FullScreenSale,
         CursorEnabled,
         ButtonClick,
-        Kill,
         AddToInterfaceWindows,
         RemoveMapIndicator,
         ChatButtonClick,
-        InputAction = Button
+        InputAction = Button,
+        Kill = Destroy
     }
 }
