@@ -54,7 +54,7 @@ namespace Program.Tests
             Assert.Contains("Value: 600/600", screen);
         }
 
-        private static VehicleController Tank(int playerId, int team, Vector3 position, float yaw)
+        internal static VehicleController Tank(int playerId, int team, Vector3 position, float yaw)
         {
             var settings = new Settings();
             settings.Add(Setting.MovingSpeed, new Clamper(36));

@@ -8,23 +8,6 @@ namespace Program.Tests
 {
     public class EffectsTests
     {
-        private static VehicleController Tank(int playerId, int team, Vector3 position, float yaw)
-        {
-            var settings = new Settings();
-            settings.Add(Setting.MovingSpeed, new Clamper(36));
-            settings.Add(Setting.TurnSpeed, new Clamper(40));
-            settings.Add(Setting.TurretSpeed, new Clamper(90));
-            settings.Add(Setting.HP, new Clamper(100));
-            settings.Add(Setting.Damage, new Clamper(60));
-            settings.Add(Setting.RPM, new Clamper(6));
-            var go = new GameObject("Tank" + playerId);
-            go.transform.position = position;
-            go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
-            VehicleController tank = go.AddComponent<VehicleController>();
-            tank.Init(new TankData("P" + playerId, 1, "", false, default(SocialPlatform), "", settings, -1, -1, team, false, playerId, false, "", null));
-            return tank;
-        }
-
         // The tank prefab's physics-effect data (the shipped prefab carries none): one kick of the given kind.
         private static void GiveKick(VehicleController tank, string kind)
         {
@@ -48,9 +31,9 @@ namespace Program.Tests
             PhotonNetwork.offlineMode = true;
             try
             {
-                VehicleController shooter = Tank(101, 0, Vector3.zero, 0f);
-                VehicleController target = Tank(102, 1, new Vector3(0f, 0f, 30f), 180f);
-                VehicleController bystander = Tank(103, 1, new Vector3(30f, 0f, 0f), 0f);
+                VehicleController shooter = BattleControlTests.Tank(101, 0, Vector3.zero, 0f);
+                VehicleController target = BattleControlTests.Tank(102, 1, new Vector3(0f, 0f, 30f), 180f);
+                VehicleController bystander = BattleControlTests.Tank(103, 1, new Vector3(30f, 0f, 0f), 0f);
                 GiveKick(shooter, "Shot");
                 GiveKick(target, "Hit");
                 GiveKick(bystander, "Hit");
@@ -85,8 +68,8 @@ namespace Program.Tests
                 var battle = new GameObject("Battle").AddComponent<BattleController>();
                 new GameObject("Options").AddComponent<Options>();
                 new GameObject("Input").AddComponent<InputController>();
-                VehicleController bot = Tank(-5, 0, Vector3.zero, 0f);
-                VehicleController enemy = Tank(102, 1, new Vector3(0f, 0f, 30f), 180f);
+                VehicleController bot = BattleControlTests.Tank(-5, 0, Vector3.zero, 0f);
+                VehicleController enemy = BattleControlTests.Tank(102, 1, new Vector3(0f, 0f, 30f), 180f);
                 battle.AddData(-5, bot, bot.Data, null);
                 battle.AddData(102, enemy, enemy.Data, null);
                 Assert.True(bot.IsBot);
