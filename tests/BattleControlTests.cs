@@ -54,6 +54,21 @@ namespace Program.Tests
             Assert.Contains("Value: 600/600", screen);
         }
 
+        // The battle's hotkeys: the chat key opens the quick chat, Tab shows the players' table (the unit
+        // selection), Esc closes it and a second Esc opens the battle's settings.
+        [Fact]
+        public void ChatTabAndEscHotkeysOpenTheirWindows()
+        {
+            string[] screens = HostRun.Run(ToBattle +
+                "stick BattleChat 1\nwait 0.1\nstick BattleChat 0\nwait 1\nscreen\nnext\n" +
+                "stick Tab 1\nwait 0.1\nstick Tab 0\nwait 1\nscreen\nnext\n" +
+                "key Escape\nwait 1\nkey Escape\nwait 1\nscreen").Split("unknown command: next");
+            Assert.Contains("[BattleChatButtons]", screens[0]);
+            Assert.Contains("== UnitSelection (WndUnitSelection)", screens[1]);
+            Assert.DoesNotContain("== UnitSelection", screens[2]);
+            Assert.Contains("== Settings (WndSettings)", screens[2]);
+        }
+
         internal static VehicleController Tank(int playerId, int team, Vector3 position, float yaw)
         {
             var settings = new Settings();

@@ -143,6 +143,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void GlobalMapOpensFromTheHangarWithItsIncome()
+        {
+            string screen = HostRun.Run(ToHangar + "tap Hangar btnMap\nwait 1\nscreen", ReturningPlayer());
+
+            // The three income rewards (experience, gold, silver) and their period are shown.
+            Assert.Contains("== GlobalMap (WndGlobalMap)", screen);
+            Assert.Contains("[reward2#2]", screen);
+            Assert.Contains("Value: 2 000", screen);
+            Assert.Contains("Text2: 1d 10h", screen);
+            Assert.DoesNotContain("WndGlobalMap.FillCommon", HostRun.Log);
+        }
+
+        [Fact]
         public void LeavingTheMatchmakerStopsItBeforeAMapIsChosen()
         {
             string screen = HostRun.Run(ToHangar + BuyAmmunition + "tap Equipment btnBattle\nwait 1\ntap PanelTop btnBack\nwait 30\nscreen",

@@ -7,6 +7,7 @@
  * A view marked selectable is selected (or toggled) by a tap, as a prefab's toggle is.
  * A named part (a template object a GameObject field holds) gets the components its prefab carried.
  * A field the prefab left empty (its view is made by the code when needed) is emptied again.
+ * An array field the prefab filled holds the views it names.
  */
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,16 @@ public class PSYViewTable : ScriptableObject
     /// <summary>Fields of the controller that its prefab left empty (the code makes their view itself): the placeholder's blanks go.</summary>
     public List<string> unset = new List<string>();
 
+    /// <summary>An array field of the controller that its prefab filled with views below it, by their object names.</summary>
+    [Serializable]
+    public class Fill
+    {
+        public string field;
+        public List<string> views = new List<string>();
+    }
+
+    public List<Fill> arrays = new List<Fill>();
+
     /// <summary>Gives each named view below root its item kind and index, adding the missing ones.</summary>
     public void Apply(Transform root)
     {
@@ -72,6 +83,16 @@ public class PSYViewTable : ScriptableObject
             view.isSelectable |= entry.selectable;
         }
         Transform[] objects = root.GetComponentsInChildren<Transform>(true);
+        foreach (Fill array in arrays)
+        {
+            System.Reflection.FieldInfo info = controller.GetType().GetField(array.field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            Array value = Array.CreateInstance(info.FieldType.GetElementType(), array.views.Count);
+            for (int i = 0; i < array.views.Count; i++)
+            {
+                value.SetValue(Array.Find(objects, t => t.name == array.views[i]).GetComponent<PSYController>(), i);
+            }
+            info.SetValue(controller, value);
+        }
         foreach (Part part in parts)
         {
             Transform found = Array.Find(objects, t => t != root && t.name == part.name);
