@@ -10,6 +10,9 @@ namespace Program.Tests
         // Input that takes a returning player (side and name already chosen) from the start to the hangar.
         private const string ToHangar = "wait 3\ntap Loader\nwait 3\n";
 
+        // The same for a player who has not finished the hangar tutorial: the day's bonus page comes first and is claimed.
+        private const string ToHangarPastBonus = ToHangar + "tap DailyBonus button\nwait 1\n";
+
         // A data folder for a returning player; extra is more "name": value pairs for PlayerPrefs' ints.
         private static string ReturningPlayer(string extra = "")
         {
@@ -19,8 +22,9 @@ namespace Program.Tests
             return folder;
         }
 
-        // Ammunition bought for the current tank (Ammunition window), then back to the hangar.
-        private const string BuyAmmunition = "tap Equipment Equipment#6\nwait 2\ntap Ammunition plus1\ntap Ammunition plus1\n"
+        // Ammunition bought for the current tank (Ammunition window), then back to the hangar; the hangar tutorial's
+        // window holds the ammunition slots it points at.
+        private const string BuyAmmunition = "tap Tutorial Equipment#1\nwait 2\ntap Ammunition plus1\ntap Ammunition plus1\n"
             + "tap Ammunition button1\nwait 2\ntap PanelTop btnBack\nwait 2\n";
 
         private static int Count(string text, string part)
@@ -31,7 +35,7 @@ namespace Program.Tests
         [Fact]
         public void ChatSendsATypedMessageOnceAndIgnoresEmptyAndRepeatedOnes()
         {
-            string screen = HostRun.Run(ToHangar + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\n"
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\n"
                 + "tap Chat btnSend\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer());
 
             Assert.Contains("== Chat (WndChat)", screen);
@@ -43,8 +47,8 @@ namespace Program.Tests
         [Fact]
         public void ChatInputOpensOnlyFromTheChatLevelAndNotInTheClanRoomWithoutAClan()
         {
-            string low = HostRun.Run(ToHangar + "tap Hangar chatButton\nwait 1\nscreen", ReturningPlayer());
-            string high = HostRun.Run(ToHangar + "tap Hangar chatButton\nwait 1\nscreen\ntap Chat Tab#1\nwait 1\nscreen",
+            string low = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\nscreen", ReturningPlayer());
+            string high = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\nscreen\ntap Chat Tab#1\nwait 1\nscreen",
                 ReturningPlayer(",\"Profile_Experience\":1500"));
             int clan = high.LastIndexOf("== Chat");
 
@@ -57,7 +61,7 @@ namespace Program.Tests
         [Fact]
         public void TasksLinkShowsTheTasksNoticeAndOkClosesIt()
         {
-            string screen = HostRun.Run(ToHangar + "tap Hangar questsLink\nwait 1\nscreen\ntap MessageBox buttonAccept\nwait 1\nscreen", ReturningPlayer());
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar questsLink\nwait 1\nscreen\ntap MessageBox buttonAccept\nwait 1\nscreen", ReturningPlayer());
 
             // Shown on the first screen only: OK closed it.
             Assert.Equal(1, Count(screen, "== MessageBox"));
@@ -67,7 +71,7 @@ namespace Program.Tests
         [Fact]
         public void BattleButtonStaysShutWhileNoTankHasAmmunition()
         {
-            string screen = HostRun.Run(ToHangar + "tap Equipment btnBattle\nwait 1\nscreen", ReturningPlayer());
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Equipment btnBattle\nwait 1\nscreen", ReturningPlayer());
 
             Assert.Contains("[btnBattle disabled]", screen);
             Assert.Contains("RedText: UI_UnitHasNoAmmo", screen);
@@ -109,7 +113,7 @@ namespace Program.Tests
         [Fact]
         public void MyStatisticsOpenFromTheTopPanel()
         {
-            string screen = HostRun.Run(ToHangar + "tap PanelTop btnStat\nwait 1\nscreen", ReturningPlayer());
+            string screen = HostRun.Run(ToHangarPastBonus + "tap PanelTop btnStat\nwait 1\nscreen", ReturningPlayer());
 
             Assert.Contains("== Stat (WndStat)", screen);
             Assert.Contains("Text: Battles", screen);
@@ -118,7 +122,7 @@ namespace Program.Tests
         [Fact]
         public void StickersSendFromABoughtKitOnlyAndALockedKitAsksForMoney()
         {
-            string screen = HostRun.Run(ToHangar + "tap Hangar chatButton\nwait 1\ntap Chat Sticker_0_Untagged\ntap Chat KitIcon_1\nwait 1\n"
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntap Chat Sticker_0_Untagged\ntap Chat KitIcon_1\nwait 1\n"
                 + "tap Chat Sticker_100_Untagged\ntap Chat kitButton\nwait 1\nscreen", ReturningPlayer());
 
             // One send (logged twice by the chat controller): the sticker of the free kit; the locked kit's is ignored.
@@ -132,7 +136,7 @@ namespace Program.Tests
         [Fact]
         public void BattleButtonStartsMatchmakingOnceATankHasAmmunitionAndAMapLoads()
         {
-            string[] screens = HostRun.Run(ToHangar + BuyAmmunition + "tap Equipment btnBattle\nwait 1\nscreen\nnext\nwait 30\nscreen",
+            string[] screens = HostRun.Run(ToHangarPastBonus + BuyAmmunition + "tap Equipment btnBattle\nwait 1\nscreen\nnext\nwait 30\nscreen",
                 ReturningPlayer()).Split("unknown command: next");
 
             Assert.Contains("== MatchMaker (WndMatchmaker)", screens[0]);
@@ -145,7 +149,7 @@ namespace Program.Tests
         [Fact]
         public void GlobalMapOpensFromTheHangarWithItsIncome()
         {
-            string screen = HostRun.Run(ToHangar + "tap Hangar btnMap\nwait 1\nscreen", ReturningPlayer());
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar btnMap\nwait 1\nscreen", ReturningPlayer());
 
             // The three income rewards (experience, gold, silver) and their period are shown.
             Assert.Contains("== GlobalMap (WndGlobalMap)", screen);
@@ -158,7 +162,7 @@ namespace Program.Tests
         [Fact]
         public void LeavingTheMatchmakerStopsItBeforeAMapIsChosen()
         {
-            string screen = HostRun.Run(ToHangar + BuyAmmunition + "tap Equipment btnBattle\nwait 1\ntap PanelTop btnBack\nwait 30\nscreen",
+            string screen = HostRun.Run(ToHangarPastBonus + BuyAmmunition + "tap Equipment btnBattle\nwait 1\ntap PanelTop btnBack\nwait 30\nscreen",
                 ReturningPlayer());
 
             Assert.Contains("== Hangar (WndHangar)", screen);

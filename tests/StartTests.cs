@@ -21,7 +21,7 @@ namespace Program.Tests
             string folder = HostRun.NewDataFolder();
             string screen = HostRun.Run(
                 "wait 1\nscreen\ntap PickServer Text\nwait 1\nscreen\nkey Return\nwait 2\nscreen\n" +
-                "tap Loader\nwait 1\nscreen\ntap PickParty button\nwait 1\ntype Tanker\ntap Login buttonB\nwait 2\nscreen", folder);
+                "tap Loader\nwait 1\nscreen\ntap PickParty button\nwait 1\ntype Tanker\ntap Login buttonB\nwait 2\ntap DailyBonus button\nwait 1\nscreen", folder);
             string[] screens = screen.Split("== PickServer", System.StringSplitOptions.None);
 
             // Shown twice: a tap on the row of a server without ping is ignored.
@@ -47,11 +47,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FirstHangarEntryOpensTheTutorial()
+        {
+            string screen = HostRun.Run(ToLogin + "type Tanker\ntap Login buttonB\nwait 2\ntap DailyBonus button\nwait 1\nscreen");
+
+            Assert.Contains("== Tutorial (WndTutorial)", screen);
+            Assert.DoesNotContain("at RENRELOR.WndTutorial", HostRun.Log);
+        }
+
+        [Fact]
         public void ShortNicknameIsRefusedAndLaterKeepsTheGuestName()
         {
             string folder = HostRun.NewDataFolder();
             string screen = HostRun.Run(ToLogin + "type Bob\ntap Login buttonB\nwait 1\nscreen\n" +
-                "tap MessageBox buttonAccept\nwait 1\ntap Login buttonT\nwait 2\nscreen", folder);
+                "tap MessageBox buttonAccept\nwait 1\ntap Login buttonT\nwait 2\ntap DailyBonus button\nwait 1\nscreen", folder);
 
             Assert.Contains("Message: This nickname cannot be used.", screen);
             string after = screen.Substring(screen.IndexOf("This nickname cannot be used."));
@@ -75,7 +84,7 @@ namespace Program.Tests
         [Fact]
         public void HangarBackAsksBeforeQuitting()
         {
-            string screen = HostRun.Run(ToLogin + "type Tanker\ntap Login buttonB\nwait 2\n" +
+            string screen = HostRun.Run(ToLogin + "type Tanker\ntap Login buttonB\nwait 2\ntap DailyBonus button\nwait 1\n" +
                 "tap PanelTop btnBack\nwait 1\nscreen\ntap MessageBox buttonCancel\nwait 1\nscreen\n" +
                 "tap PanelTop btnBack\nwait 1\ntap MessageBox buttonAccept\nwait 1\nscreen");
 
