@@ -38,7 +38,6 @@ namespace Host
         private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         private static MethodInfo addComponent;
         private static MethodInfo getComponent;
-        private static MethodInfo fromJsonOverwrite;
 
         // The first scene. The stand-in's SceneManager gives the host no way to name the active scene, which the
         // game reads in Scenes.Awake; so the first scene is loaded as the game loads any scene: the load runs at
@@ -185,11 +184,11 @@ namespace Host
             }
             try
             {
-                FromJsonOverwriteMethod.Invoke(null, new object[] { data.GetRawText(), component });
+                JsonUtility.FromJsonOverwrite(data.GetRawText(), component);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Warn(scene + ": the data of " + typeName + " on '" + go.name + "' was not applied: " + e.InnerException.Message);
+                Warn(scene + ": the data of " + typeName + " on '" + go.name + "' was not applied: " + e.Message);
             }
             return component;
         }
@@ -414,20 +413,6 @@ namespace Host
                     }
                 }
                 return getComponent;
-            }
-        }
-
-        // JsonUtility.FromJsonOverwrite(string, object) (the stand-in keeps it internal, as the game never calls it).
-        private static MethodInfo FromJsonOverwriteMethod
-        {
-            get
-            {
-                if (fromJsonOverwrite == null)
-                {
-                    fromJsonOverwrite = typeof(JsonUtility).GetMethod("FromJsonOverwrite", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic,
-                        null, new[] { typeof(string), typeof(object) }, null);
-                }
-                return fromJsonOverwrite;
             }
         }
 

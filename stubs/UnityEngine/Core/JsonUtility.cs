@@ -67,7 +67,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void FromJsonOverwrite(string json, object objectToOverwrite)
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using (JsonDocument document = JsonDocument.Parse(json, ReadOptions))
             {
