@@ -12,9 +12,9 @@
 // for an engine-object field names a Resources asset); "refs" links saved fields to objects of the scene, as a
 // scene file's references do: a GameObject field gets the named object, a component field that object's
 // component of the field's type (an array or list field takes a list of names); a dotted path reaches into a
-// nested saved object. A component type is found by its name (or full name) in the
-// game's assembly "Program", then in "Stubs"; a type that is not there is skipped with a warning, so a scene
-// still builds while some of the game's files are out of the build.
+// nested saved object (a number picks an element of an array or list: "list.0.field"). A component type is
+// found by its name (or full name) in the game's assembly "Program", then in "Stubs"; a type that is not there
+// is skipped with a warning, so a scene still builds while some of the game's files are out of the build.
 // Building follows Unity's scene load: every object is made inactive, gets its components and their saved
 // fields, and is then switched on, the scene's top objects in file order, so each runs Awake and OnEnable then.
 // Objects that stay across scenes mark themselves (DontDestroyOnLoad in their Awake); the host marks nothing.
@@ -201,6 +201,11 @@ namespace Host
             FieldInfo field = null;
             for (int i = 0; i < steps.Length; i++)
             {
+                if (i < steps.Length - 1 && int.TryParse(steps[i], out int index) && owner is System.Collections.IList items)
+                {
+                    owner = index < items.Count ? items[index] : null;
+                    continue;
+                }
                 field = owner == null ? null : FindField(owner.GetType(), steps[i]);
                 if (field == null)
                 {

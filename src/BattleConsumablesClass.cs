@@ -54,12 +54,10 @@ public class BattleConsumablesClass : ARController, ISubscriber
 				this.consumableSlotId.Add(num2 + i);
 			}
 		}
-		// UpdateUI runs before currentUnit is assigned here, so if it is still null every widget
-		// gets empty params.
-		this.UpdateUI(true);
 		this.currentUnit = ARGUEStatic.CurrentUnit;
 		this.currentUnit.RemoveSubscriber(this);
 		this.currentUnit.AddSubscriber(this);
+		this.UpdateUI(true);
 	}
 
 	protected override void OnViewActivate()

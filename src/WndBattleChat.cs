@@ -21,7 +21,6 @@ public class WndBattleChat : ARController
             if (panelChat != null)
             {
                 panelChat.Open(false);
-                return;
             }
             else
             {

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using RENRELOR;
 using UnityEngine;
 using Xunit;
@@ -51,7 +54,7 @@ namespace Program.Tests
             string screen = HostRun.Run(ToBattle.Replace("tap UnitSelection Bottom\n", "") + "wait 35\nscreen");
             Assert.DoesNotContain("== UnitSelection", screen);
             Assert.Contains("== BattleEquipment (WndBattleEquipment)", screen);
-            Assert.Contains("Value: 600/600", screen);
+            Assert.Matches("Value: [0-9]+/600", screen); // the bot on the other team may have hit it already
         }
 
         // The battle's hotkeys: the chat key opens the quick chat, Tab shows the players' table (the unit
@@ -67,6 +70,316 @@ namespace Program.Tests
             Assert.Contains("== UnitSelection (WndUnitSelection)", screens[1]);
             Assert.DoesNotContain("== UnitSelection", screens[2]);
             Assert.Contains("== Settings (WndSettings)", screens[2]);
+        }
+
+        // A returning player whose T-34 carries bought shells (20 armour-piercing in the first ammunition slot, 5
+        // sub-calibre in the second) and consumables (a repair kit and two adrenalines in the first two slots).
+        private static string ArmedPlayer()
+        {
+            string folder = HostRun.NewDataFolder();
+            long today = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
+                "{\"ints\":{\"ServerId\":0,\"Profile_Bloc\":0,\"Profile_NickChosen\":1,\"Profile_HangarTutorialCompleted\":1,"
+                + "\"Profile_BattleTutorialCompleted\":1,\"Profile_DailyDate\":" + today + "},\"floats\":{},\"strings\":{\"URL\":\"http://127.0.0.1:8080\"}}");
+            File.WriteAllText(Path.Combine(folder, "ProfileInfo.json"),
+                "{\"playerId\":100001,\"playerName\":\"Tanker\",\"vehicleUpgrades\":[{\"vehicleId\":1,\"status\":\"Bought\"}]}");
+            Directory.CreateDirectory(Path.Combine(folder, "JSONData"));
+            File.WriteAllText(Path.Combine(folder, "JSONData", "1.txt"), "{"
+                + Installed(0, 101, 1, 8, 20) + "," + Installed(1, 102, 1, 9, 5) + ","
+                + Installed(2, 201, 2, 2, 1) + "," + Installed(3, 202, 2, 3, 2) + "}");
+            return folder;
+        }
+
+        private static string Installed(int n, int id, int slotType, int slotId, int amount)
+        {
+            string value = "{\"min\":0,\"current\":" + amount + ",\"max\":-1}";
+            return "\"" + n + "\":{\"id\":" + id + ",\"name\":\"\",\"slotType\":" + slotType + ",\"slotID\":" + slotId + ",\"amount\":" + value + ",\"amountBase\":" + value + "}";
+        }
+
+        // The hangar's battle button (the tank has shells), the matchmaker, the map and the tank picked.
+        private const string ArmedToBattle = "wait 3\ntap Loader\nwait 2\ntap Equipment btnBattle\nwait 40\ntap UnitSelection Bottom\nwait 3\n";
+
+        private static string Window(string screen, string name)
+        {
+            Match m = Regex.Match(screen, "== " + name + " \\([^)]*\\)\n((?:  [^\n]*\n)*)");
+            return m.Success ? m.Groups[1].Value : "";
+        }
+
+        // The battle panels show the bought shells and consumables, and the equipment slots. The second consumable
+        // (adrenaline, 30 s) is used: its buff is shown with its countdown and gone when it expires; the second shell
+        // is chosen and the shot takes one of its 5.
+        [Fact]
+        public void ConsumableBuffIsShownUntilItExpiresAndTheChosenShellIsFired()
+        {
+            string[] screens = HostRun.Run(ArmedToBattle + "screen\nnext\n" +
+                "tap BattleConsumables slot1\nwait 1.5\ntap BattleAmmunition EquipmentBattle#1\nwait 0.5\ntap BattleShooting button\nwait 0.5\nscreen\nnext\n" +
+                "wait 30\nscreen", ArmedPlayer()).Split("unknown command: next");
+            Assert.Contains("Text: 20\n  Text: 5\n", Window(screens[0], "BattleAmmunition"));
+            Assert.Contains("TextButton: 1\n  TextButton: 2\n", Window(screens[0], "BattleConsumables"));
+            Assert.Contains("[EquipGroup]\n  [EquipmentBattle]\n  [EquipmentBattle#1]\n  [EquipmentBattle#2]\n", Window(screens[0], "BattleEquipment"));
+            Assert.Contains("Text: EQUIPMENT\n", Window(screens[0], "BattleEquipment"));
+
+            Assert.Contains("Text: 20\n  Text: 4\n", Window(screens[1], "BattleAmmunition"));
+            Assert.Contains("textTime: 28s", Window(screens[1], "BattleConsumables"));
+            Assert.Contains("[BattleDebuf]\n  Text: Adrenaline\n  Text: 28s", Window(screens[1], "BattleDebuff"));
+
+            Assert.DoesNotContain("[BattleDebuf]", Window(screens[2], "BattleDebuff"));
+            Assert.Contains("textTime: 1m", Window(screens[2], "BattleConsumables"));
+        }
+
+        // Aiming on the phone: the enemy (the bot, ahead across the map) is taken into the sight by itself and the
+        // camera keeps to it even while the player turns the camera away with the turret stick for a second; the gun,
+        // following the camera, hits it with each shot until it is destroyed: the kill line names both, and the battle
+        // is won.
+        [Fact]
+        public void AutoAimKeepsTheGunOnTheEnemyUntilItIsDestroyed()
+        {
+            const string Fire = "tap BattleShooting button\nwait 0.1\nscreen\nwait 7.5\n";
+            string screens = HostRun.Run(ArmedToBattle + "stick Turret Rotation X 1\nwait 1\nstick Turret Rotation X 0\nwait 2\n" +
+                Fire + Fire + Fire + Fire + Fire + Fire + Fire + Fire + "screen", ArmedPlayer());
+            Assert.Contains("[BattleChatMessage]\n  TextLeft: Tanker\n  TextRight: Bot 1\n", screens); // the kill line
+            Assert.Contains("Title: Victory", Window(screens.Substring(screens.LastIndexOf("== EndBattle")), "EndBattle"));
+            Assert.Contains("ourTeamCountLabels: 1\n", Window(screens.Substring(screens.LastIndexOf("== BattleScoreOfCommand")), "BattleScoreOfCommand"));
+        }
+
+        // The binocular button zooms the camera in and the binocular frame is shown; a second tap zooms out and the
+        // frame goes.
+        [Fact]
+        public void BinocularButtonShowsAndHidesTheFrame()
+        {
+            const string Binoculars = "tap BattleBinoculars buttonBinocularView\nwait 1\nscreen\nnext\n";
+            string[] screens = HostRun.Run(ArmedToBattle + "screen\nnext\n" + Binoculars + Binoculars, ArmedPlayer()).Split("unknown command: next");
+            Assert.Equal("  [buttonBinocularView]\n", Window(screens[0], "BattleBinoculars"));
+            Assert.Equal("  [panelFrame]\n  [buttonBinocularView]\n", Window(screens[1], "BattleBinoculars"));
+            Assert.Equal("  [buttonBinocularView]\n", Window(screens[2], "BattleBinoculars"));
+        }
+
+        // A consumable is used only while some is left: the one repair kit works once, and after its cooldown
+        // (60 s) a second use does nothing.
+        [Fact]
+        public void ConsumableIsUsedNoMoreTimesThanBought()
+        {
+            string[] screens = HostRun.Run(ArmedToBattle + "tap BattleConsumables slot0\nwait 0.3\nscreen\nnext\n" +
+                "wait 62\ntap BattleConsumables slot0\nwait 0.3\nscreen", ArmedPlayer()).Split("unknown command: next");
+            Assert.Contains("[BattleDebuf]\n  Text: Repair kit\n", Window(screens[0], "BattleDebuff"));
+            Assert.Contains("textTime: 1s", Window(screens[0], "BattleConsumables"));
+            Assert.DoesNotContain("[BattleDebuf]", Window(screens[1], "BattleDebuff"));
+            Assert.DoesNotContain("textTime", Window(screens[1], "BattleConsumables"));
+        }
+
+        // Letting go of the cursor key hides the pointer (holding it shows it); the quick chat shows it while open,
+        // hides it when closed and shows it again when reopened.
+        [Fact]
+        public void CursorKeyAndQuickChatShowAndHideThePointer()
+        {
+            const string ChatKey = "stick BattleChat 1\nwait 0.1\nstick BattleChat 0\nwait 1\n";
+            HostRun.Run(ArmedToBattle + "stick Cursor 1\nwait 0.5\nstick Cursor 0\nwait 0.5\n" + ChatKey + ChatKey + ChatKey, ArmedPlayer());
+            string log = HostRun.Log;
+            int key = log.IndexOf("INPUT Cursor");
+            Assert.True(key > 0, log);
+            Assert.Equal(new[] { "Cursor hidden", "Cursor shown", "Cursor hidden", "Cursor shown" },
+                Regex.Matches(log.Substring(key), "Cursor (shown|hidden)").Select(m => m.Value).ToArray());
+        }
+
+        // The buff dispatcher's rules on a tank: a timed buff adds its share while it lasts and is taken back when
+        // its time runs out (each step told to the dispatcher's subscribers); a second buff of the same type renews
+        // the first rather than adding again; an HP buff heals by its share of the hit points left.
+        [Fact]
+        public void TimedBuffAppliesOnceRenewsExpiresAndHeals()
+        {
+            EngineLoop.Reset();
+            PhotonNetwork.offlineMode = true;
+            try
+            {
+                var battle = new GameObject("Battle").AddComponent<BattleController>();
+                var dispatcher = new GameObject("Buffs").AddComponent<BuffDispatcher>();
+                VehicleController tank = Tank(7, 0, Vector3.zero, 0f);
+                battle.AddData(7, tank, tank.Data, null);
+                EngineLoop.Frame(0.1f);
+                var heard = new Listener();
+                dispatcher.AddSubscriber(heard);
+
+                dispatcher.AddBuff(tank, TimedBuff(Setting.RPM, 0.5f, 3f));
+                Assert.Equal(9f, tank.Settings[Setting.RPM].Max);
+                dispatcher.AddBuff(tank, TimedBuff(Setting.RPM, 0.5f, 3f));
+                Assert.Equal(9f, tank.Settings[Setting.RPM].Max);
+                Assert.Single(tank.ActiveBuffs);
+                Assert.Equal(new[] { false, true }, heard.Heard.FindAll(h => (Message)h[0] == Message.DeBuff).ConvertAll(h => (bool)h[3]));
+
+                for (int i = 0; i < 45; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                Assert.Equal(6f, tank.Settings[Setting.RPM].Max);
+                Assert.Empty(tank.ActiveBuffs);
+                Assert.False((bool)heard.Heard[heard.Heard.Count - 1][2]);
+
+                tank.ChangeHitPoints(102, 60, Vector3.zero, GunShellInfo.ShellType.Usual);
+                dispatcher.AddBuff(tank, TimedBuff(Setting.HP, 0.5f, 1f));
+                Assert.Equal(60, tank.HPSystem.Armor);
+            }
+            finally
+            {
+                PhotonNetwork.offlineMode = false;
+                EngineLoop.Reset();
+            }
+        }
+
+        // The player's own tank aims (on a phone, by itself) at the enemy nearest inside the 20 degrees in front of its
+        // gun, not at a teammate nor at an enemy off to the side; the camera is told the target (it turns to it) and
+        // the sight that an enemy is in it. When that enemy dies the sight is told it is empty.
+        [Fact]
+        public void OwnTankAimsAtTheEnemyInFrontAndTellsTheSight()
+        {
+            EngineLoop.Reset();
+            int profileId = ProfileInfo.playerId;
+            ProfileInfo.playerId = 7;
+            PhotonNetwork.offlineMode = true;
+            try
+            {
+                var battle = new GameObject("Battle").AddComponent<BattleController>();
+                new GameObject("Options").AddComponent<Options>();
+                new GameObject("Input").AddComponent<InputController>();
+                VehicleController tank = Tank(7, 0, Vector3.zero, 0f);
+                VehicleController enemy = Tank(102, 1, new Vector3(30f, 0f, 200f), 180f);
+                VehicleController aside = Tank(103, 1, new Vector3(60f, 0f, 20f), 180f);
+                VehicleController mate = Tank(104, 0, new Vector3(0f, 0f, 50f), 0f);
+                foreach (VehicleController unit in new[] { tank, enemy, aside, mate })
+                {
+                    battle.AddData(unit.OwnerID, unit, unit.Data, null);
+                }
+                var heard = new Listener();
+                tank.AddSubscriber(heard);
+                EngineLoop.Frame(0.1f);
+                EngineLoop.Frame(0.1f);
+
+                Assert.Same(enemy, tank.AimPoint.Target);
+                Assert.Contains(heard.Heard, h => (Message)h[0] == Message.SetAimed && h.Length > 1 && h[1] == enemy);
+                Assert.Contains(heard.Heard, h => (Message)h[0] == Message.UnitAimed && (bool)h[1]);
+
+                enemy.ChangeHitPoints(101, 100, Vector3.zero, GunShellInfo.ShellType.Usual);
+                EngineLoop.Frame(0.1f);
+                EngineLoop.Frame(0.1f);
+                Assert.Null(tank.AimPoint.Target);
+                Assert.False((bool)heard.Heard.FindLast(h => (Message)h[0] == Message.UnitAimed)[1]);
+            }
+            finally
+            {
+                ProfileInfo.playerId = profileId;
+                PhotonNetwork.offlineMode = false;
+                EngineLoop.Reset();
+            }
+        }
+
+        // The turret stick turns the camera at the sensitivity of the camera's state: in the normal view 75 degrees a
+        // second (the scene's data; the binoculars' is 25), so half a second of full stick turns it about 30 degrees.
+        [Fact]
+        public void TurretStickTurnsTheCameraAtItsStatesSensitivity()
+        {
+            EngineLoop.Reset();
+            try
+            {
+                EngineLoop.BuildScene = Host.SceneTable.Build;
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("LoadingScene");
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("UnitWalk");
+                EngineLoop.Frame(0.1f);
+                Transform camera = GameObject.Find("BattleCamera").transform;
+                float before = camera.eulerAngles.y;
+                EngineLoop.SetAxis("Turret Rotation X", 1f);
+                Rewired.ReInput.SetAxis("Turret Rotation X", 1f);
+                for (int i = 0; i < 5; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                EngineLoop.SetAxis("Turret Rotation X", 0f);
+                Rewired.ReInput.SetAxis("Turret Rotation X", 0f);
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                Assert.InRange(camera.eulerAngles.y - before, 20f, 40f); // a third of that at the zoom's sensitivity
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        // A burning debuff takes its damage each second until a debuff cleaner removes it; while the cleaner lasts a
+        // new burning is refused, and once it has run out one takes hold again.
+        [Fact]
+        public void DebuffTicksUntilACleanerRemovesItAndBlocksItsType()
+        {
+            EngineLoop.Reset();
+            PhotonNetwork.offlineMode = true;
+            try
+            {
+                var battle = new GameObject("Battle").AddComponent<BattleController>();
+                var dispatcher = new GameObject("Buffs").AddComponent<BuffDispatcher>();
+                new GameObject("Routines").AddComponent<RoutineManager>();
+                VehicleController tank = Tank(7, 0, Vector3.zero, 0f);
+                battle.AddData(7, tank, tank.Data, null);
+                EngineLoop.Frame(0.1f);
+
+                Assert.True(dispatcher.AddBuff(tank, Burning()));
+                for (int i = 0; i < 15; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                Assert.Equal(80, tank.HPSystem.Armor);
+                Assert.Single(tank.ActiveDebuffs);
+
+                var cleaner = new Settings();
+                cleaner.Add(Setting.BurningDamage, new Clamper(1));
+                cleaner.Add(Setting.Duration, new Clamper(3));
+                new BuffDestroyer(tank, cleaner).Use();
+                EngineLoop.Frame(0.1f);
+                Assert.Empty(tank.ActiveDebuffs);
+                Assert.False(dispatcher.AddBuff(tank, Burning()));
+                for (int i = 0; i < 15; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                Assert.Equal(80, tank.HPSystem.Armor);
+
+                for (int i = 0; i < 30; i++)
+                {
+                    EngineLoop.Frame(0.1f);
+                }
+                Assert.True(dispatcher.AddBuff(tank, Burning()));
+                Assert.Equal(70, tank.HPSystem.Armor);
+            }
+            finally
+            {
+                PhotonNetwork.offlineMode = false;
+                EngineLoop.Reset();
+            }
+        }
+
+        private static Buff Burning()
+        {
+            var buff = new Buff(new Dictionary<string, object>
+            {
+                { "buffType", (int)Setting.BurningDamage }, { "impactType", (int)ImpactType.Periodic }, { "isNegative", true }
+            });
+            buff.Settings.Add(Setting.BurningDamage, new Clamper(10));
+            buff.Settings.Add(Setting.Duration, new Clamper(5));
+            return buff;
+        }
+
+        private static Buff TimedBuff(Setting type, float share, float seconds)
+        {
+            var buff = new Buff(new Dictionary<string, object>
+            {
+                { "buffType", (int)type }, { "impactType", (int)ImpactType.Timer }, { "percentChange", true }, { "notification", true }
+            });
+            buff.Settings.Add(type, new Clamper(share));
+            buff.Settings.Add(Setting.Duration, new Clamper(seconds));
+            return buff;
         }
 
         internal static VehicleController Tank(int playerId, int team, Vector3 position, float yaw)

@@ -1,6 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using RENRELOR;
+using UnityEngine;
 using Xunit;
 
 namespace Program.Tests
@@ -18,9 +22,10 @@ namespace Program.Tests
 
         private const string ToBattle = ToUnitSelection + "tap UnitSelection Bottom\nwait 2\n";
 
-        // Team 0 starts at the left spawn point; an S-bend takes the tank to the middle lane, and the drive ends inside the
-        // enemy base on the winter map, 100 m short of it on the desert map (the map is random). A further 100 m forward
-        // or back moves it between those two places.
+        // Team 0 starts at the left spawn point, in the sight of the bot at the enemy's; an S-bend takes the tank to the
+        // middle lane, and the drive ends inside the enemy base on the winter map, 100 m short of it on the desert map (the
+        // map is random). A further 100 m forward or back moves it between those two places. Inside the base the wall in
+        // front of it keeps the bot's shots off the tank (a hit would restart the capture).
         private const string IntoTheLane =
             "stick Vertical 1\nstick Horizontal 1\nwait 1\nstick Horizontal 0\nwait 2\nstick Horizontal -1\nwait 1\n" +
             "stick Horizontal 0\nwait 10\nstick Vertical 0\n";
@@ -82,15 +87,52 @@ namespace Program.Tests
             Assert.Contains("Thanks!", Window(screen, "BattleChatMessage"));
         }
 
+        // The bot straight ahead of the own gun is spotted at once: it gets a marker over it (its name, tank and level)
+        // and an icon on the mini map beside both bases and the own tank; the roster lists both tanks.
         [Fact]
-        public void TheMiniMapShowsBothBasesAndTheOwnTankAndTheRosterListsIt()
+        public void TheBotAheadIsSpottedWithAMarkerAMiniMapIconAndARosterRow()
         {
             string screen = HostRun.Run(ToBattle + "screen", ReturningPlayer());
 
             string miniMap = Window(screen, "BattleMiniMap");
             Assert.Equal(2, Regex.Matches(miniMap, @"\[BattleBaseIndicatorForMiniMap\]").Count);
             Assert.Contains("[BattleMapIndicatorMineUnit]", miniMap);
-            Assert.Single(Regex.Matches(Window(screen, "BattleIndicatorCommands"), @"\[BattleIndicatorCommand\]"));
+            Assert.Contains("[BattleMapIndicatorAnyUnit]", miniMap);
+            Assert.Contains("TextNamePlayer: Bot 1\n  TextTypeTank: T-34\n  TextLevelTank: (I)", Window(screen, "BattleIndicators"));
+            Assert.Equal(2, Regex.Matches(Window(screen, "BattleIndicatorCommands"), @"\[BattleIndicatorCommand\]").Count);
+        }
+
+        // Three shots (the camera turns to the spotted bot, the turret follows it) destroy the bot, whose health is
+        // halved: the chat tells who destroyed whom, the own team scores the kill, the wiped enemy team loses, the end
+        // screen counts the kill, and the hangar's results list the kill, the death and the damage of both.
+        [Fact]
+        public void ShootingTheBotDownWinsWithTheKillLineTheScoreAndTheResults()
+        {
+            string[] screens = HostRun.Run(ToBattle + "wait 3\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n" +
+                "tap BattleShooting button\nwait 8\nscreen\n" + Next + "tap EndBattle button\nwait 8\nscreen", ReturningPlayer()).Split(NextPrinted);
+
+            Assert.Contains("TextLeft: Player\n  TextRight: Bot 1", Window(screens[0], "BattleChatMessage"));
+            Assert.Contains("ourTeamCountLabels: 1\n  enemyTeamCountLabels: 0", Window(screens[0], "BattleScoreOfCommand"));
+            string end = Window(screens[0], "EndBattle");
+            Assert.Contains("Title: Victory", end);
+            Assert.Contains("Value2: 1", end);
+            string result = Window(screens[1], "BattleResult");
+            Assert.Matches(@"Name: Player\n  NumberValue: \d\n  Damage: 300\n  Frags: 1\n  Deaths: 0", result);
+            Assert.Matches(@"Name: Bot 1\n  NumberValue: \d\n  Damage: \d+\n  Frags: 0\n  Deaths: 1", result);
+        }
+
+        // Standing at its spawn point in the bot's sight, the player's tank takes 16 every 15 s and is destroyed by the
+        // 38th shot: the chat tells who destroyed it, the enemy team scores, and the wiped team loses.
+        [Fact]
+        public void TheBotDestroysTheLonePlayerAndItsTeamLoses()
+        {
+            string screen = HostRun.Run(ToBattle + "wait 550\nscreen\n" + Next + "wait 10\nscreen", ReturningPlayer());
+            string[] screens = screen.Split(NextPrinted);
+
+            Assert.Null(Window(screens[0], "EndBattle"));
+            Assert.Contains("TextLeft: Bot 1\n  TextRight: Player", Window(screens[1], "BattleChatMessage"));
+            Assert.Contains("ourTeamCountLabels: 0\n  enemyTeamCountLabels: 1", Window(screens[1], "BattleScoreOfCommand"));
+            Assert.Contains("Title: Defeat", Window(screens[1], "EndBattle"));
         }
 
         [Fact]
@@ -107,10 +149,12 @@ namespace Program.Tests
             Assert.Contains("Title: Victory", Window(screens[2], "EndBattle"));
         }
 
+        // Out of the bot's fire behind the wall past the enemy base (two further 100 m take the tank through the base and
+        // out of it on both maps), the player outlasts the clock: a draw.
         [Fact]
         public void TheBattleClockRunsOutInADrawAndTheEndScreenLeadsToTheHangarResults()
         {
-            string[] screens = HostRun.Run(ToBattle + "wait 590\nscreen\n" + Next + "wait 15\nscreen\n" + Next +
+            string[] screens = HostRun.Run(ToBattle + IntoTheLane + On100m + On100m + "wait 563\nscreen\n" + Next + "wait 15\nscreen\n" + Next +
                 "tap EndBattle button\nwait 8\nscreen", ReturningPlayer()).Split(NextPrinted);
 
             Assert.Null(Window(screens[0], "EndBattle"));
@@ -175,6 +219,82 @@ namespace Program.Tests
             Assert.Null(Window(screens[0], "EndBattle"));
             Assert.Null(Window(screens[1], "EndBattle"));
             Assert.Contains("Title: Victory", Window(screens[2], "EndBattle"));
+        }
+
+        private class Listener : ISubscriber
+        {
+            public readonly List<object[]> Heard = new List<object[]>();
+            public string Description { get; set; }
+            public void Reaction(Message message, params object[] parameters)
+            {
+                if (message == Message.PrepareToEndBattle)
+                {
+                    Heard.Add(parameters);
+                }
+            }
+        }
+
+        // A battle of this client's tank (team 0) and an enemy in a closed room, after the given events; the game
+        // controller's end of battle as it announces it: (result, captured) of each PrepareToEndBattle.
+        private static List<(BattleResult, bool)> EndsAfter(Action<GameController, VehicleController, VehicleController> events, bool roomOpen = false)
+        {
+            EngineLoop.Reset();
+            PhotonNetwork.offlineMode = true;
+            try
+            {
+                PhotonNetwork.CreateRoom("End", new RoomOptions(), null);
+                EngineLoop.Frame(0.1f);
+                PhotonNetwork.room.IsOpen = roomOpen;
+                var battle = new GameObject("Battle").AddComponent<BattleController>();
+                new GameObject("GameManager").AddComponent<GameManager>().Team = 0;
+                var game = new GameObject("Game").AddComponent<GameController>();
+                var heard = new Listener();
+                game.AddSubscriber(heard);
+                VehicleController mine = BattleControlTests.Tank(101, 0, Vector3.zero, 0f);
+                VehicleController enemy = BattleControlTests.Tank(102, 1, new Vector3(0f, 0f, 100f), 180f);
+                battle.AddData(101, mine, mine.Data, null);
+                battle.AddData(102, enemy, enemy.Data, null);
+                events(game, mine, enemy);
+                return heard.Heard.Select(p => ((BattleResult)p[0], (bool)p[1])).ToList();
+            }
+            finally
+            {
+                if (PhotonNetwork.room != null)
+                {
+                    PhotonNetwork.LeaveRoom();
+                    EngineLoop.Frame(0.1f);
+                }
+                PhotonNetwork.offlineMode = false;
+                EngineLoop.Reset();
+            }
+        }
+
+        private static void Destroy(GameController game, params VehicleController[] tanks)
+        {
+            foreach (VehicleController tank in tanks)
+            {
+                tank.ChangeHitPoints(9, 1000, Vector3.zero, GunShellInfo.ShellType.Usual);
+            }
+            game.Reaction(Message.UnitBattleDestroyed);
+        }
+
+        // The end rules: a wiped team loses (only once the room is closed), both wiped is a draw, the clock running out
+        // is a draw, a captured base wins for the capturing team and says so; the battle ends once.
+        [Fact]
+        public void TheEndRulesJudgeByTheTeamsLeftTheCaptureAndTheClock()
+        {
+            Assert.Equal(new[] { (BattleResult.Victory, false) }, EndsAfter((game, mine, enemy) => Destroy(game, enemy)));
+            Assert.Equal(new[] { (BattleResult.Defeat, false) }, EndsAfter((game, mine, enemy) => Destroy(game, mine)));
+            Assert.Equal(new[] { (BattleResult.Draw, false) }, EndsAfter((game, mine, enemy) => Destroy(game, mine, enemy)));
+            Assert.Empty(EndsAfter((game, mine, enemy) => Destroy(game, enemy), roomOpen: true));
+            Assert.Equal(new[] { (BattleResult.Draw, false) }, EndsAfter((game, mine, enemy) => game.Reaction(Message.Timeout)));
+            Assert.Equal(new[] { (BattleResult.Victory, true) }, EndsAfter((game, mine, enemy) => game.Reaction(Message.CapturedBase, 0)));
+            Assert.Equal(new[] { (BattleResult.Defeat, true) }, EndsAfter((game, mine, enemy) =>
+            {
+                game.Reaction(Message.CapturedBase, 1);
+                game.Reaction(Message.Timeout);
+                Destroy(game, enemy);
+            }));
         }
     }
 }

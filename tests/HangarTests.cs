@@ -181,15 +181,37 @@ namespace Program.Tests
             Assert.Contains("\"Profile_Silver\": 4850", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
         }
 
+        // The switch is kept for the tank and read back at the next start.
         [Fact]
         public void AutoRefillOfConsumablesIsSwitchedOff()
         {
-            string screen = InHangar("tap Equipment Equipment#3\nwait 2\nscreen\ntap Shop toggle\nwait 1\nscreen",
-                Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap Equipment Equipment#3\nwait 2\nscreen\ntap Shop toggle\nwait 1\nscreen", folder);
             string[] shops = screen.Split("== Shop ");
             Assert.Contains("[toggle selected]\n  ", shops[1]);
             Assert.Contains("[toggle]\n  ", shops[2]);
             Assert.Contains("Text: Auto-replenish", shops[2]);
+
+            screen = InHangar("tap Equipment Equipment#3\nwait 2\nscreen", folder);
+            Assert.Contains("[toggle]\n  ", Window(screen, "Shop"));
+        }
+
+        // The ammunition slots open the Ammunition window: three armour-piercing shells (10 silver each) are chosen
+        // with the plus button and bought, then one is sold back for 5; the tank keeps two.
+        [Fact]
+        public void ShellsAreBoughtAndSoldByTheNumberChosen()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap Equipment Equipment#6\nwait 2\ntap Ammunition plus1\ntap Ammunition plus1\ntap Ammunition plus1\nscreen\n"
+                + "tap Ammunition button1\nwait 2\ntap Ammunition minus1\nscreen\ntap Ammunition button1\nwait 2\ntap PanelTop btnBack\nwait 2", folder);
+            string[] windows = screen.Split("== Ammunition ");
+            Assert.Contains("value1: 3", windows[1]);
+            Assert.Contains("Value: 30\n  Text: Buy", windows[1]);
+            Assert.Contains("value1: 2", windows[2]);
+            Assert.Contains("Value: 5\n  Text: Sell", windows[2]);
+            Assert.Contains("\"Profile_Silver\": 4975", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            Assert.Contains("\"id\":101,\"name\":\"Armour-piercing shell\",\"slotType\":1,\"slotID\":8,\"amount\":{\"min\":0,\"current\":2",
+                File.ReadAllText(Path.Combine(folder, "JSONData", "1.txt")));
         }
 
         // The first camouflage slot opens the shop on camouflages; the tanks panel lists them and the chosen one is
@@ -248,6 +270,35 @@ namespace Program.Tests
             Assert.DoesNotContain("Profile_VipEnd", prefs);
         }
 
+        // The M4 Sherman (500 gold) is offered at 20% off (Resources/GameData/gameData.json): the bank's first tab lists
+        // it for 400; once bought it leaves the list.
+        [Fact]
+        public void DiscountedTankIsBoughtInTheBankAtItsSalePrice()
+        {
+            string folder = Player(",\"Profile_Gold\":450", "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":3,\"status\":\"Examined\"}");
+            string screen = InHangar("tap PanelTop btnDonate\nwait 2\nscreen\ntap Donation button\nwait 2\nscreen", folder);
+            string[] banks = screen.Split("== Donation ");
+            Assert.Contains("Value: 400\n  DiscountValue: 500\n  DiscountText: Sale\n  Title: M4 Sherman", banks[1]);
+            Assert.DoesNotContain("M4 Sherman", banks[2]);
+            Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            Assert.Contains("\"vehicleId\":3,\"status\":\"Bought\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+
+        // The bank opens on the gold tab, whose pack is sold for real money: the purchase goes to the store, which
+        // answers unpaid; the screen is unlocked again and nothing is credited. The premium tab is a tap away.
+        [Fact]
+        public void GoldBoughtForMoneyIsRefusedByTheStore()
+        {
+            string folder = Player(",\"Profile_Gold\":50", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#3\nwait 1\nscreen", folder);
+            string[] banks = screen.Split("== Donation ");
+            Assert.Contains("Title: 100", banks[1]);
+            Assert.DoesNotContain("== Locker ", banks[0] + banks[1]);
+            Assert.Contains("Title: 7 days", banks[2]);
+            Assert.Contains("OnPurchaseFailed: FAIL. Product: 'telrono.tankforce.gold_package_0', PurchaseFailureReason: PurchasingUnavailable", HostRun.Log);
+            Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
         // The first cannon upgrade costs 1 000 silver and is delivered in a minute; a speed-up costs 10 gold.
         [Fact]
         public void ModuleUpgradeIsDeliveredAndCanBeSpedUp()
@@ -263,7 +314,9 @@ namespace Program.Tests
             string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
             Assert.Contains("\"Profile_Silver\": 4000", prefs);
             Assert.Contains("\"Profile_Gold\": 40", prefs);
-            Assert.Contains("\"awaitedModule\":\"None\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+            string profile = File.ReadAllText(Path.Combine(folder, "ProfileInfo.json"));
+            Assert.Contains("\"awaitedModule\":\"None\"", profile);
+            Assert.Contains("\"Cannon\":1", profile);
         }
 
         [Fact]

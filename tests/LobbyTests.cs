@@ -79,17 +79,102 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void RatingIsAskedForOnlyAfterTheHangarTutorial()
+        public void RatingShowsMyOwnRowOnlyAfterTheHangarTutorial()
         {
-            HostRun.Run(ToHangar + "tap Hangar btnRating\nwait 1", ReturningPlayer());
-            string before = HostRun.Log;
+            string before = HostRun.Run(ToHangar + "tap Hangar btnRating\nwait 2\nscreen", ReturningPlayer());
             // After the tutorial the day's bonus comes first; claiming it leads back to the hangar.
-            HostRun.Run(ToHangar + "tap DailyBonus button\nwait 1\ntap Hangar btnRating\nwait 1", ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1"));
-            string after = HostRun.Log;
+            string after = HostRun.Run(ToHangar + "tap DailyBonus button\nwait 1\ntap Hangar btnRating\nwait 2\nscreen",
+                ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_Experience\":1500"));
 
-            // The offline server answers GetScore without rating data, which Statistics reports.
-            Assert.DoesNotContain("Statistics data == null!", before);
-            Assert.Contains("Statistics data == null!", after);
+            Assert.DoesNotContain("== Rating", before);
+            // The player's own row, first in the world list and on the podium, scored by the player's experience.
+            Assert.Contains("== Rating (WndRating)", after);
+            Assert.Contains("Name: Player\n  Place: 1\n  ScoreValue: 1 500", after);
+            Assert.Contains("Tab: WORLD", after);
+            Assert.Contains("Text: Player\n  Exp_Value: 1 500", after);
+        }
+
+        [Fact]
+        public void RanksReachedInBattleAreAwardedOnceEachAndTheirPopUpOpensTheRanks()
+        {
+            // Experience enough for rank 3 while rank 1 is the last rewarded; a battle left from the unit selection ends it.
+            string folder = ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1,\"Profile_Experience\":1500,\"Profile_Rank\":1");
+            string[] screens = HostRun.Run(ToHangar + "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\nwait 16\n"
+                + "tap UnitSelection buttonQuit\nwait 1\ntap MessageBox buttonAccept\nwait 6\ntap BattleResult buttonClose\nwait 2\nscreen\nnext\n"
+                + "tap RankUp\nwait 2\nscreen", folder).Split("unknown command: next");
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+
+            // Ranks 2 and 3: silver 1000 + 2000 and gold 5 + 10 on top of the start balance and the day's bonus (500
+            // silver, claimed as the battle's layout closed its page).
+            Assert.Contains("\"Profile_Rank\": 3", prefs);
+            Assert.Contains("\"Profile_Silver\": 8500", prefs);
+            Assert.Contains("\"Profile_Gold\": 65", prefs);
+            Assert.Contains("== RankUp (WndRankUp)", screens[0]);
+            Assert.Contains("Value1: 1 000", screens[0]);
+            // The pop-up's rank is shown in the ranks with its awards.
+            Assert.Contains("== Ranks (WndRanks)", screens[1]);
+            Assert.Contains("Exp: UI_RankAquired\n  Text: UI_Silver\n  Value: 1 000\n  Text: UI_Gold\n  Value: 5", screens[1]);
+        }
+
+        [Fact]
+        public void RanksOpenedWithoutARankShowTheFirstOneOverTheBackground()
+        {
+            string screen = HostRun.Run(ToHangarPastBonus + "key BackQuote\ngui type layout Ranks\ngui key Return\nkey BackQuote\nwait 2\nscreen",
+                ReturningPlayer());
+
+            Assert.Contains("== Ranks (WndRanks)", screen);
+            Assert.Contains("== Background (WndBackground)", screen);
+            // The first rank has no level-up award.
+            Assert.Contains("Exp: UI_RankAquired\n  Text: UI_Silver\n  Value: 0\n  Text: UI_Gold\n  Value: 0", screen);
+            Assert.DoesNotContain("at RENRELOR.WndRanks", HostRun.Log);
+        }
+
+        [Fact]
+        public void HangarTutorialAdvancesPastItsStepAndASkipEndsItForGood()
+        {
+            string folder = ReturningPlayer();
+            string[] screens = HostRun.Run(ToHangarPastBonus + "screen\nnext\n" + BuyAmmunition + "screen\nnext\ntap Tutorial buttonSkip\nwait 1\nscreen",
+                folder).Split("unknown command: next");
+            string again = HostRun.Run(ToHangar + "tap DailyBonus button\nwait 1\nscreen", folder);
+
+            Assert.Contains("Text: Welcome to the hangar. This is your tank.", screens[0]);
+            // The pointed-at slot was used; back in the hangar the next step points at the equipment.
+            Assert.Contains("Text: Upgrade its modules and buy shells and consumables here.", screens[1]);
+            Assert.DoesNotContain("== Tutorial", screens[2]);
+            Assert.Contains("== Hangar (WndHangar)", screens[2]);
+            Assert.DoesNotContain("== Tutorial", again);
+        }
+
+        // A battle asked for from the console, won by three shots at the half-health bot, and its end screen closed.
+        private const string Victory = "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\nwait 16\n"
+            + "tap UnitSelection Bottom\nwait 5\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n"
+            + "tap BattleShooting button\nwait 8\ntap EndBattle button\nwait 8\n";
+
+        [Fact]
+        public void AVictoryAsksToRateTheGameUntilThePlayerAnswers()
+        {
+            string folder = ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1");
+            string first = HostRun.Run(ToHangar + Victory + "tap BattleResult buttonClose\nwait 2\nscreen\ntap RateGame buttonLater\nwait 1", folder);
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            string second = HostRun.Run(ToHangar + Victory + "tap BattleResult buttonClose\nwait 2\nscreen", folder);
+
+            Assert.Contains("== RateGame (WndRateGame)", first);
+            Assert.Contains("\"Profile_Rated\": -1", prefs);
+            Assert.Contains("== Hangar (WndHangar)", second);
+            Assert.DoesNotContain("== RateGame", second);
+        }
+
+        [Fact]
+        public void ChatShowsEachOfMySentLinesOnce()
+        {
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\nwait 2\n"
+                + "type again\ntap Chat btnSend\nwait 7\nscreen", ReturningPlayer(",\"Profile_Experience\":1500"));
+
+            // Both lines came back from the server (with the send's answer), and the later polls added none again.
+            Assert.Equal(2, Count(screen, "[chatItem(Clone)"));
+            Assert.Contains("Chat 'Country' - added new messages '1'", HostRun.Log);
+            Assert.DoesNotContain("at RENRELOR.WndChat", HostRun.Log);
+            Assert.DoesNotContain("at RENRELOR.ChatPanel", HostRun.Log);
         }
 
         [Fact]
@@ -144,6 +229,8 @@ namespace Program.Tests
             Assert.DoesNotContain("== MatchMaker", screens[1]);
             Assert.Contains("== UnitSelection", screens[1]);
             Assert.Matches("LEVEL LOADED scn_\\w+ \\(RENRELOR.MapEntity\\) Battle; previous: Hangar", HostRun.Log);
+            // The tank item under the matchmaker's list is not ticked by the window's timer (only bought camouflages are).
+            Assert.DoesNotContain("returns NULL", HostRun.Log);
         }
 
         [Fact]

@@ -25,9 +25,9 @@ namespace Program.Tests
             return HostRun.Run("wait 3\ntap Loader\nwait 3\n" + input, folder);
         }
 
-        // The Android platform is loaded from Resources/Platforms and signs in at start; the statistics window's
+        // The platforms are loaded from Resources/Platforms and Android signs in at start; the statistics window's
         // leaderboard and achievements buttons sign in first, and the sign-in stand-in refuses. The screenshot post
-        // goes to the social network platform, which this build has not got.
+        // goes to the Facebook platform (its post is the base platform's, which sends nothing).
         [Fact]
         public void StatButtonsReachTheAndroidPlatformWhoseSignInIsRefused()
         {
@@ -36,6 +36,7 @@ namespace Program.Tests
             Assert.Contains("== Stat (WndStat)", screen);
             string log = HostRun.Log;
             Assert.Contains("TF: Adding Platform: Android", log);
+            Assert.Contains("TF: Adding Platform: Facebook", log);
             Assert.Contains("TF: Send(EventId.AfterWebPlatformDefined)", log);
             Assert.Contains("TF: Cant ShowLeaderboardUI! Auth failed!", log);
             Assert.Contains("TF: Cant ShowMyAchievments! Auth failed!", log);

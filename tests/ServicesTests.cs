@@ -56,8 +56,8 @@ namespace Program.Tests
         {
             string screen = HostRun.Run("wait 0.5\ntap PickServer Text\nwait 1\nscreen\noverlay");
             Assert.Contains("Bundle is null on load 'Sounds'", HostRun.Log);
-            // The developer overlay: version and platform, and the bundle that failed.
-            Assert.Contains("00: 3.07.11523(UNDEFIENED)\nSounds: NULL", screen);
+            // The developer overlay: version and platform, and the bundles that failed.
+            Assert.Contains("00: 3.07.11523(UNDEFIENED)\nEffects: NULL\nSounds: NULL", screen);
             Assert.Contains("Value: 100%", screen);
             Assert.Contains("Text: Touch the screen", screen);
         }
@@ -81,6 +81,7 @@ namespace Program.Tests
                             lock (asked) { asked.Add(path); }
                             string body = path == "/assets/1/undefiened/sounds.manifest" ? "ManifestFileVersion: 0\nCRC: 4242\n"
                                 : path == "/assets/1/undefiened/sounds" ? "{\"assets\": [\"assets/_assetbundles/sounds/music/loading.prefab\", \"assets/_assetbundles/sounds/music/battle.prefab\"]}"
+                                : path == "/assets/1/undefiened/effects" ? "{\"assets\": []}"
                                 : null;
                             context.Response.StatusCode = body == null ? 404 : 200;
                             byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");

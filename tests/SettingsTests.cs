@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Program.Tests
@@ -10,14 +16,89 @@ namespace Program.Tests
     {
         private const string OpenSettings = "wait 3\ntap Loader\nwait 2\ntap PanelTop btnOptions\nwait 0.5\n";
 
-        private static string Player()
+        private static string Player(string extraPrefs = "")
         {
             string folder = HostRun.NewDataFolder();
             long today = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
             File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
                 "{\"ints\":{\"ServerId\":0,\"Profile_Bloc\":0,\"Profile_NickChosen\":1,\"Profile_HangarTutorialCompleted\":1,"
-                + "\"Profile_DailyDate\":" + today + "},\"floats\":{},\"strings\":{\"URL\":\"http://127.0.0.1:8080\"}}");
+                + "\"Profile_DailyDate\":" + today + extraPrefs + "},\"floats\":{},\"strings\":{\"URL\":\"http://127.0.0.1:8080\"}}");
             return folder;
+        }
+
+        // Requests go by their data key: the chat's poll for new messages takes the server transfer, to the address
+        // the settings hold (a server on this machine), and the answer reaches the chat; a sent message takes the
+        // local transfer and never reaches the server.
+        [Fact]
+        public void ChatPollGoesToTheServerAtTheSettingsAddressWhileASentMessageStaysLocal()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string folder = Player();
+            string prefsFile = Path.Combine(folder, "PlayerPrefs.json");
+            File.WriteAllText(prefsFile, File.ReadAllText(prefsFile).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
+
+            var asked = new List<string>();
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                server.Start();
+                var serving = new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext context = server.GetContext();
+                            string form = new StreamReader(context.Request.InputStream).ReadToEnd();
+                            lock (asked) { asked.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + form); }
+                            byte[] bytes = Encoding.UTF8.GetBytes("{\"messages\": {\"country\": {\"messages\": [{\"messageId\": 1, "
+                                + "\"message\": \"hi from the server\", \"createTime\": 0, \"id\": 7, \"nickName\": \"Ivan\", \"experience\": 0}]}}}");
+                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                            context.Response.Close();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // The listener was stopped.
+                    }
+                });
+                serving.IsBackground = true;
+                serving.Start();
+
+                HostRun.Run("wait 3\ntap Loader\nwait 2\ntap Hangar chatButton\nwait 11\ntype hello\ntap Chat btnSend\nwait 1", folder);
+                server.Stop();
+            }
+
+            // The second poll names the last message the first answer brought, as the form field of the chat's room.
+            Assert.Equal(new[] { "POST /chat/messages ", "POST /chat/messages country=1" }, asked);
+            Assert.Contains("Chat Country:1", HostRun.Log);
+            Assert.Contains("Parameters: [UI, SetChatMessage, Country, hello]", HostRun.Log);
+        }
+
+        // Music by place, followed through the clips the dispatcher asks the sound bundle for (no bundle server runs
+        // here, so each asked clip is logged as missing and the game goes on): the loading track while the data loads,
+        // the map track in the hangar, the loading track while the battle map loads, the map track in the battle and a
+        // battle-result track when the battle clock runs out.
+        [Fact]
+        public void MusicFollowsThePlaceFromLoadingToTheHangarTheBattleAndItsResult()
+        {
+            string folder = Player(",\"Profile_BattleTutorialCompleted\":1");
+            HostRun.Run("wait 3\ntap Loader\nwait 5\nkey BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\n"
+                + "wait 16\ntap UnitSelection Bottom\nwait 605", folder);
+            var asked = new List<string>();
+            foreach (Match clip in Regex.Matches(HostRun.Log, "Clip '(\\w+)' with path 'Sounds/Music/"))
+            {
+                if (asked.Count == 0 || asked[asked.Count - 1] != clip.Groups[1].Value)
+                {
+                    asked.Add(clip.Groups[1].Value);
+                }
+            }
+            Assert.True(asked.Count >= 5, string.Join(", ", asked));
+            Assert.Equal(new[] { "Loading", "Battle", "Loading", "Battle" }, asked.GetRange(0, 4));
+            Assert.Matches("^(Victory|Defeat|Draw)$", asked[4]);
         }
 
         private static string Prefs(string folder)
@@ -46,6 +127,73 @@ namespace Program.Tests
             Assert.Contains("\"ControlsSettings_BackingReverse\": 1", prefs);
             Assert.Contains("\"MarkersSettings_HP\": 0", prefs);
             Assert.Contains("\"MarkersSettings_Nick\": 1", prefs);
+        }
+
+        // The language picker, the nickname row and the volume sliders: changed by taps and typing, applied at once,
+        // saved on closing and shown again at the next start (the sliders step on from the saved volume).
+        [Fact]
+        public void LanguageNicknameAndVolumesAreChangedOnTheScreenAndReadBackAtTheNextStart()
+        {
+            string folder = Player(",\"Profile_Gold\":300");
+            const string Sliders = "tap Settings Tab#4\nwait 0.2\ntap Settings panelSound/lineMusicVolume/sliderMusic/minus\n"
+                + "tap Settings panelSound/lineSoundsVolume/sliderSounds/minus\ntap Settings panelSound/lineSoundsVolume/sliderSounds/minus\n"
+                + "tap Settings buttonBack\nwait 0.5\n";
+            string screen = HostRun.Run(OpenSettings + "tap Settings panelMain/lineLanguage/pickerLanguage/button2\nwait 0.2\n"
+                + "tap Settings panelMain/lineNick/inputNick\ntype Commander\nwait 1\nscreen\n" + Sliders, folder);
+            Assert.Contains("Text: Графика", screen);
+            Assert.Contains("Text: Commander", screen);
+            string prefs = Prefs(folder);
+            Assert.Contains("\"CommonSettings_Language\": 30", prefs);
+            Assert.Contains("\"Profile_Gold\": 200", prefs);
+            Assert.Contains("\"SoundSettings_MusicVolume\": 0.99", prefs);
+            Assert.Contains("\"SoundSettings_EffectsVolume\": 0.98", prefs);
+
+            screen = HostRun.Run(OpenSettings + "screen\n" + Sliders, folder);
+            Assert.Contains("Text: Language_Russian", screen);
+            Assert.Contains("[button2#1 disabled]", screen);
+            Assert.Contains("Text: Commander", screen);
+            prefs = Prefs(folder);
+            Assert.Contains("\"SoundSettings_MusicVolume\": 0.98", prefs);
+            Assert.Contains("\"SoundSettings_EffectsVolume\": 0.96", prefs);
+        }
+
+        // The graphics preset sets its own effects and render distance (the first start takes Medium: effects on, distance 1);
+        // at the next start a manual change keeps the preset's other values read back and makes the preset Manual (-1).
+        [Fact]
+        public void GraphicsPresetSetsItsValuesAndAManualChangeAtTheNextStartMakesItManual()
+        {
+            string folder = Player();
+            HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\ntap Settings panelGraphics/lineQuality/pickerQuality/option0\n"
+                + "tap Settings buttonBack\nwait 0.5", folder);
+            string prefs = Prefs(folder);
+            Assert.Contains("\"GraphicsSettings_Quality\": 0", prefs);
+            Assert.Contains("\"GraphicsSettings_Shadows\": 0", prefs);
+            Assert.Contains("\"GraphicsSettings_Effects\": 0", prefs);
+            Assert.Contains("\"GraphicsSettings_RenderDistance\": 0", prefs);
+
+            HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\ntap Settings panelGraphics/lineShadows/pickerShadows/option1\n"
+                + "tap Settings buttonBack\nwait 0.5", folder);
+            prefs = Prefs(folder);
+            Assert.Contains("\"GraphicsSettings_Quality\": -1", prefs);
+            Assert.Contains("\"GraphicsSettings_Shadows\": 1", prefs);
+            Assert.Contains("\"GraphicsSettings_Effects\": 0", prefs);
+            Assert.Contains("\"GraphicsSettings_RenderDistance\": 0", prefs);
+        }
+
+        // The nickname row takes the change price: too little gold shows the shortfall and keeps the name and the
+        // balance; a name under four characters is refused before any price is asked.
+        [Fact]
+        public void NicknameChangeIsRefusedWithoutTheGoldOrWithAShortName()
+        {
+            string folder = Player();
+            string screen = HostRun.Run(OpenSettings + "tap Settings panelMain/lineNick/inputNick\ntype Commander\nwait 1\nscreen\n"
+                + "tap MessageBox buttonCancel\nwait 0.5\ntap Settings panelMain/lineNick/inputNick\ntype Abc\nwait 1\nscreen", folder);
+            string[] screens = screen.Split("== PanelBot", StringSplitOptions.None);
+            Assert.Contains("Message: You do not have enough money.", screens[1]);
+            Assert.Contains("PriceValue_1: 50", screens[1]);
+            Assert.Contains("Message: This nickname cannot be used.", screens[2]);
+            Assert.DoesNotContain("Commander", screen);
+            Assert.DoesNotContain("Profile_Gold", Prefs(folder));
         }
 
         [Fact]

@@ -76,8 +76,9 @@ namespace Program.Tests
 
             INeuron hidden = factory.Create(NeuronType.Hidden, 3);
             hidden.Output = 0.5f;
-            hidden.CalculateDelta(new HypTangent());
-            Assert.Equal(0.75f, hidden.Delta, 5);
+            // A hidden delta is the derivative times the weighted sum of the next layer's deltas, handed in.
+            hidden.CalculateDelta(new HypTangent(), 2f);
+            Assert.Equal(1.5f, hidden.Delta, 5);
 
             Assert.Equal(0.25f, new Sigmoid().Derivative(0.5f), 5);
             Assert.Equal(1f, new Linear().Derivative(3f));
@@ -110,6 +111,37 @@ namespace Program.Tests
             Assert.True(error < first / 4f, "error " + first + " -> " + error);
         }
 
+        [Fact]
+        public void HiddenDeltaStepsLowerTheErrorThroughANegativeWeight()
+        {
+            // Input -> hidden -> output, the second weight negative as in the net; only the first weight is stepped,
+            // by the hidden delta (which carries the output delta back through the second weight) times the input.
+            NeuronFactory factory = new NeuronFactory();
+            INeuron input = factory.Create(NeuronType.Input, 0, 1f);
+            INeuron hidden = factory.Create(NeuronType.Hidden, 1);
+            INeuron output = factory.Create(NeuronType.Output, 2);
+            Synapce first = new Synapce(0, 1, 0.5f);
+            Synapce second = new Synapce(1, 2, -2.3f);
+            Sigmoid sigmoid = new Sigmoid();
+            float start = 0f;
+            float error = 0f;
+            for (int step = 0; step < 30; step++)
+            {
+                hidden.Output = sigmoid.Calculate(first.Weight * input.Output);
+                output.Output = sigmoid.Calculate(second.Weight * hidden.Output);
+                error = new MSE().Calculate(0.9f, new[] { output.Output });
+                if (step == 0)
+                {
+                    start = error;
+                }
+                output.CalculateDelta(sigmoid, 0.9f, output.Output);
+                hidden.CalculateDelta(sigmoid, second.Weight * output.Delta);
+                first.Weight += 2f * hidden.Delta * input.Output;
+            }
+            Assert.True(first.Weight < 0.5f);
+            Assert.True(error < start, "error " + start + " -> " + error);
+        }
+
         // ---- Issue 15 job 3: the walking unit ----
 
         private static void Stick(string axis, float value, int frames)
@@ -126,7 +158,7 @@ namespace Program.Tests
         [Fact]
         public void WalkerTurnsToTheCameraAndTheCameraFollowsIt()
         {
-            StartEngine();
+            LogCapture log = StartEngine();
             EngineLoop.BuildScene = Host.SceneTable.Build;
             SceneManager.LoadSceneAsync("LoadingScene");
             for (int i = 0; i < 20; i++)
@@ -151,6 +183,41 @@ namespace Program.Tests
             Assert.Equal(camera.eulerAngles.y, walker.eulerAngles.y, 0);
             Assert.Equal(0f, walker.eulerAngles.x);
             Assert.Equal(walker.position, rig.position);
+            // The camera's aim point each fixed step reaches the unit's aiming part, without an exception.
+            Assert.DoesNotContain(log.Lines, l => l.Contains("Exception") && l.Contains("CameraBehavior"));
+            EngineLoop.Reset();
+        }
+
+        // ---- Issue 17 job 3: the hangar's module holograms ----
+
+        // None shows at first; the upgrades page shows the gun's, a module picked in the upgrades window shows its own
+        // alone, and another page hides them all.
+        [Fact]
+        public void UpgradesPageAndModulePickShowThatModulesHologram()
+        {
+            StartEngine();
+            EngineLoop.BuildScene = Host.SceneTable.Build;
+            SceneManager.LoadSceneAsync("LoadingScene");
+            for (int i = 0; i < 20; i++)
+            {
+                EngineLoop.Frame(0.1f);
+            }
+            SceneManager.LoadSceneAsync("scn_main");
+            EngineLoop.Frame(0.1f);
+            EngineLoop.Frame(0.1f);
+            string[] modules = { "Cannon", "Reloader", "Armor", "Engine", "Tracks" };
+            string Shown() => string.Join(",", modules.Where(m => GameObject.Find("Hologram" + m) != null));
+            Assert.Equal("", Shown());
+
+            PSYGUI.Event(PSYEvent.Page, PSYParams.New(ARPage.Upgrades, ARPage.Hangar));
+            EngineLoop.Frame(0.1f);
+            Assert.Equal("Cannon", Shown());
+            PSYGUI.Event(PSYEvent.ModuleTypeSelected, PSYParams.New(3, ModuleType.Engine));
+            EngineLoop.Frame(0.1f);
+            Assert.Equal("Engine", Shown());
+            PSYGUI.Event(PSYEvent.Page, PSYParams.New(ARPage.Hangar, ARPage.Upgrades));
+            EngineLoop.Frame(0.1f);
+            Assert.Equal("", Shown());
             EngineLoop.Reset();
         }
 
@@ -363,14 +430,22 @@ namespace Program.Tests
             EngineLoop.Reset();
         }
 
+        // The grass batches are drawn instanced each frame for the camera that rendered: at 60 degrees the near batch
+        // (10 m) nearly whole, the far one (160 m, past the 100 m draw distance) not at all; zoomed to 10 degrees the
+        // draw distance is 300 m, so both are drawn, thinned to the zoom density (a quarter).
         [Fact]
-        public void InstancingDrawDistanceGrowsAsTheViewZooms()
+        public void InstancedGrassIsDrawnByDistanceAndThinnedWhenZoomed()
         {
-            // Update maps the camera's FOV from fovRange (60 wide .. 10 zoomed) onto distance .. distanceZoom.
-            GPUInstancing instancing = new GameObject("Grass").AddComponent<GPUInstancing>();
-            Assert.Equal(100f, instancing.Remap(60f, 60f, 10f, 100f, 300f), 3);
-            Assert.Equal(200f, instancing.Remap(35f, 60f, 10f, 100f, 300f), 3);
-            Assert.Equal(300f, instancing.Remap(10f, 60f, 10f, 100f, 300f), 3);
+            StartEngine();
+            LoadToolsScene();
+            EngineLoop.Frame(0.1f);
+            EngineLoop.Frame(0.1f);
+            Assert.Equal(new[] { 4, 0 }, Graphics.instancedDraws.Select(d => d.count).ToArray());
+            Assert.Equal("Grass", Graphics.instancedDraws[0].mesh.name);
+
+            GameObject.Find("OrbitCamera").GetComponent<Camera>().fieldOfView = 10f;
+            EngineLoop.Frame(0.1f);
+            Assert.Equal(new[] { 1, 1 }, Graphics.instancedDraws.Select(d => d.count).ToArray());
             EngineLoop.Reset();
         }
 

@@ -3,11 +3,14 @@
  * id with their data and figures, the player's own tank, the battle clock and the active abilities.
  *
  * The clock runs once the master has started the battle (Stage.Battle) and stops when the battle has
- * ended; at zero it sends Message.Timeout to its subscribers, the game controller among them. The
+ * ended; at zero it sends Message.Timeout to its subscribers, the game controller among them. On the
+ * master, once the battle runs with the player's own tank on the map, the teams are evened with bots
+ * (BotDispatcher.FillTeams) driving that tank's unit, scaled by the scene's bot ratios. The
  * static face gives the windows the seconds left (TimeRemaining, -1 outside a battle) and keeps the
  * consumables whose active time or cooldown is running, whose timers it moves on every frame.
  *
- * On EventId.TankKilled it counts the death and the kill, gives the killer's team its score and, when
+ * On EventId.TankKilled, before the other listeners (which refresh the players' rows from these
+ * figures), it counts the death and the kill, gives the killer's team its score and, when
  * the player's own tank is the one destroyed, marks that unit destroyed and asks the game controller
  * for the unit selection again. ExitToHangar (also on Message.QuitToHangar from the UI) hands the
  * figures to its subscribers with Message.ToHangar, leaves the room and loads the hangar scene.
@@ -34,6 +37,8 @@ public class BattleController : MonoBehaviour, IBattleController
     private LayerMask hitMask = ~0;
     [SerializeField]
     private float unitSelectionDelay = 3f;
+    [SerializeField]
+    private BotRatios botRatios = new BotRatios();
 
     private List<ISubscriber> subscribers;
     private Dictionary<int, VehicleController> units = new Dictionary<int, VehicleController>();
@@ -43,6 +48,7 @@ public class BattleController : MonoBehaviour, IBattleController
     private float timeLeft;
     private bool timeoutSent;
     private bool exiting;
+    private bool teamsFilled;
 
     #region Static face
 
@@ -383,7 +389,7 @@ public class BattleController : MonoBehaviour, IBattleController
         AddSubscriber(StaticContainer.Statistics);
         StaticType.UI.AddSubscriber(this);
 
-        Dispatcher.Subscribe(EventId.TankKilled, OnUnitKilled, 2);
+        Dispatcher.Subscribe(EventId.TankKilled, OnUnitKilled, -1);
     }
 
     private void Update()
@@ -397,6 +403,11 @@ public class BattleController : MonoBehaviour, IBattleController
         if (timeoutSent || !ClockRunning)
         {
             return;
+        }
+        if (!teamsFilled && currentUnit != null && PhotonNetwork.isMasterClient)
+        {
+            teamsFilled = true;
+            BotDispatcher.FillTeams(currentUnit.UnitBattle, botRatios);
         }
         timeLeft -= Time.deltaTime;
         if (timeLeft <= 0f)

@@ -5,7 +5,8 @@
  * subscribers with Message.UnitBattleGot.
  *
  * In a battle room it gives this client its team (the team the master's list has fewer players in)
- * once the battle scene's master is there, and forgets it when a map is loaded or the room is left.
+ * once the battle scene's master is there. The team is kept after the battle, for the results shown
+ * in the hangar, and forgotten when the next battle map is loaded.
  * CreateVehicle puts a tank on the map: the unit's prefab from Resources (or the default vehicle
  * prefab when the unit names none that exists) is instantiated through Photon at a spawn point of the
  * tank's team, given its TankData and registered with the battle controller and the team manager; a
@@ -121,6 +122,11 @@ public class GameManager : MonoBehaviour, IGameManager
         switch (message)
         {
             case Message.LoadMapComplete:
+                IMapEntity map = parameters.Get<IMapEntity>(0);
+                if (map == null || map.IsBattle)
+                {
+                    team = -1;
+                }
                 LeaveBattle();
                 break;
         }
@@ -284,7 +290,6 @@ public class GameManager : MonoBehaviour, IGameManager
 
     private void LeaveBattle()
     {
-        team = -1;
         battleOptionsReceived = false;
     }
 
@@ -355,7 +360,7 @@ public class GameManager : MonoBehaviour, IGameManager
 
     private void Update()
     {
-        if (team < 0 && PhotonNetwork.inRoom && StaticContainer.Contains(StaticType.Master))
+        if ((team < 0 || !battleOptionsReceived) && PhotonNetwork.inRoom && StaticContainer.Contains(StaticType.Master))
         {
             AssignTeam();
         }

@@ -75,8 +75,8 @@ public class Shell
         bool crit = dealt > damage;
         int armor = Target.HPSystem.Armor;
         IUnitBehaviour target = Target;
-        target.ChangeHitPoints(owner.OwnerID, dealt, Hit.point, type, crit);
         owner.GiveDamage(target.OwnerID, Mathf.Min(dealt, armor), consumableId);
+        target.ChangeHitPoints(owner.OwnerID, dealt, Hit.point, type, crit);
     }
 
     private static IUnitBehaviour UnitOf(Collider collider)

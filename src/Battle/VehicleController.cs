@@ -10,7 +10,8 @@
  * km/h, its Current shows the present speed), Fire1 fires while held, Slot_1 and Slot_2 choose the
  * shell, Slot_3 to Slot_5 use the consumables of those slots and CruiseControl keeps it driving
  * forward. The camera sends it the point the player looks at, which the turret and the cannon turn
- * to. Other tanks aim through AimingBehaviour; a bot fires at what it aims at.
+ * to. Other tanks aim through AimingBehaviour; a bot fires at what it aims at. The player's own tank
+ * tells its subscribers (the sight) with Message.UnitAimed whether an enemy is in its sight.
  *
  * Hits reach ChangeHitPoints; each change of hit points is passed on to the tank's subscribers as
  * Message.Hit, and at zero the hit point system's Death ends the tank: EventId.TankKilled goes out
@@ -86,6 +87,7 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
     private bool isMine;
     private bool detected;
     private bool marked;
+    private bool aimedAtEnemy;
     private bool inputSubscribed;
 
     private float throttle;
@@ -132,11 +134,19 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         turretController.Init(Settings);
         aimingBehaviour.Init(this);
 
-        installedBattleConsumables = unitBattle != null && unitBattle.InstalledConsumables != null
+        // A bot drives the master's tank type but not the player's own shells and consumables (the same objects).
+        installedBattleConsumables = unitBattle != null && unitBattle.InstalledConsumables != null && !BotDispatcher.IsBotId(tankData.playerId)
             ? unitBattle.InstalledConsumables.Clone()
             : new Consumables();
         installedBattleConsumables.Init(this);
-        currentShell = FindShellWithAmmo(null);
+        // The shell chosen in an earlier battle is not chosen any more: the first with ammunition is.
+        installedBattleConsumables.GetListBySlotType<IConsumableBattle>(ConsumableSlotType.Ammunition).ForEach(shell => shell.SetActive(false));
+        currentShell = null;
+        IConsumableBattle firstShell = FindShellWithAmmo(null);
+        if (firstShell != null)
+        {
+            SetCurrentShell(firstShell);
+        }
 
         isMine = !BotDispatcher.IsBotId(tankData.playerId)
             && (photonView == null || photonView.isMine)
@@ -479,12 +489,16 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
 
     public void ChangeHitPoints(int attackerID, int delta, Vector3 hitPoint, GunShellInfo.ShellType shellType, bool crit = false)
     {
-        if (!IsAvailable || delta <= 0)
+        if (!IsAvailable || delta == 0)
         {
             return;
         }
         lastHitPoint = hitPoint;
         hpSystem.ChangeHitPoints(delta, attackerID, crit);
+        if (delta < 0)
+        {
+            return; // a heal (an HP buff): nobody's damage
+        }
         Dispatcher.Send(EventId.TankTakesDamage, new EventInfo_U(OwnerID, hpSystem.Armor, delta, attackerID, hitPoint, true),
             Dispatcher.EventTargetType.ToOthers, OwnerID);
     }
@@ -794,7 +808,7 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         IConsumableBattle shell = SlotConsumable(ConsumableSlotType.Ammunition, number);
         if (shell != null)
         {
-            currentShell = shell;
+            SetCurrentShell(shell);
         }
     }
 
@@ -834,7 +848,7 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         shell = currentShell != null && HasAmmo(currentShell) ? currentShell : FindShellWithAmmo(currentShell);
         if (shell != null)
         {
-            currentShell = shell;
+            SetCurrentShell(shell);
             return true;
         }
         return installedBattleConsumables.GetListBySlotType<IConsumableBattle>(ConsumableSlotType.Ammunition).Count == 0;
@@ -851,9 +865,21 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         return Mathf.Max(0, Mathf.RoundToInt(damage.Max));
     }
 
+    /// <summary>Shells left: the amount bought (a template's amount of -1 counts none).</summary>
     private static bool HasAmmo(IConsumableBattle shell)
     {
-        return shell.Amount == null || shell.Amount.Max < 0f || shell.Amount.Current >= 1f;
+        return shell.Amount == null || shell.Amount.Current >= 1f;
+    }
+
+    /// <summary>The chosen shell is the active one of the ammunition (its slot's frame shows it once the panel refreshes).</summary>
+    private void SetCurrentShell(IConsumableBattle shell)
+    {
+        if (currentShell != null)
+        {
+            currentShell.SetActive(false);
+        }
+        currentShell = shell;
+        shell.SetActive(true);
     }
 
     private IConsumableBattle FindShellWithAmmo(IConsumableBattle skip)
@@ -1076,6 +1102,12 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         if (StaticContainer.Options != null && StaticContainer.Input != null && StaticContainer.BattleController.Units != null)
         {
             aimingBehaviour.Aiming();
+        }
+        bool aimed = AimPoint.Target != null;
+        if (isMine && aimed != aimedAtEnemy)
+        {
+            aimedAtEnemy = aimed;
+            Event(Message.UnitAimed, aimed); // the sight marker: full while an enemy is in the sight
         }
     }
 

@@ -52,7 +52,7 @@ public class VehicleWeapon : IUnitWeapon
 
         reloadTime = owner.ReloadTime;
         reloadLeft = reloadTime;
-        if (shell != null && shell.Amount != null && shell.Amount.Max >= 0f)
+        if (shell != null && shell.Amount != null)
         {
             shell.ChangeAmount(-1);
             if (owner.UnitBattle != null)

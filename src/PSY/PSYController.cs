@@ -259,13 +259,13 @@ public class PSYController : MonoBehaviour
         PSYManager.Listen(this, on);
     }
 
-    /// <summary>Starts (or stops) the timed UpdateEventHandler calls, for the controllers below this one too unless told otherwise.</summary>
+    /// <summary>Starts (or stops) the timed UpdateEventHandler calls, for the controllers directly below this one too unless told otherwise.</summary>
     public void EnableUpdate(bool on = true, bool children = true)
     {
         PSYManager.Tick(this, on);
         if (children)
         {
-            foreach (PSYController child in GetChildren())
+            foreach (PSYController child in Children)
             {
                 PSYManager.Tick(child, on);
             }

@@ -114,6 +114,10 @@ public class PSYManager : PSYController
     internal static void Dispatch(PSYEvent e, PSYParams param)
     {
         PSYManager manager = instance;
+        if (e == PSYEvent.EnableCursor)
+        {
+            Cursor.visible = param.Get<bool>(0); // the pointer, shown while a window or the cursor key asks for it
+        }
         if (manager != null)
         {
             manager.PSYEventHandler(e, param);

@@ -51,7 +51,10 @@ public class PSYParams : IEnumerable
         get { return Get<string>(); }
     }
 
-    /// <summary>Adds each value; an array of a narrower type than object (say IUIServer[]) is one value.</summary>
+    /// <summary>
+    /// Adds each value; an array of a narrower type than object (say IUIServer[]) is one value, and a
+    /// bag (a value's ToParam) gives its values, as the callers read them back with Get.
+    /// </summary>
     public PSYParams Add(params object[] values)
     {
         if (values == null || values.GetType() != typeof(object[]))
@@ -59,7 +62,18 @@ public class PSYParams : IEnumerable
             this.values.Add(values);
             return this;
         }
-        this.values.AddRange(values);
+        foreach (object value in values)
+        {
+            PSYParams nested = value as PSYParams;
+            if (nested != null)
+            {
+                this.values.AddRange(nested.values);
+            }
+            else
+            {
+                this.values.Add(value);
+            }
+        }
         return this;
     }
 

@@ -47,6 +47,9 @@ public class PSYView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
     public bool clickOnStart;
     public PSYSuperposition superposition;
     public Hold hold = new Hold();
+    /// <summary>Animations whose end shows or hides the view (the fade its prefab gave them).</summary>
+    public List<PSYAnimationEvent> shownBy = new List<PSYAnimationEvent>();
+    public List<PSYAnimationEvent> hiddenBy = new List<PSYAnimationEvent>();
 
     private readonly Dictionary<PSYAnimationEvent, PSYAnimation> sets = new Dictionary<PSYAnimationEvent, PSYAnimation>();
     private readonly Dictionary<PSYAnimationEvent, int> playing = new Dictionary<PSYAnimationEvent, int>();
@@ -364,6 +367,10 @@ public class PSYView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
             case PSYAnimationEvent.Kill:
                 Destroy(gameObject);
                 break;
+        }
+        if (shownBy.Contains(e) || hiddenBy.Contains(e))
+        {
+            gameObject.SetActive(shownBy.Contains(e));
         }
         PSYController owner = controller;
         if (owner != null)

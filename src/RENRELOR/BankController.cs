@@ -78,10 +78,7 @@ namespace RENRELOR
             this.itemsList.Add(purchasable);
             this.UnitItems.Add(unit.ID, purchasable);
 
-            if (unit.Status == Status.Bought)
-            {
-                purchasable.IsActive = false;
-            }
+            purchasable.IsActive = unit.Status != Status.Bought;
         }
         
         private Dictionary<int, PurchasableItem> UnitItems

@@ -182,8 +182,11 @@ namespace RENRELOR
                     t = BattleEventType.Death;
                     break;
                 case StatisticParameter.Kills:
-                    t = BattleEventType.Kill;
-                    break;
+                    {
+                        var kill = (StatisticItemKill)stat;
+                        AddEvent(stat.Parameter, BattleEventType.Kill, stat.UnitID, kill.VictimID, kill.Damage);
+                    }
+                    return;
                 case StatisticParameter.Defense:
                     t = BattleEventType.Defence;
                     break;

@@ -445,12 +445,12 @@ namespace RENRELOR
                         this.Calculate(Setting.DamageAbsorption, this.CurrentController.Settings[Setting.DamageAbsorption, false], buffParam, revoke);
                         // Players publish under a fixed key in their player properties, while bots
                         // publish through the room.
-                        this.SetCustomProperties(!this.Unit.IsBot ? "da" : string.Empty, this.CurrentController.Settings[Setting.DamageAbsorption, false].Current);
+                        this.SetCustomProperties(!this.Unit.IsBot ? "da" : "da" + this.Unit.OwnerID, this.CurrentController.Settings[Setting.DamageAbsorption, false].Current);
                         break;
 
                     case Setting.DamageAbsorptionProbability:
                         this.Calculate(Setting.DamageAbsorptionProbability, this.CurrentController.Settings[Setting.DamageAbsorptionProbability, false], buffParam, revoke);
-                        this.SetCustomProperties(!this.Unit.IsBot ? "dap" : string.Empty, this.CurrentController.Settings[Setting.DamageAbsorptionProbability, false].Current);
+                        this.SetCustomProperties(!this.Unit.IsBot ? "dap" : "dap" + this.Unit.OwnerID, this.CurrentController.Settings[Setting.DamageAbsorptionProbability, false].Current);
                         break;
 
                     case Setting.TurretSpeed:
@@ -476,7 +476,7 @@ namespace RENRELOR
                     case Setting.DebuffTimeСutter:
                         {
                             this.Calculate(Setting.DebuffTimeСutter, this.CurrentController.Settings[Setting.DebuffTimeСutter, false], buffParam, revoke);
-                            this.SetCustomProperties(!this.Unit.IsBot ? "dtc" : string.Empty, this.CurrentController.Settings[Setting.DebuffTimeСutter, false].Current);
+                            this.SetCustomProperties(!this.Unit.IsBot ? "dtc" : "dtc" + this.Unit.OwnerID, this.CurrentController.Settings[Setting.DebuffTimeСutter, false].Current);
                             break;
                         }
 
@@ -622,7 +622,7 @@ namespace RENRELOR
                     }
                     else
                     {
-                        this.ChangeHP(calculatedBuffParam);
+                        this.ChangeHP(calculatedBuffParam, true);
                     }
                 }
                 else
@@ -634,10 +634,10 @@ namespace RENRELOR
             return calculatedBuffParam;
         }
 
-        private void ChangeHP(Clamper delta)
+        private void ChangeHP(Clamper delta, bool heal = false)
         {
-            // The sign is dropped and the fraction is cut off, so -12.7 becomes 12.
-            int hpDelta = (int)Mathf.Abs(delta.Current);
+            // Damage drops the sign and the fraction, so -12.7 deals 12; an HP buff heals by a positive value.
+            int hpDelta = heal ? -(int)delta.Current : (int)Mathf.Abs(delta.Current);
             if (this.PerformerUnit != null)
             {
                 // When a performer exists, the damage is capped at the remaining armor and

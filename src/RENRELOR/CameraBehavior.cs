@@ -102,7 +102,7 @@ namespace RENRELOR
             }
         }
 
-        private Vector2 ControlSensitivity => StateSettings[(int)CameraState.Zoom].ControlSensitivity * controlSensitivityFactor;
+        private Vector2 ControlSensitivity => StateSettings[(int)currentState].ControlSensitivity * controlSensitivityFactor;
 
         public LayerMask Mask => mask;
 

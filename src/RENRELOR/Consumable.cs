@@ -142,7 +142,7 @@ namespace RENRELOR
 
         public void Use()
         {
-            if (this.isActive || this.isCoolDown)
+            if (this.isActive || this.isCoolDown || this.Amount.Current < 1f)
             {
                 return;
             }
@@ -223,6 +223,7 @@ namespace RENRELOR
 
         private void NotifyUsed()
         {
+            this.ChangeAmount(-1);
             ((ISender)this.Owner.UnitBattle).Event(Message.ConsumableUsed, new object[] { this.ID, this.Amount, this.ActiveTime.Max, this.CoolDown.Max, this.SlotType });
         }
 

@@ -8,7 +8,7 @@ namespace RENRELOR
 
 		public float Calculate(IActivationFunction function, INeuron neuron, params object[] parameters)
 		{
-			return function.Derivative(neuron.Output);
+			return function.Derivative(neuron.Output) * parameters.Get<float>(0);
 		}
 	}
 }

@@ -140,7 +140,7 @@ namespace RENRELOR {
 
         void OnFinishCallback(Http.Response response, bool result)
         {
-            Event(Message.PlatformUserLoginned);
+            Event(Message.PlatformUserLoginned, TypeExternalPlatform.Mail);
         }
 
         #region IUnityMethods

@@ -110,7 +110,7 @@ namespace RENRELOR
                 case Message.CapturedBase:
 
                     int teamCaptured = parameters.Get<int>(0);
-                    EndBattle(teamCaptured == 0 ? 1 : 0);
+                    EndBattle(teamCaptured == 0 ? 1 : 0, true);
                     break;
 
                 case Message.UnitBattleCreated:
@@ -423,7 +423,7 @@ namespace RENRELOR
             int defeatTeam = UpdatePlayersList();
             if (defeatTeam != -1)
             {
-                EndBattle(defeatTeam);
+                EndBattle(alivePlayers[0] == alivePlayers[1] ? -1 : defeatTeam);
             }
         }
 
@@ -444,9 +444,9 @@ namespace RENRELOR
 
             yield return new WaitForSeconds(2);
 
-            IStatisticItem damage = StaticContainer.Statistics.GetStatByParameter(StatisticParameter.Damage);
+            IStatisticItem exp = StaticContainer.Statistics.GetStatByParameter(StatisticParameter.Experience);
             IStatisticItem kills = StaticContainer.Statistics.GetStatByParameter(StatisticParameter.Kills);
-            IUIEndBattle battleResult = new EndBattle(result, GetPlace(), damage != null ? (int)damage.Value : 0, kills != null ? (int)kills.Value : 0);
+            IUIEndBattle battleResult = new EndBattle(result, GetPlace(), exp != null ? (int)exp.Value : 0, kills != null ? (int)kills.Value : 0);
             Event(Message.LayoutRequest, PSYWindow.EndBattle, battleResult);
 
             yield return new WaitForSeconds(3);

@@ -2,8 +2,8 @@
  * A window's row of tabs. Set lays the tabs out: their names come from a list of strings or from
  * an enum type, each shown as the localization key "<prefix>_<name>" (or the name itself without a
  * prefix); a second list gives their icons, a list of numbers the tabs to leave out, and a number
- * the tab selected at first. A tab tapped becomes the selected one and the tap goes on to the
- * window (OnChildClick with the tab's index). Setup with two lists of numbers shows a place and its
+ * the tab selected at first. A tab tapped becomes the selected one and the window hears of both, as
+ * of a toggle's (OnChildSelect, then OnChildClick, with the tab's index). Setup with two lists of numbers shows a place and its
  * change on each tab (the rating tabs).
  */
 using System;
@@ -93,6 +93,7 @@ namespace RENRELOR
             if (e.item == tabItem)
             {
                 ChangeTab(e.index);
+                OnChildSelect(e, true);
             }
             base.OnChildClick(e);
         }

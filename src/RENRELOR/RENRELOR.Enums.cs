@@ -218,8 +218,8 @@ namespace RENRELOR
         Simple,
         Moderator,
         Clan,
-        My,
-        Other
+        My = Me,
+        Other = Simple
     }
 
     public enum ConditionTarget

@@ -2,8 +2,11 @@
  * One line of a settings tab, holding a picker, a cycled picker or a slider. A change made on the
  * line goes out as PSYEvent.SettingsChanged with the tab, the line's index and the value, which the
  * options apply: a picked option as its number and as a switch (on for any option but the first),
- * a cycled index as its number, a slider's 0-1 value as a float.
+ * a cycled index as its number, a slider's 0-1 value as a float, a typed text (the nickname) as a string.
+ * On its first frame the line sets its slider to the saved volume of its parameter and its cycled picker
+ * to the current language among the available ones, as the prefab's lines showed them.
  */
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace RENRELOR
@@ -12,6 +15,31 @@ namespace RENRELOR
     {
         [SerializeField]
         private SettingsTab tab;
+
+        /// <summary>The volume a slider line shows.</summary>
+        [SerializeField]
+        private GameSettingsParameter parameter;
+
+        /// <summary>The caption key before a cycled picker's entry.</summary>
+        [SerializeField]
+        private string key = string.Empty;
+
+        protected override void Init()
+        {
+            foreach (PSYController child in Children)
+            {
+                if (child is SettingsSlider)
+                {
+                    child.Setup(PSYParams.New(StaticContainer.Options.GetSoundVolume(parameter)));
+                }
+                else if (child is SettingsPickerCycled)
+                {
+                    List<SystemLanguage> languages = StaticContainer.Localization.AvailableLanguages;
+                    int current = Mathf.Max(0, languages.IndexOf((SystemLanguage)StaticContainer.Options.Language));
+                    child.Setup(PSYParams.New(current, key, languages.ConvertAll(language => language.ToString())));
+                }
+            }
+        }
 
         public void PickerClick(int line, int option)
         {
@@ -26,6 +54,11 @@ namespace RENRELOR
         public void SliderChanged(int line, float value)
         {
             Send(line, value);
+        }
+
+        public void InputEnded(string text)
+        {
+            Send(view.index, text);
         }
 
         private void Send(int line, params object[] values)

@@ -105,7 +105,7 @@ namespace RENRELOR
                     {
                         Reaction(Message.StatisticUpdate, StatisticParameter.Victories, 1f);
                     }
-                    else
+                    else if (lastbattleResult == BattleResult.Defeat)
                     {
                         Reaction(Message.StatisticUpdate, StatisticParameter.Defeats, 1f);
                     }

@@ -248,7 +248,7 @@ public class TeamManager : MonoBehaviour, ITeamManager {
     private void OnUnitTakesDamage(EventId id, EventInfo ei) {
         EventInfo_U info = (EventInfo_U)ei;
 
-        // Payload positions: 0 is the unit ID, 1 the armor, 2 the damage and 4 the hit point.
+        // Payload positions: 0 is the unit ID, 1 the armor, 2 the damage, 3 the attacker and 4 the hit point.
         int unitID = (int)info[0];
         int armor = (int)info[1];
         int damage = (int)info[2];
@@ -259,7 +259,7 @@ public class TeamManager : MonoBehaviour, ITeamManager {
         VehicleController unit = null;
         if (StaticContainer.BattleController.Units.TryGetValue(unitID, out unit)) {
             if(unit.IsBot && !unit.PhotonView.isMine) {
-                unit.HPSystem.ChangeHitPoints(armor, damage, notifyHp);
+                unit.HPSystem.ChangeHitPoints(damage, (int)info[3], false);
             }
         }
     }

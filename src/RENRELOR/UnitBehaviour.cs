@@ -177,6 +177,7 @@ namespace RENRELOR
             mainCamera = StaticType.MainCamera.Instance<IMainCamera>();
             HPSystem = GetComponent<IHPSystem>();
             Settings = HPSystem.Settings;
+            AimingBehaviour = GetComponent<IAimingBehaviour>();
             mainCamera.SetTarget(this);
             StaticType.Input.AddSubscriber(this);
         }

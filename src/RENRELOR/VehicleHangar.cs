@@ -819,6 +819,7 @@ namespace RENRELOR
         public void SetAutoBuyResponse(ConsumableSlotType slotType, bool val)
         {
             ConsumablesAutoBuySettings[slotType] = val;
+            ConsumablesAutoBuySave();
         }
 
         public void SetAutoBuy(ConsumableSlotType slotType, bool val)
@@ -1826,6 +1827,7 @@ namespace RENRELOR
                 Modules.Init(this);
                 CalculateSettings();
                 LoadConsumable();
+                ConsumablesAutoBuyLoad();
             }
         }
 

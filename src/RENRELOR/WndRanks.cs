@@ -40,7 +40,7 @@ namespace RENRELOR
             {
                 AddItem();
             }
-            items[current].view.Click();
+            items[Mathf.Max(current, 0)].view.Click();
 
             if (!ARGUEManager.IsGamepad)
             {

@@ -1,11 +1,13 @@
 // Stand-in for the game's billing plug-in pieces on top of Unity IAP: the product database (ProductDatabase,
-// TelronoProduct, StoreSpecificId) lists no products, and the receipt validator (IapBillValidator, IapPayment)
-// refuses every purchase: onPurchasedCallback raises onPurchaseDeclinedEvent.
+// TelronoProduct, StoreSpecificId) lists the products of its asset at Resources/ProductDatabase (none when it is
+// absent), and the receipt validator (IapBillValidator, IapPayment) refuses every purchase: onPurchasedCallback
+// raises onPurchaseDeclinedEvent.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
+[Serializable]
 public class StoreSpecificId
 {
     public string Id;
@@ -13,6 +15,7 @@ public class StoreSpecificId
     public string Store;
 }
 
+[Serializable]
 public class TelronoProduct
 {
     public string Id;
@@ -22,11 +25,14 @@ public class TelronoProduct
     public List<StoreSpecificId> IdOverrides = new List<StoreSpecificId>();
 }
 
-public static class ProductDatabase
+public class ProductDatabase : ScriptableObject
 {
+    public List<TelronoProduct> products = new List<TelronoProduct>();
+
     public static List<TelronoProduct> GetProducts(bool includeDisabled)
     {
-        return new List<TelronoProduct>();
+        ProductDatabase database = Resources.Load<ProductDatabase>("ProductDatabase");
+        return database != null ? new List<TelronoProduct>(database.products) : new List<TelronoProduct>();
     }
 }
 

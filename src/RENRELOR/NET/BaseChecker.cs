@@ -72,7 +72,7 @@ namespace RENRELOR.NET
             switch (message)
             {
                 case Message.Hit:
-                    Damage(parameters.Get<IUnitBehaviour>(0));
+                    Damage(StaticContainer.BattleController.GetUnitByPlayerID(parameters.Get<int>(1)));
                     break;
 
                 case Message.CapturedBase:
@@ -119,7 +119,7 @@ namespace RENRELOR.NET
 
         public void Damage(IUnitBehaviour unit)
         {
-            if (unit.IsMine)
+            if (unit != null && unit.IsMine)
             {
                 if (this.Timer > 0)
                     unit.Event(Message.StatisticUpdate, StatisticParameter.Defense, (Timer / captureTime));

@@ -15,7 +15,7 @@ using UnityEngine;
 
 namespace RENRELOR
 {
-    public class Profile : MonoBehaviour, IProfile
+    public partial class Profile : MonoBehaviour, IProfile
     {
         /// <summary>
         /// A nickname shorter than this is refused (the login window asks for the same length).
@@ -447,6 +447,7 @@ namespace RENRELOR
                     if (parameters.Get<DataType>(0) == DataType.Server)
                     {
                         ServerAnswer(parameters.Get<DataKey>(0), parameters.Get<bool>(0), parameters);
+                        LocalAnswer(parameters.Get<DataKey>(0), parameters);
                     }
                     break;
             }

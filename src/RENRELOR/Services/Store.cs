@@ -279,6 +279,11 @@ namespace RENRELOR
             }
             IUIUnit offer = unit as IUIUnit;
             CurrencyValue price = (unit.SalePercent > 0 && offer != null && offer.SalePrice != null ? offer.SalePrice : unit.CurrentPrice).Clone();
+            if (unit.SalePercent > 0 && (offer == null || offer.SalePrice == null))
+            {
+                // A vehicle offer without a bank product: the discounted price the bank lists.
+                price.SetAmount((int)(price.Amount - price.Amount * unit.SalePercent));
+            }
             if (!CanPay(price))
             {
                 return;
@@ -435,6 +440,11 @@ namespace RENRELOR
                 upgrades.awaitedModule = boost ? ModuleType.None : type;
                 upgrades.moduleReadyTime = boost ? 0d : GameData.CurrentTimeStamp + module.NextLevel.UpgradeTime.Current;
                 ProfileInfo.SaveToServer(null);
+                if (boost)
+                {
+                    // The server's answer to a boost raises the level; VehicleModule.Boost then ends the delivery.
+                    module.LevelUp();
+                }
                 Event(Message.StoreCallBack, boost ? StoreActionType.SuccessBoost : StoreActionType.SuccessBuy, StoreItemType.Module, type, unitID);
             }, () =>
             {

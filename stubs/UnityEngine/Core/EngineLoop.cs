@@ -41,11 +41,12 @@ namespace UnityEngine
         }
 
         // One frame: clock, scene loads asked for last frame, Start, fixed steps (FixedUpdate, then coroutines waiting
-        // for it), Update, coroutines, LateUpdate, end-of-frame coroutines, triggers, queued destroys; then the
-        // one-frame input flags are cleared.
+        // for it), Update, coroutines, LateUpdate, the cameras' pre-cull (the render step), end-of-frame coroutines,
+        // triggers, queued destroys; then the one-frame input flags are cleared.
         public static void Frame(float deltaTime)
         {
             Time.BeginFrame(deltaTime);
+            Graphics.instancedDraws.Clear();
             SceneManager.RunPendingLoads();
             RunStarts();
 
@@ -69,6 +70,16 @@ namespace UnityEngine
             CallOnStarted(h => h.Update);
             Coroutines.Resume(WaitKind.NextFrame);
             CallOnStarted(h => h.LateUpdate);
+            if (Camera.onPreCull != null)
+            {
+                foreach (Camera camera in Object.FindObjectsOfType<Camera>())
+                {
+                    if (camera.enabled && Camera.onPreCull != null)
+                    {
+                        Camera.onPreCull(camera);
+                    }
+                }
+            }
             GUI.BeginPass(guiKey);
             guiKey = KeyCode.None;
             CallOnStarted(h => h.OnGUI);

@@ -1,8 +1,9 @@
 // Stand-in for Unity's Resources: loads assets from JSON files under EngineLoop.DataPath + "/Resources/"
 // (<path>.json; LoadAll takes every .json under the folder). A file holds the asset's saved fields; a "$type"
 // key names the concrete class. A component type is loaded as a prefab (an asset GameObject, outside the scene,
-// carrying that component); a ScriptableObject is created and filled. A missing file gives null for
-// GameObjects, components and ScriptableObjects, and a blank instance for other asset types (art, sound).
+// carrying that component and those listed under "$components", each with its "$type" and saved fields); a
+// ScriptableObject is created and filled. A missing file gives null for GameObjects, components and
+// ScriptableObjects, and a blank instance for other asset types (art, sound).
 // Loaded assets are cached by path and type, as Unity returns the same asset each time.
 using System;
 using System.Collections.Generic;
@@ -226,6 +227,19 @@ namespace UnityEngine
                 GameObject prefab = new GameObject(name, true);
                 Component component = prefab.AddComponentOfType(concrete);
                 JsonUtility.ReadInto(root, component, 0);
+                if (root.TryGetProperty("$components", out JsonElement more) && more.ValueKind == JsonValueKind.Array)
+                {
+                    foreach (JsonElement part in more.EnumerateArray())
+                    {
+                        Type partType = SavedFields.ResolveType(part.GetProperty("$type").GetString());
+                        if (partType == null)
+                        {
+                            Debug.LogError("Resources: " + name + " names an unknown component type '" + part.GetProperty("$type").GetString() + "'.");
+                            continue;
+                        }
+                        JsonUtility.ReadInto(part, prefab.AddComponentOfType(partType), 0);
+                    }
+                }
                 return typeof(Component).IsAssignableFrom(asked) ? (Object)component : prefab;
             }
             if (concrete == typeof(Object) || concrete.IsAbstract || concrete.IsInterface)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's SystemInfo: fixed, plain device values.
+// Stand-in for Unity's SystemInfo: fixed, plain device values (a GPU of today: instancing supported).
 namespace UnityEngine
 {
     public static class SystemInfo
@@ -9,6 +9,6 @@ namespace UnityEngine
         public static string processorType { get { return "Stand-in CPU"; } }
         public static int processorCount { get { return 4; } }
         public static int processorFrequency { get { return 2000; } }
-        public static bool supportsInstancing { get { return false; } }
+        public static bool supportsInstancing { get { return true; } }
     }
 }

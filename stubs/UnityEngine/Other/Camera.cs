@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         public delegate void CameraCallback(Camera cam);
 
-        /// <summary>Kept for the callers that subscribe; nothing renders, so it is never raised.</summary>
+        /// <summary>Raised for each active, enabled camera after LateUpdate, where Unity renders (nothing is drawn).</summary>
         public static CameraCallback onPreCull;
 
         private float m_FieldOfView = 60f;

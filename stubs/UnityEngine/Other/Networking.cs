@@ -204,13 +204,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A blank asset of the asked type named after the listed asset, or null when it is not in the bundle.</summary>
+        /// <summary>A blank asset of the asked type named after the listed asset (a prefab is a blank GameObject), or null
+        /// when it is not in the bundle.</summary>
         public T LoadAsset<T>(string name) where T : Object
         {
             if (name == null || !assets.Contains(name) || typeof(T).IsAbstract || typeof(Component).IsAssignableFrom(typeof(T))
-                || typeof(T) == typeof(GameObject) || typeof(ScriptableObject).IsAssignableFrom(typeof(T)))
+                || typeof(ScriptableObject).IsAssignableFrom(typeof(T)))
             {
                 return null;
+            }
+            if (typeof(T) == typeof(GameObject))
+            {
+                return (T)(Object)new GameObject(Path.GetFileNameWithoutExtension(name), true);
             }
             T asset = (T)Lifecycle.CreateInstance(typeof(T));
             asset.m_Name = Path.GetFileNameWithoutExtension(name);

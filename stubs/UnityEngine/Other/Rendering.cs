@@ -252,12 +252,16 @@ namespace UnityEngine
         Points = 5
     }
 
-    /// <summary>Draw calls have nothing to draw on; they are accepted and dropped.</summary>
+    /// <summary>Draw calls have nothing to draw on; an instanced draw is recorded for the frame (the stand-in's own
+    /// list for the host, cleared as each frame begins), the others are dropped.</summary>
     public static class Graphics
     {
+        public static readonly List<(Mesh mesh, Material material, int count)> instancedDraws = new List<(Mesh mesh, Material material, int count)>();
+
         public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count,
             MaterialPropertyBlock properties, ShadowCastingMode castShadows, bool receiveShadows, int layer)
         {
+            instancedDraws.Add((mesh, material, count));
         }
 
         public static void DrawProcedural(MeshTopology topology, int vertexCount, int instanceCount)
