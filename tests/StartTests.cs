@@ -56,16 +56,16 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ShortNicknameIsRefusedAndLaterKeepsTheGuestName()
+        public void ShortNicknameKeepsSendDisabledAndSkippingKeepsTheGuestName()
         {
             string folder = HostRun.NewDataFolder();
             string screen = HostRun.Run(ToLogin + "type Bob\ntap Login buttonB\nwait 1\nscreen\n" +
-                "tap MessageBox buttonAccept\nwait 1\ntap Login buttonT\nwait 2\ntap DailyBonus button\nwait 1\nscreen", folder);
+                "tap Login buttonT\nwait 2\ntap DailyBonus button\nwait 1\nscreen", folder);
 
-            Assert.Contains("Message: This nickname cannot be used.", screen);
-            string after = screen.Substring(screen.IndexOf("This nickname cannot be used."));
-            Assert.Contains("== Hangar (WndHangar)", after);
-            Assert.DoesNotContain("Text: Bob", after);
+            int hangar = screen.IndexOf("== Hangar (WndHangar)");
+            Assert.Contains("[buttonB#100 disabled]", screen.Substring(0, hangar));
+            Assert.True(hangar > 0);
+            Assert.DoesNotContain("Text: Bob", screen);
             Assert.Contains("\"Profile_NickChosen\": 1", Prefs(folder));
         }
 
