@@ -241,7 +241,7 @@ public enum PSYEvent
     PreLoading,
     FullScreenSale,
     CursorEnabled,
-    PlatformRemind
+    PlatformRemind = PlatformLogin
 }
 #endregion
 

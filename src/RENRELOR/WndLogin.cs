@@ -130,7 +130,7 @@ namespace RENRELOR
 							else ARGUETools.DataRequest(DataKey.SkipNickName, DataType.UI, guestName);
 							break;
 						case 100:
-							if (mailMode) PSYGUI.Event(mailTab == 1 ? PSYEvent.PlatformRegister : PSYEvent.PlatformLogin, PSYParams.New(TypeExternalPlatform.Mail, mailInput1.text, mailInput2.text));
+							if (mailMode) PSYGUI.Event(mailTab == 1 ? PSYEvent.PlatformRegister : PSYEvent.PlatformRemind, PSYParams.New(TypeExternalPlatform.Mail, mailInput1.text, mailInput2.text));
 							else ARGUETools.DataRequest(DataKey.ChangeNickName, DataType.UI, input.text);
 							break;
 						case 66:

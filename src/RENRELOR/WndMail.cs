@@ -66,7 +66,7 @@ namespace RENRELOR
 							PSYGUI.Event(PSYEvent.RequestPassRecoveryFromEmail, PSYParams.New(TypeExternalPlatform.Mail, mailInput1.text));
 							break;
 						case 100:
-							PSYGUI.Event(mailTab == 1 ? PSYEvent.PlatformRegister : PSYEvent.PlatformLogin, PSYParams.New(TypeExternalPlatform.Mail, mailInput1.text, mailInput2.text));
+							PSYGUI.Event(mailTab == 1 ? PSYEvent.PlatformRegister : PSYEvent.PlatformRemind, PSYParams.New(TypeExternalPlatform.Mail, mailInput1.text, mailInput2.text));
 							break;
 					}
 					break;
