@@ -3,8 +3,9 @@
  * cursor, the controls a tutorial step points at, and data requests sent from a window.
  * Sprites come from Resources: LoadSprite(name) from "UI/Sprites/Common/Q2/", LoadSprite(folder,
  * name) from "UI/Sprites/<folder>/", LoadResourceSprite(folder, name) from "UI/Textures/<folder>/".
- * A sprite that is not there is a blank placeholder carrying its name (no art ships), except for
- * TryGetSprite, which reports whether the art is there.
+ * A sprite that is not there is a blank placeholder carrying its name, except for TryGetSprite, which
+ * reports whether the art is there (blank placeholder files under Resources/UI/Sprites stand for the art
+ * it is asked about: the chat's stickers and the Money_<currency> icons; a chat text is not art).
  */
 using System.Collections.Generic;
 using RENRELOR;

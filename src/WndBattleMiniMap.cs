@@ -405,14 +405,14 @@ public class WndBattleMiniMap : ARController, ISubscriber
             // Scales screen pixels to canvas units so the offset matches cellSize.
             pos *= StaticContainer.UI.CanvasCoefficient;
             
-            // Each axis becomes a cell index as round((p - p / cellSize) / cellSize). With 36 px
-            // cells, x = 100 gives round(97.2 / 36) = 3 and y = 50 gives round(48.6 / 36) = 1.
-            var newCoor = new Vector2(Mathf.RoundToInt((pos.x - pos.x / cellSize) / cellSize), Mathf.RoundToInt((pos.y - pos.y / cellSize) / cellSize));
+            // Each axis becomes the index of the cell it falls in, 0..9. With 36 px cells, x = 100
+            // gives 2 and y = 50 gives 1.
+            var newCoor = new Vector2(Mathf.Clamp(Mathf.FloorToInt(pos.x / cellSize), 0, 9), Mathf.Clamp(Mathf.FloorToInt(pos.y / cellSize), 0, 9));
             
             PSYParams attentionWarning = new PSYParams();            
             attentionWarning.Add(ButtonKey.MiniMap);
             // The text names the cell as row letter then column number, so the example above reads
-            // B3. The cell coordinates also travel as a parameter.
+            // B2. The cell coordinates also travel as a parameter.
             attentionWarning.Add(PSYGUI.Localize("UI_Chat_MapAttention") + " " + numAtLetter[(int)newCoor.y] + (int)newCoor.x);
             attentionWarning.Add(newCoor.ToParam());            
             PSYGUI.Event(PSYEvent.Button, attentionWarning);

@@ -221,6 +221,72 @@ namespace Program.Tests
             Assert.Contains("Title: Victory", Window(screens[2], "EndBattle"));
         }
 
+        // A tap on the mini map's grid (its top-left cell) sends the team an attention line naming the cell; a second
+        // tap within the 2 s cooldown sends nothing, one after it sends the line again.
+        [Fact]
+        public void ATapOnTheMiniMapPingsTheTeamChatOncePerCooldown()
+        {
+            string[] screens = HostRun.Run(ToBattle + "tap BattleMiniMap PanelForClick\ntap BattleMiniMap PanelForClick\nwait 1\nscreen\n" +
+                Next + "wait 1.5\ntap BattleMiniMap PanelForClick\nwait 0.5\nscreen", ReturningPlayer()).Split(NextPrinted);
+
+            Assert.Single(Regex.Matches(Window(screens[0], "BattleChatMessage"), "TextRight: Attention to A0\n"));
+            Assert.Equal(2, Regex.Matches(Window(screens[1], "BattleChatMessage"), "TextRight: Attention to A0\n").Count);
+        }
+
+        // Reversing 10 m from the left spawn point takes the tank into the trigger volumes behind it: the camera turns to
+        // the enemy base and the game slows to a fifth for 5 s, so the battle clock, on game time, counts about 4 s fewer
+        // than the 12 s that pass.
+        [Fact]
+        public void ATriggerVolumeBehindTheSpawnPointSlowsTheBattleDown()
+        {
+            string[] screens = HostRun.Run(ToBattle + "screen\n" + Next + "stick Vertical -1\nwait 4\nstick Vertical 0\nwait 8\nscreen",
+                ReturningPlayer()).Split(NextPrinted);
+
+            int Seconds(string screen)
+            {
+                Match m = Regex.Match(Window(screen, "BattleScoreOfCommand"), @"timer: (\d\d):(\d\d)\n");
+                return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
+            }
+            int counted = Seconds(screens[0]) - Seconds(screens[1]);
+            Assert.InRange(counted, 6, 9);
+        }
+
+        // A player who has not done the battle tutorial (it enters the battle offline, with no unit selection).
+        private static string NewToBattle()
+        {
+            string folder = ReturningPlayer();
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
+                File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")).Replace("\"Profile_BattleTutorialCompleted\":1", "\"Profile_BattleTutorialCompleted\":0"));
+            return folder;
+        }
+
+        // The tutorial spawns the tank and runs its tasks: the greeting is followed by the drive task, which a shot
+        // does not end but the stick does; the shot then ends the last task and the task window closes.
+        [Fact]
+        public void TheBattleTutorialRunsItsTasksOnThePlayersInput()
+        {
+            string[] screens = HostRun.Run(ToUnitSelection + "wait 2\nscreen\n" + Next + "wait 4\ntap BattleShooting button\nwait 3\nscreen\n" +
+                Next + "stick Vertical 1\nwait 2\nscreen\n" + Next + "tap BattleShooting button\nwait 2\nscreen", NewToBattle()).Split(NextPrinted);
+
+            Assert.NotNull(Window(screens[0], "BattleJoystick"));
+            Assert.Contains("Label: Welcome to the battle, commander!", Window(screens[0], "BattleTutorialTask"));
+            Assert.Contains("TaskText: Drive forward", Window(screens[1], "BattleTutorialTask"));
+            Assert.Contains("TaskText: Fire the gun", Window(screens[2], "BattleTutorialTask"));
+            Assert.Null(Window(screens[3], "BattleTutorialTask"));
+        }
+
+        // The skip button ends the tutorial at once: the task window closes and the task's input no longer brings it back.
+        [Fact]
+        public void TheSkipButtonEndsTheBattleTutorial()
+        {
+            string[] screens = HostRun.Run(ToUnitSelection + "wait 6\nscreen\n" + Next + "tap BattleTutorialTask buttonSkip\nwait 2\n" +
+                "stick Vertical 1\nwait 3\nscreen", NewToBattle()).Split(NextPrinted);
+
+            Assert.Contains("TaskText: Drive forward", Window(screens[0], "BattleTutorialTask"));
+            Assert.NotNull(Window(screens[1], "BattleJoystick"));
+            Assert.Null(Window(screens[1], "BattleTutorialTask"));
+        }
+
         private class Listener : ISubscriber
         {
             public readonly List<object[]> Heard = new List<object[]>();

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using RENRELOR;
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -118,6 +121,104 @@ namespace Program.Tests
                     PhotonNetwork.offlineMode = false;
                     EngineLoop.Reset();
                 }
+            }
+        }
+
+        // A returning player who has both tutorials behind him; the console asks for a battle as BattleFlowTests do.
+        private static string BattlePlayer()
+        {
+            string folder = HostRun.NewDataFolder();
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
+                "{\"ints\":{\"ServerId\":0,\"Profile_Bloc\":0,\"Profile_NickChosen\":1,\"Profile_HangarTutorialCompleted\":1,"
+                + "\"Profile_BattleTutorialCompleted\":1,\"Profile_DailyDate\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400
+                + "},\"floats\":{},\"strings\":{\"URL\":\"http://127.0.0.1:8080\"}}");
+            return folder;
+        }
+
+        private const string LowQuality = "wait 3\ntap Loader\nwait 2\ntap PanelTop btnOptions\nwait 0.5\ntap Settings Tab#1\nwait 0.2\n"
+            + "tap Settings SettingsOption(Clone)#3\ntap Settings buttonBack\nwait 0.5\n";
+        private const string ToBattle = "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\nwait 16\n"
+            + "tap UnitSelection Bottom\nwait 3\n";
+
+        // Low quality picked on the settings screen: the battle's shot asks the effects bundle for its Low variant of the
+        // map's place (the map is random; no bundle server runs, so the ask is logged as missing).
+        [Fact]
+        public void EffectsTakeTheQualityPickedInTheSettingsAndTheMapsPlace()
+        {
+            HostRun.Run(LowQuality + ToBattle + "tap BattleShooting button\nwait 1", BattlePlayer());
+            string place = Regex.Match(HostRun.Log, "LEVEL LOADED scn_(desert|winter)").Groups[1].Value;
+            Assert.NotEqual("", place);
+            Assert.Contains("Path: 'Shot/Low/" + char.ToUpper(place[0]) + place.Substring(1) + "/Shot'", HostRun.Log);
+            Assert.DoesNotContain("/Common/", HostRun.Log);
+        }
+
+        // The program run in this process, so the battle camera can be looked at: Low quality picked in the hangar keeps
+        // post-processing off in the battle; High picked on the battle's settings screen (Esc) switches it on.
+        [Fact]
+        public void PostProcessingFollowsTheQualityPickedOnTheSettingsScreen()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", BattlePlayer());
+            EngineLoop.Reset();
+            try
+            {
+                var game = new Host.Game();
+                game.Start();
+                foreach (string line in (LowQuality + ToBattle).Split('\n'))
+                {
+                    game.Command(line);
+                }
+                PostProcessingBehaviour postProcessing = GameObject.Find("BattleCamera").GetComponent<PostProcessingBehaviour>();
+                Assert.False(postProcessing.enabled);
+
+                foreach (string line in "key Escape\nwait 1\ntap Settings Tab#1\nwait 0.2\ntap Settings SettingsOption(Clone)#1".Split('\n'))
+                {
+                    game.Command(line);
+                }
+                Assert.True(postProcessing.enabled);
+                Assert.False(postProcessing.profile.depthOfField.enabled);
+            }
+            finally
+            {
+                if (PhotonNetwork.room != null)
+                {
+                    PhotonNetwork.LeaveRoom();
+                    EngineLoop.Frame(0.1f);
+                }
+                PhotonNetwork.offlineMode = false;
+                QualitySettings.SetQualityLevel(2, true);
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
+            }
+        }
+
+        // The folder an effect is asked from: a quality its data lists gets its own folder, any other the Common one; a place
+        // its data lists adds the map's folder under either, a map of another place (the hangar's Common) adds none.
+        [Fact]
+        public void EffectFoldersFollowTheListedQualitiesAndPlaces()
+        {
+            EngineLoop.Reset();
+            try
+            {
+                EngineLoop.BuildScene = Host.SceneTable.Build;
+                SceneManager.LoadSceneAsync("LoadingScene");
+                EngineLoop.Frame(0.1f);
+                Effects effects = GameObject.Find("Effects").GetComponent<Effects>();
+                Func<int, string, int, string> path = (quality, map, id) =>
+                {
+                    QualitySettings.SetQualityLevel(quality, true);
+                    effects.Reaction(Message.LoadMapComplete, Resources.Load<MapEntity>("Entities/Maps/" + map));
+                    return effects.AllEffects[id].Path;
+                };
+                Assert.Equal("Shot/Low/Desert/Shot", path(0, "scn_desert", 0));
+                Assert.Equal("Shot/Common/Desert/Shot", path(3, "scn_desert", 0));
+                Assert.Equal("Shot/Common/Winter/Shot", path(1, "scn_winter", 0));
+                Assert.Equal("Shot/Low/Shot", path(0, "scn_main", 0));
+                Assert.Equal("Hit/Low/Hit", path(0, "scn_desert", 1));
+            }
+            finally
+            {
+                QualitySettings.SetQualityLevel(2, true);
+                EngineLoop.Reset();
             }
         }
 

@@ -218,6 +218,20 @@ namespace Program.Tests
             Assert.Contains("PriceValue_1: 50", screen);
         }
 
+        // A sent text comes back as a line showing its text; a sent sticker (art that exists) comes back as a sticker,
+        // its text hidden.
+        [Fact]
+        public void SentTextShowsItsTextAndSentStickerShowsAsASticker()
+        {
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\nwait 1\n"
+                + "tap Chat Sticker_0_Untagged\nwait 1\nscreen", ReturningPlayer(",\"Profile_Experience\":1500"));
+
+            Assert.Equal(2, Count(screen, "[chatItem(Clone)"));
+            Assert.Equal(2, Count(screen, "Time: "));
+            Assert.Matches(@"Time: \d\d:\d\d\n  Text: hello\n", screen);
+            Assert.DoesNotContain("smile_0", screen);
+        }
+
         [Fact]
         public void BattleButtonStartsMatchmakingOnceATankHasAmmunitionAndAMapLoads()
         {

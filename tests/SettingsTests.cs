@@ -16,6 +16,14 @@ namespace Program.Tests
     {
         private const string OpenSettings = "wait 3\ntap Loader\nwait 2\ntap PanelTop btnOptions\nwait 0.5\n";
 
+        // A tap on the n-th option button of the shown tab. A picker makes its buttons from one prefab, placed from the
+        // right, so a row of k options holds indexes k-1 .. 0 in that order (e.g. on the graphics tab: quality #0-#3 are
+        // Ultra, High, Medium, Low; shadows #4 On, #5 Off; effects #6 On, #7 Off).
+        private static string Option(int nth)
+        {
+            return "tap Settings SettingsOption(Clone)#" + nth + "\n";
+        }
+
         private static string Player(string extraPrefs = "")
         {
             string folder = HostRun.NewDataFolder();
@@ -68,12 +76,15 @@ namespace Program.Tests
                 serving.IsBackground = true;
                 serving.Start();
 
-                HostRun.Run("wait 3\ntap Loader\nwait 2\ntap Hangar chatButton\nwait 11\ntype hello\ntap Chat btnSend\nwait 1", folder);
+                HostRun.Run("wait 3\ntap Loader\nwait 2\ntap Hangar chatButton\nwait 61\ntype hello\ntap Chat btnSend\nwait 1", folder);
                 server.Stop();
             }
 
-            // The second poll names the last message the first answer brought, as the form field of the chat's room.
-            Assert.Equal(new[] { "POST /chat/messages ", "POST /chat/messages country=1" }, asked);
+            // The next poll names the last message the first answer brought, as the form field of the chat's room (the
+            // answer comes on the machine's clock, so the polls made before it arrives name none).
+            Assert.Equal("POST /chat/messages ", asked[0]);
+            Assert.Equal("POST /chat/messages country=1", asked[asked.Count - 1]);
+            Assert.DoesNotContain(asked, a => !a.StartsWith("POST /chat/messages", StringComparison.Ordinal));
             Assert.Contains("Chat Country:1", HostRun.Log);
             Assert.Contains("Parameters: [UI, SetChatMessage, Country, hello]", HostRun.Log);
         }
@@ -110,17 +121,26 @@ namespace Program.Tests
         public void SettingsChangedOnTheScreenAreSavedAndReadBackAtTheNextStart()
         {
             string folder = Player();
-            HostRun.Run(OpenSettings + "tap Settings panelMain/lineNotifications/pickerNotifications/option0\n"
-                + "tap Settings Tab#1\nwait 0.2\ntap Settings panelGraphics/lineShadows/pickerShadows/option0\n"
-                + "tap Settings Tab#2\nwait 0.2\ntap Settings panelControls/lineBackingReverse/pickerBackingReverse/option1\n"
-                + "tap Settings Tab#3\nwait 0.2\ntap Settings panelMarkers/lineMarkerHP/pickerMarkerHP/option0\n"
+            HostRun.Run(OpenSettings + Option(2)
+                + "tap Settings Tab#1\nwait 0.2\n" + Option(5)
+                + "tap Settings Tab#2\nwait 0.2\n" + Option(2)
+                + "tap Settings Tab#3\nwait 0.2\n" + Option(3)
                 + "tap Settings buttonBack\nwait 0.5", folder);
             Assert.Contains("\"CommonSettings_Notifications\": 0", Prefs(folder));
 
-            // The next start reads them back: closing the settings again saves the same values.
-            string screen = HostRun.Run(OpenSettings + "tap Settings buttonBack\nwait 0.5\nscreen", folder);
+            // The next start reads them back: each row shows its saved option selected, and closing the settings again
+            // saves the same values.
+            string screen = HostRun.Run(OpenSettings + "screen\ntap Settings Tab#1\nwait 0.2\nscreen\ntap Settings Tab#2\nwait 0.2\nscreen\n"
+                + "tap Settings Tab#3\nwait 0.2\nscreen\ntap Settings buttonBack\nwait 0.5\nscreen", folder);
+            const string Shown = "]\n  [SettingsOption(Clone)#1";
+            Assert.Contains("[pickerNotifications#3" + Shown + "]\n  [SettingsOption(Clone) selected]", screen);
+            Assert.Contains("[pickerShadows#3" + Shown + "]\n  [SettingsOption(Clone) selected]", screen);
+            Assert.Contains("[pickerBackingReverse#105" + Shown + " selected]\n  [SettingsOption(Clone)]", screen);
+            Assert.Contains("[pickerMarkerHP#2" + Shown + "]\n  [SettingsOption(Clone) selected]", screen);
+            Assert.Contains("[pickerMarkerNick" + Shown + " selected]\n  [SettingsOption(Clone)]", screen);
+            string last = screen.Substring(screen.LastIndexOf("== PanelBot", StringComparison.Ordinal));
             Assert.Contains("== Hangar (WndHangar)", screen);
-            Assert.DoesNotContain("== Settings", screen);
+            Assert.DoesNotContain("== Settings", last);
             string prefs = Prefs(folder);
             Assert.Contains("\"CommonSettings_Notifications\": 0", prefs);
             Assert.Contains("\"GraphicsSettings_Shadows\": 0", prefs);
@@ -158,12 +178,13 @@ namespace Program.Tests
         }
 
         // The graphics preset sets its own effects and render distance (the first start takes Medium: effects on, distance 1);
-        // at the next start a manual change keeps the preset's other values read back and makes the preset Manual (-1).
+        // at the next start the row shows the picked preset, and a manual change keeps the preset's other values read back
+        // and makes the preset Manual (-1).
         [Fact]
         public void GraphicsPresetSetsItsValuesAndAManualChangeAtTheNextStartMakesItManual()
         {
             string folder = Player();
-            HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\ntap Settings panelGraphics/lineQuality/pickerQuality/option0\n"
+            HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\n" + Option(3)
                 + "tap Settings buttonBack\nwait 0.5", folder);
             string prefs = Prefs(folder);
             Assert.Contains("\"GraphicsSettings_Quality\": 0", prefs);
@@ -171,13 +192,20 @@ namespace Program.Tests
             Assert.Contains("\"GraphicsSettings_Effects\": 0", prefs);
             Assert.Contains("\"GraphicsSettings_RenderDistance\": 0", prefs);
 
-            HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\ntap Settings panelGraphics/lineShadows/pickerShadows/option1\n"
+            string screen = HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\nscreen\n" + Option(4)
                 + "tap Settings buttonBack\nwait 0.5", folder);
+            Assert.Contains("[SettingsOption(Clone)#1]\n  [SettingsOption(Clone) selected]\n  [lineShadows#3]", screen);
             prefs = Prefs(folder);
             Assert.Contains("\"GraphicsSettings_Quality\": -1", prefs);
             Assert.Contains("\"GraphicsSettings_Shadows\": 1", prefs);
             Assert.Contains("\"GraphicsSettings_Effects\": 0", prefs);
             Assert.Contains("\"GraphicsSettings_RenderDistance\": 0", prefs);
+
+            // A Manual preset is none of the quality row's options: none shows selected, while the shadows row shows On.
+            screen = HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\nscreen", folder);
+            string quality = screen.Substring(screen.IndexOf("[pickerQuality]", StringComparison.Ordinal));
+            Assert.DoesNotContain("selected", quality.Substring(0, quality.IndexOf("[lineShadows#3]", StringComparison.Ordinal)));
+            Assert.Contains("[pickerShadows#3]\n  [SettingsOption(Clone)#1 selected]", screen);
         }
 
         // The nickname row takes the change price: too little gold shows the shortfall and keeps the name and the
@@ -200,9 +228,9 @@ namespace Program.Tests
         public void ChangingTheServerAsksThenQuitsAndTheNextStartAsksForTheServer()
         {
             string folder = Player();
-            string screen = HostRun.Run(OpenSettings + "tap Settings panelMain/lineServer/pickerServer/option0\nwait 0.5\n"
+            string screen = HostRun.Run(OpenSettings + Option(0) + "wait 0.5\n"
                 + "tap MessageBox buttonCancel\nwait 0.5\nscreen\n"
-                + "tap Settings panelMain/lineServer/pickerServer/option1\nwait 0.5\nscreen\n"
+                + Option(0) + "wait 0.5\nscreen\n"
                 + "tap MessageBox buttonAccept\nwait 0.5\nscreen", folder);
             string[] screens = screen.Split("== PanelBot", StringSplitOptions.None);
 

@@ -1,7 +1,8 @@
 /*
  * An amount of one currency: a price, an award or a balance. Type is the game's currency; a price
  * in real money (a bank offer) also carries StringCurrency, the shop's currency code ("USD"), which
- * is shown as text. Multiply and ChangeAmount change this value; value * factor gives a new one.
+ * is shown as text; without one, StringCurrency is the game currency's name ("Gold", as its icon
+ * Money_Gold is named). Multiply and ChangeAmount change this value; value * factor gives a new one.
  */
 using System;
 using UnityEngine;
@@ -46,7 +47,7 @@ namespace RENRELOR
 
         public string StringCurrency
         {
-            get { return stringCurrency; }
+            get { return string.IsNullOrEmpty(stringCurrency) ? type.ToString() : stringCurrency; }
             set { stringCurrency = value; }
         }
 

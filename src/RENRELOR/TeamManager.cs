@@ -259,7 +259,7 @@ public class TeamManager : MonoBehaviour, ITeamManager {
         VehicleController unit = null;
         if (StaticContainer.BattleController.Units.TryGetValue(unitID, out unit)) {
             if(unit.IsBot && !unit.PhotonView.isMine) {
-                unit.HPSystem.ChangeHitPoints(damage, (int)info[3], false);
+                unit.HPSystem.ChangeHitPoints(damage, (int)info[3], notifyHp);
             }
         }
     }

@@ -1,8 +1,12 @@
 /*
  * The battle tutorial of the battle scene: the map's tutorial targets and check points register
- * with it. The lessons that would use them have no driver in the game, so it only keeps them; the
- * tutorial counts as completed as the profile says.
+ * with it. A player whose profile has not completed it enters the battle offline (Scenes.EnterBattle)
+ * with no unit selection, so the tutorial spawns the hangar's selected tank and then runs its steps
+ * in order: each is announced to the UI as a TutorialTask (Begin), ends when the player uses an input
+ * the step allows (a greeting when its text has been shown), is announced ended, and after the last
+ * one (or a skip) the task window is closed (task -1) and TutorialComplete is sent.
  */
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +16,13 @@ namespace RENRELOR
     {
         [SerializeField]
         private int[] consumableIds = new int[0];
+
+        [SerializeField]
+        private TutorStep[] steps = new TutorStep[0];
+
+        private bool running;
+        private TutorStep currentStep;
+        private bool stepDone;
 
         private List<ISubscriber> subscribers;
         private readonly List<ITutorialTarget> targets = new List<ITutorialTarget>();
@@ -85,6 +96,32 @@ namespace RENRELOR
 
         public void Reaction(Message message, params object[] parameters)
         {
+            if (currentStep == null)
+            {
+                return;
+            }
+            switch (message)
+            {
+                case Message.Axis:
+                    if (parameters.Get<float>(0) != 0f && currentStep.AllowAxises != null
+                        && System.Array.IndexOf(currentStep.AllowAxises, parameters.Get<Axis>(0)) >= 0)
+                    {
+                        stepDone = true;
+                    }
+                    break;
+                case Message.Button:
+                    ButtonKey key = parameters.Get<ButtonKey>(0);
+                    if (key == ButtonKey.SkipTutor)
+                    {
+                        running = false;
+                        stepDone = true;
+                    }
+                    else if (currentStep.AllowButtons != null && System.Array.IndexOf(currentStep.AllowButtons, key) >= 0)
+                    {
+                        stepDone = true;
+                    }
+                    break;
+            }
         }
 
         #endregion
@@ -120,10 +157,61 @@ namespace RENRELOR
         private void Awake()
         {
             SaveInstance();
+            // Read before the loaded map marks the profile's tutorial done.
+            running = !IsCompleted && steps.Length > 0;
+        }
+
+        private void Start()
+        {
+            if (running)
+            {
+                StartCoroutine(Run());
+            }
+        }
+
+        private IEnumerator Run()
+        {
+            while (StaticContainer.Master.Stage != Stage.Battle || StaticContainer.GameManager.Team < 0)
+            {
+                yield return null;
+            }
+            StaticContainer.Master.Choose(StaticContainer.MainData.SelectedHangarUnit.ID);
+            while (StaticContainer.BattleController.CurrentUnit == null)
+            {
+                yield return null;
+            }
+            StaticType.Input.AddSubscriber(this);
+            AddSubscriber(StaticType.UI.Instance());
+
+            for (int i = 0; i < steps.Length && running; i++)
+            {
+                TutorStep step = steps[i];
+                yield return new WaitForSeconds(step.StartDelay);
+                stepDone = false;
+                currentStep = step;
+                Event(Message.TutorialTask, TaskState.Begin, step.ID, step.TextDuration, step.Text, step.TaskText, step.Dark, step.ElementID, step.Panel);
+                float shown = 0f;
+                while (!stepDone && !(step.StepType == TutorStepType.Gretings && shown >= step.TextDuration))
+                {
+                    shown += Time.deltaTime;
+                    yield return null;
+                }
+                currentStep = null;
+                if (running)
+                {
+                    Event(Message.TutorialTask, TaskState.End);
+                    yield return new WaitForSeconds(step.CompleteDelay);
+                }
+            }
+            running = false;
+            Event(Message.TutorialTask, -1);
+            Event(Message.TutorialComplete);
+            StaticType.Input.RemoveSubscriber(this);
         }
 
         private void OnDestroy()
         {
+            StaticType.Input.RemoveSubscriber(this);
             DeleteInstance();
         }
     }

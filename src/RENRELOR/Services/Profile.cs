@@ -39,8 +39,8 @@ namespace RENRELOR
         private int[] levelsExperience = new int[0];
 
         /// <summary>
-        /// The battle tutorial's lessons have no driver in the game, so a new profile starts with it
-        /// completed and its first battle is an ordinary one.
+        /// A new profile starts with the battle tutorial completed, so its first battle is an ordinary
+        /// one; with the flag cleared the battle runs offline with the tutorial's tasks (BattleTutorial).
         /// </summary>
         [SerializeField]
         private bool battleTutorialCompletedOnStart = true;

@@ -21,7 +21,11 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool isTrigger { get; set; }
+        // Saved with the scene, as Unity's collider keeps its Is Trigger box.
+        [SerializeField]
+        private bool m_IsTrigger;
+
+        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 
         public PhysicMaterial sharedMaterial { get; set; }
 

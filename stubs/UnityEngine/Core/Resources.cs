@@ -3,7 +3,8 @@
 // key names the concrete class. A component type is loaded as a prefab (an asset GameObject, outside the scene,
 // carrying that component and those listed under "$components", each with its "$type" and saved fields); a
 // ScriptableObject is created and filled. A missing file gives null for GameObjects, components and
-// ScriptableObjects, and a blank instance for other asset types (art, sound).
+// ScriptableObjects, and a blank instance for other asset types (sound, textures). A Sprite is art only when
+// its file is there (a placeholder file such as { "$type": "UnityEngine.Sprite" }): a missing one gives null.
 // Loaded assets are cached by path and type, as Unity returns the same asset each time.
 using System;
 using System.Collections.Generic;
@@ -163,7 +164,7 @@ namespace UnityEngine
         private static Object Blank(Type type, string name)
         {
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)
-                || typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface)
+                || typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Sprite) || type.IsAbstract || type.IsInterface)
             {
                 return null;
             }
