@@ -233,6 +233,18 @@ namespace Program.Tests
             Assert.Equal(2, Regex.Matches(Window(screens[1], "BattleChatMessage"), "TextRight: Attention to A0\n").Count);
         }
 
+        // The ping goes out under the Photon player's ID, the id the player's tank is kept under (the profile's player
+        // id): the line names the player and the ping finds the tank.
+        [Fact]
+        public void TheMiniMapPingFindsThePlayersTank()
+        {
+            string screen = HostRun.Run(ToBattle + "tap BattleMiniMap PanelForClick\nwait 0.5\nscreen", ReturningPlayer());
+
+            Assert.Contains("TextLeft: Player\n  TextRight: Attention to A0\n", Window(screen, "BattleChatMessage"));
+            Assert.DoesNotContain("PlayerId '", HostRun.Log);
+            Assert.DoesNotContain("Unit of playerId", HostRun.Log);
+        }
+
         // Reversing 10 m from the left spawn point takes the tank into the trigger volumes behind it: the camera turns to
         // the enemy base and the game slows to a fifth for 5 s, so the battle clock, on game time, counts about 4 s fewer
         // than the 12 s that pass.

@@ -260,6 +260,32 @@ namespace Program.Tests
             Assert.DoesNotContain("WndGlobalMap.FillCommon", HostRun.Log);
         }
 
+        // The server's summary for this player (the shipped one with a notification, sent twice) in the player's data
+        // folder: after the hangar is laid out the mail box shows it once, and a tap on its second button answers it and
+        // closes it.
+        [Fact]
+        public void ServerNotificationShowsOnceInTheHangarAndItsButtonClosesIt()
+        {
+            string folder = ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_DailyDate\":"
+                + System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400);
+            string notification = "{\"id\": 5, \"header\": \"Gift\", \"text\": \"A gift for you\", "
+                + "\"buttons\": [{\"button\": \"Acquire\"}, {\"button\": \"Close\"}]}";
+            string summary = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "GameData", "summaryData.json"));
+            File.WriteAllText(Path.Combine(folder, "summaryData.json"),
+                "{\"notifications\": [" + notification + ", " + notification + "]," + summary.Substring(summary.IndexOf('{') + 1));
+
+            string[] screens = HostRun.Run(ToHangar + "screen\nnext\ntap Notification buttonCancel\nwait 2\nscreen", folder)
+                .Split("unknown command: next");
+
+            Assert.Equal(1, Count(screens[0], "== Notification (WndNotification)"));
+            Assert.Contains("Title: Gift", screens[0]);
+            Assert.Contains("Message1: A gift for you", screens[0]);
+            Assert.Contains("Text: UI_Close", screens[0]);
+            Assert.Contains("== Hangar (WndHangar)", screens[1]);
+            Assert.DoesNotContain("== Notification", screens[1]);
+            Assert.DoesNotContain("Cant click", HostRun.Log);
+        }
+
         [Fact]
         public void LeavingTheMatchmakerStopsItBeforeAMapIsChosen()
         {

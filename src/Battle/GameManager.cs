@@ -2,7 +2,9 @@
  * The game's side of a networked battle (StaticType.GameManager), a service of the first scene that
  * stays for the whole game. It connects to Photon, keeps the unit the player takes into battle (the
  * hangar sets it before the battle scene loads, the unit selection at each spawn) and tells its
- * subscribers with Message.UnitBattleGot.
+ * subscribers with Message.UnitBattleGot. Once a map (the hangar first) is loaded it signs the player in to
+ * Photon as its profile: the profile's player id, which the game takes for the Photon player's ID (the key of
+ * its tank), and its name as the Photon nick.
  *
  * In a battle room it gives this client its team (the team the master's list has fewer players in)
  * once the battle scene's master is there. The team is kept after the battle, for the results shown
@@ -122,6 +124,8 @@ public class GameManager : MonoBehaviour, IGameManager
         switch (message)
         {
             case Message.LoadMapComplete:
+                PhotonNetwork.AuthValues = new AuthenticationValues(ProfileInfo.playerId.ToString());
+                PhotonNetwork.player.NickName = ProfileInfo.PlayerName;
                 IMapEntity map = parameters.Get<IMapEntity>(0);
                 if (map == null || map.IsBattle)
                 {

@@ -2,8 +2,10 @@
  * The start-up data of the game: vehicles (tanks, decals, patterns, module prices), maps, offers,
  * products, social prices, level-up award coefficients, tournament awards and the chat and ads
  * switches. There is no game server here: Load reads the JSON files shipped in
- * Resources/GameData/. The component registered as StaticType.GameData sends the summary data
- * (slots, consumables, daily bonuses, reward) to its subscribers.
+ * Resources/GameData/; the server's summary for this player is summaryData.json in the persistent
+ * data folder when there is one. The component registered as StaticType.GameData sends the summary
+ * data (slots, consumables, daily bonuses, reward) to its subscribers, and its notifications each
+ * time the hangar is laid out.
  */
 using System;
 using System.Collections.Generic;
@@ -114,7 +116,9 @@ public class GameData : MonoBehaviour, IStatic, ISender, ISubscriber
 
         weeklyTournamentEndTime = new DateTimeOffset(today.AddDays(daysToMonday == 0 ? 7 : daysToMonday), TimeSpan.Zero).ToUnixTimeSeconds();
 
-        summaryData = ReadObject(Folder + "summaryData.json");
+        string serverSummary = Path.Combine(Application.persistentDataPath, "summaryData.json");
+
+        summaryData = File.Exists(serverSummary) ? Json.Deserialize(File.ReadAllText(serverSummary)) as Dictionary<string, object> : ReadObject(Folder + "summaryData.json");
 
         mapsList = prefs.ValueObjectList("mapsList");
     }
@@ -228,8 +232,16 @@ public class GameData : MonoBehaviour, IStatic, ISender, ISubscriber
         }
     }
 
+    /// <summary>
+    /// Once the hangar is laid out, the server's notifications (the summary's "notifications": each
+    /// {"id", "header", "text", "imageUri", "buttons": [{"button", "action": {"value"}}]}) are sent on.
+    /// </summary>
     public void Reaction(Message message, params object[] parameters)
     {
+        if (message == Message.LayoutComplete && parameters.Get<ARPage>(0) == ARPage.Hangar)
+        {
+            Event(Message.ServerDataReceived, ServerDataType.Notifications, new JsonPrefs(summaryData).ValueObjectList("notifications"));
+        }
     }
 
     #endregion
@@ -241,6 +253,8 @@ public class GameData : MonoBehaviour, IStatic, ISender, ISubscriber
         DontDestroyOnLoad(this);
 
         SaveInstance();
+
+        StaticType.UI.AddSubscriber(this);
     }
 
     private void OnDestroy()
@@ -251,5 +265,7 @@ public class GameData : MonoBehaviour, IStatic, ISender, ISubscriber
         }
 
         DeleteInstance();
+
+        StaticType.UI.RemoveSubscriber(this);
     }
 }

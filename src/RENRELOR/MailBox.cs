@@ -213,6 +213,7 @@ namespace RENRELOR
         private void Start()
         {
             StaticType.UI.AddSubscriber(this);
+            StaticType.GameData.AddSubscriber(this);
             AddSubscriber((ISubscriber)StaticType.UI.Instance());
 
             AddSubscriber((ISubscriber)StaticType.DataHandler.Instance());

@@ -3,7 +3,8 @@
 // OnJoinedLobby/OnConnectedToMaster, OnCreatedRoom, OnJoinedRoom, OnLeftRoom, OnDisconnectedFromPhoton) come on the
 // next frame, sent by reflection to the MonoBehaviours of SendMonoMessageTargets, or of every active object while
 // that set is empty. This client is alone, so it is the master of any room it is in; RPCs run on this client
-// unless aimed only at the others.
+// unless aimed only at the others. In a room this client's player is numbered by the user id it signed in with
+// (AuthValues), as the game's code takes a player's Photon ID for its profile's player id.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -30,6 +31,9 @@ public static class PhotonNetwork
     public static NetworkingPeer networkingPeer { get; } = new NetworkingPeer();
 
     public static PhotonPlayer player { get; } = new PhotonPlayer();
+
+    /// <summary>Who this client signs in as; a numeric UserId is the number its player gets in a room (1 without one).</summary>
+    public static AuthenticationValues AuthValues { get; set; }
 
     public static Room room
     {
@@ -222,7 +226,7 @@ public static class PhotonNetwork
                 return;
             }
             currentRoom = newRoom;
-            player.ID = 1;
+            player.ID = AuthValues != null && int.TryParse(AuthValues.UserId, out int userId) ? userId : 1;
             if (created)
             {
                 SendMonoMessage("OnCreatedRoom");
@@ -395,6 +399,16 @@ public enum PhotonTargets
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute
 {
+}
+
+public class AuthenticationValues
+{
+    public AuthenticationValues(string userId)
+    {
+        UserId = userId;
+    }
+
+    public string UserId { get; set; }
 }
 
 public class ServerSettings

@@ -10,7 +10,7 @@ public class PhotonPlayer
         NickName = string.Empty;
     }
 
-    /// <summary>The actor number: 1 in a room, -1 outside one.</summary>
+    /// <summary>The actor number: in a room the numeric AuthValues.UserId (else 1), -1 outside one.</summary>
     public int ID { get; internal set; }
 
     public string NickName { get; set; }
