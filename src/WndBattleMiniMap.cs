@@ -405,9 +405,9 @@ public class WndBattleMiniMap : ARController, ISubscriber
             // Scales screen pixels to canvas units so the offset matches cellSize.
             pos *= StaticContainer.UI.CanvasCoefficient;
             
-            // Each axis becomes the index of the cell it falls in, 0..9. With 36 px cells, x = 100
+            // Each axis becomes the index of the cell it falls in. With 36 px cells, x = 100
             // gives 2 and y = 50 gives 1.
-            var newCoor = new Vector2(Mathf.Clamp(Mathf.FloorToInt(pos.x / cellSize), 0, 9), Mathf.Clamp(Mathf.FloorToInt(pos.y / cellSize), 0, 9));
+            var newCoor = new Vector2(Mathf.FloorToInt(pos.x / cellSize), Mathf.FloorToInt(pos.y / cellSize));
             
             PSYParams attentionWarning = new PSYParams();            
             attentionWarning.Add(ButtonKey.MiniMap);

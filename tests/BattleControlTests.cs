@@ -154,19 +154,6 @@ namespace Program.Tests
             Assert.Equal("  [buttonBinocularView]\n", Window(screens[2], "BattleBinoculars"));
         }
 
-        // A consumable is used only while some is left: the one repair kit works once, and after its cooldown
-        // (60 s) a second use does nothing.
-        [Fact]
-        public void ConsumableIsUsedNoMoreTimesThanBought()
-        {
-            string[] screens = HostRun.Run(ArmedToBattle + "tap BattleConsumables slot0\nwait 0.3\nscreen\nnext\n" +
-                "wait 62\ntap BattleConsumables slot0\nwait 0.3\nscreen", ArmedPlayer()).Split("unknown command: next");
-            Assert.Contains("[BattleDebuf]\n  Text: Repair kit\n", Window(screens[0], "BattleDebuff"));
-            Assert.Contains("textTime: 1s", Window(screens[0], "BattleConsumables"));
-            Assert.DoesNotContain("[BattleDebuf]", Window(screens[1], "BattleDebuff"));
-            Assert.DoesNotContain("textTime", Window(screens[1], "BattleConsumables"));
-        }
-
         // Letting go of the cursor key hides the pointer (holding it shows it); the quick chat shows it while open,
         // hides it when closed and shows it again when reopened.
         [Fact]

@@ -126,7 +126,7 @@ namespace Program.Tests
         [Fact]
         public void TheBotDestroysTheLonePlayerAndItsTeamLoses()
         {
-            string screen = HostRun.Run(ToBattle + "wait 550\nscreen\n" + Next + "wait 10\nscreen", ReturningPlayer());
+            string screen = HostRun.Run(ToBattle + "wait 500\nscreen\n" + Next + "wait 60\nscreen", ReturningPlayer());
             string[] screens = screen.Split(NextPrinted);
 
             Assert.Null(Window(screens[0], "EndBattle"));
@@ -221,8 +221,9 @@ namespace Program.Tests
             Assert.Contains("Title: Victory", Window(screens[2], "EndBattle"));
         }
 
-        // A tap on the mini map's grid (its top-left cell) sends the team an attention line naming the cell; a second
-        // tap within the 2 s cooldown sends nothing, one after it sends the line again.
+        // A tap on the mini map's grid (its top-left cell) sends the team an attention line naming the cell and the
+        // player, found under the Photon player's ID (the profile's player id, as the tank is kept); a second tap
+        // within the 2 s cooldown sends nothing, one after it sends the line again.
         [Fact]
         public void ATapOnTheMiniMapPingsTheTeamChatOncePerCooldown()
         {
@@ -231,16 +232,7 @@ namespace Program.Tests
 
             Assert.Single(Regex.Matches(Window(screens[0], "BattleChatMessage"), "TextRight: Attention to A0\n"));
             Assert.Equal(2, Regex.Matches(Window(screens[1], "BattleChatMessage"), "TextRight: Attention to A0\n").Count);
-        }
-
-        // The ping goes out under the Photon player's ID, the id the player's tank is kept under (the profile's player
-        // id): the line names the player and the ping finds the tank.
-        [Fact]
-        public void TheMiniMapPingFindsThePlayersTank()
-        {
-            string screen = HostRun.Run(ToBattle + "tap BattleMiniMap PanelForClick\nwait 0.5\nscreen", ReturningPlayer());
-
-            Assert.Contains("TextLeft: Player\n  TextRight: Attention to A0\n", Window(screen, "BattleChatMessage"));
+            Assert.Contains("TextLeft: Player\n  TextRight: Attention to A0\n", Window(screens[0], "BattleChatMessage"));
             Assert.DoesNotContain("PlayerId '", HostRun.Log);
             Assert.DoesNotContain("Unit of playerId", HostRun.Log);
         }

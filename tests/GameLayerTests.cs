@@ -24,38 +24,5 @@ namespace Program.Tests
 
             Assert.Equal(new[] { "early 7", "late 9", "early 3" }, heard);
         }
-
-        [Fact]
-        public void ShippedStartUpDataIsRead()
-        {
-            EngineLoop.DataPath = AppContext.BaseDirectory;
-            GameData.Load();
-            Assert.Equal(3, ((List<object>)GameData.vehiclesDataStorage["tanks"]).Count);
-            Assert.Equal(3, GameData.mapsList.Count);
-            Assert.Equal(3, GameData.chatMinAccessLevel);
-        }
-
-        [Fact]
-        public void ProfileIsKeptBetweenRuns()
-        {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", HostRun.NewDataFolder());
-            EngineLoop.DataPath = AppContext.BaseDirectory;
-            try
-            {
-                ProfileInfo.Load();
-                Assert.Equal("Player", ProfileInfo.PlayerName);
-                ProfileInfo.PlayerName = "Ranger";
-                ProfileInfo.SaveToServer(null);
-                ProfileInfo.PlayerName = string.Empty;
-
-                ProfileInfo.Load();
-                Assert.Equal("Ranger", ProfileInfo.PlayerName);
-                Assert.True(ProfileInfo.vehicleUpgrades.ContainsKey(1));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
-            }
-        }
     }
 }

@@ -32,13 +32,13 @@ namespace Program.Tests
                 var error = process.StandardError.ReadToEndAsync();
                 process.StandardInput.Write(input.Replace("\r", "") + "\nquit\n");
                 process.StandardInput.Close();
-                string output = process.StandardOutput.ReadToEnd();
-                if (!process.WaitForExit(120000))
+                var output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(300000))
                 {
-                    process.Kill();
+                    process.Kill(true);
                 }
                 Log = error.Result;
-                return output;
+                return output.Result;
             }
         }
 

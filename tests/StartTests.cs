@@ -33,6 +33,8 @@ namespace Program.Tests
             string hangar = screen.Substring(screen.LastIndexOf("== PickParty"));
             Assert.Contains("== PanelBot (WndPanelBot)", hangar);
             Assert.Contains("== PanelTop (WndPanelTop)", hangar);
+            Assert.Contains("== Tutorial (WndTutorial)", hangar);
+            Assert.DoesNotContain("at RENRELOR.WndTutorial", HostRun.Log);
             Assert.Contains("== Equipment (WndEquipment)", hangar);
             Assert.Contains("== Hangar (WndHangar)", hangar);
             Assert.Contains("Text: Tanker", hangar);
@@ -44,15 +46,6 @@ namespace Program.Tests
             Assert.StartsWith("== Loader (WndLoader)", screen);
             Assert.Contains("== Hangar (WndHangar)", screen);
             Assert.Contains("Text: Tanker", screen);
-        }
-
-        [Fact]
-        public void FirstHangarEntryOpensTheTutorial()
-        {
-            string screen = HostRun.Run(ToLogin + "type Tanker\ntap Login buttonB\nwait 2\ntap DailyBonus button\nwait 1\nscreen");
-
-            Assert.Contains("== Tutorial (WndTutorial)", screen);
-            Assert.DoesNotContain("at RENRELOR.WndTutorial", HostRun.Log);
         }
 
         [Fact]

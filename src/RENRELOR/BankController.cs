@@ -78,7 +78,11 @@ namespace RENRELOR
             this.itemsList.Add(purchasable);
             this.UnitItems.Add(unit.ID, purchasable);
 
-            purchasable.IsActive = unit.Status != Status.Bought;
+            purchasable.IsActive = true;
+            if (unit.Status == Status.Bought)
+            {
+                purchasable.IsActive = false;
+            }
         }
         
         private Dictionary<int, PurchasableItem> UnitItems

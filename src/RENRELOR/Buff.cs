@@ -445,12 +445,12 @@ namespace RENRELOR
                         this.Calculate(Setting.DamageAbsorption, this.CurrentController.Settings[Setting.DamageAbsorption, false], buffParam, revoke);
                         // Players publish under a fixed key in their player properties, while bots
                         // publish through the room.
-                        this.SetCustomProperties(!this.Unit.IsBot ? "da" : "da" + this.Unit.OwnerID, this.CurrentController.Settings[Setting.DamageAbsorption, false].Current);
+                        this.SetCustomProperties(!this.Unit.IsBot ? "da" : string.Empty, this.CurrentController.Settings[Setting.DamageAbsorption, false].Current);
                         break;
 
                     case Setting.DamageAbsorptionProbability:
                         this.Calculate(Setting.DamageAbsorptionProbability, this.CurrentController.Settings[Setting.DamageAbsorptionProbability, false], buffParam, revoke);
-                        this.SetCustomProperties(!this.Unit.IsBot ? "dap" : "dap" + this.Unit.OwnerID, this.CurrentController.Settings[Setting.DamageAbsorptionProbability, false].Current);
+                        this.SetCustomProperties(!this.Unit.IsBot ? "dap" : string.Empty, this.CurrentController.Settings[Setting.DamageAbsorptionProbability, false].Current);
                         break;
 
                     case Setting.TurretSpeed:
@@ -476,7 +476,7 @@ namespace RENRELOR
                     case Setting.DebuffTimeСutter:
                         {
                             this.Calculate(Setting.DebuffTimeСutter, this.CurrentController.Settings[Setting.DebuffTimeСutter, false], buffParam, revoke);
-                            this.SetCustomProperties(!this.Unit.IsBot ? "dtc" : "dtc" + this.Unit.OwnerID, this.CurrentController.Settings[Setting.DebuffTimeСutter, false].Current);
+                            this.SetCustomProperties(!this.Unit.IsBot ? "dtc" : string.Empty, this.CurrentController.Settings[Setting.DebuffTimeСutter, false].Current);
                             break;
                         }
 

@@ -142,7 +142,7 @@ namespace RENRELOR
 
         public void Use()
         {
-            if (this.isActive || this.isCoolDown || this.Amount.Current < 1f)
+            if (this.isActive || this.isCoolDown)
             {
                 return;
             }

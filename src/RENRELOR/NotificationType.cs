@@ -7,6 +7,6 @@ namespace RENRELOR
         Tasks,
         Actions,
         ItemSelected,
-        Upgrade
+        Upgrade = Module
     }
 }

@@ -245,7 +245,7 @@ namespace RENRELOR
         None,
         VehicleChanger = 4,
         ShellChanger,
-        AntimissileArmor,
+        AntimissileArmor = 8,
         AntimissileChassis
     }
 

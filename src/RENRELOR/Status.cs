@@ -13,7 +13,7 @@ namespace RENRELOR
         Canceled,
         Completed,
         Default,
-        Available,
-        Upgrade
+        Available = Unlocked,
+        Upgrade = InProgress
     }
 }

@@ -1,6 +1,7 @@
 /*
- * A walking unit that fills the unit interface with fixed or empty values and is steered by input
- * messages. On Start it gets the main camera service, makes itself the camera target and
+ * A walking unit that fills the unit interface with fixed or empty values, except its hit point
+ * system (with its settings) and aiming part, which Start takes from its own components, and is
+ * steered by input messages. On Start it also gets the main camera service, makes itself the camera target and
  * subscribes to input. OnDestroy removes that subscription. Reaction stores the latest axis
  * values. Update passes them to the animator and, while the unit moves, turns it to the camera's
  * yaw. As a sender, it passes every Event to its own subscriber list in order.

@@ -105,7 +105,7 @@ namespace RENRELOR {
                 {
                     return Status.Installed;
                 }
-                return InProgress ? Status.InProgress : Status.Unlocked;
+                return InProgress ? Status.Upgrade : Status.Available;
             }
         }
         public int ID

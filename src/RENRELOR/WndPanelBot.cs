@@ -93,7 +93,7 @@ namespace RENRELOR {
 			case PSYEvent.NotificationUpdate:
 				INotification note = param.Get<INotification> (0);
 				PSYDebug.Log(PSYDebug.Source.Temp, "NotificationUpdate {0} {1} {2} {3} {4}", note.Type, note.State, note.FloatValue, note.IntValue, note.ClamperValue);
-				if (note.Type != NotificationType.Module)
+				if (note.Type != NotificationType.Upgrade)
 					break;
 				UpdateNotification (note);
 				break;
