@@ -193,7 +193,7 @@ public class PSYViewTable : ScriptableObject
             }
             if (!string.IsNullOrEmpty(part.field))
             {
-                Component holder = Array.Find(found.parent.GetComponentsInChildren<Component>(true), c => c.transform == found.parent && c.GetType().GetProperty(part.field) != null);
+                Component holder = Array.Find(found.parent.GetComponents<Component>(), c => c.GetType().GetProperty(part.field) != null);
                 holder.GetType().GetProperty(part.field).SetValue(holder, added);
             }
         }
@@ -201,7 +201,7 @@ public class PSYViewTable : ScriptableObject
         foreach (Value value in values)
         {
             Transform named = Array.Find(objects, t => t.name == value.name);
-            Component component = Array.Find(named.GetComponentsInChildren<Component>(true), c => c.transform == named && c.GetType().FullName == value.component);
+            Component component = Array.Find(named.GetComponents<Component>(), c => c.GetType().FullName == value.component);
             System.Reflection.PropertyInfo property = component.GetType().GetProperty(value.property);
             System.Reflection.FieldInfo field = property == null ? component.GetType().GetField(value.property) : null;
             object converted = Convert.ChangeType(value.value, property != null ? property.PropertyType : field.FieldType, System.Globalization.CultureInfo.InvariantCulture);

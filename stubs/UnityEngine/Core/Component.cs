@@ -27,7 +27,7 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        internal T[] GetComponents<T>()
+        public T[] GetComponents<T>()
         {
             return m_GameObject.GetComponents<T>();
         }
