@@ -11,10 +11,6 @@ namespace Program.Tests
         // First start up to the login window (server by Enter, any key on the loader, the first side).
         private const string ToLogin = "wait 1\nkey Return\nwait 2\nkey Escape\nwait 1\ntap PickParty button\nwait 1\n";
 
-        private static string Prefs(string folder)
-        {
-            return File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
-        }
 
         // A returning player who has a side and a name and has seen the tutorial and today's bonus.
         private static string Player()
@@ -43,8 +39,8 @@ namespace Program.Tests
                 "tap Login mailInput1\ntype tanker@mail.test\ntap Login mailInput2\ntype secret1\ntap Login buttonB\nwait 1\nscreen", folder);
 
             Assert.Contains("Message: A confirmation was sent to your e-mail", screen);
-            Assert.Contains("\"Profile_Email\": \"tanker@mail.test\"", Prefs(folder));
-            Assert.Contains("\"Profile_EmailConfirmed\": 0", Prefs(folder));
+            Assert.Contains("\"Profile_Email\": \"tanker@mail.test\"", HostRun.Prefs(folder));
+            Assert.Contains("\"Profile_EmailConfirmed\": 0", HostRun.Prefs(folder));
             Assert.DoesNotContain("Exception", HostRun.Log);
         }
 
@@ -65,7 +61,7 @@ namespace Program.Tests
             Assert.DoesNotContain("== Mail", after);
             Assert.DoesNotContain("== Social", after);
             Assert.Contains("== Hangar (WndHangar)", after);
-            Assert.Contains("\"Profile_EmailConfirmed\": 1", Prefs(folder));
+            Assert.Contains("\"Profile_EmailConfirmed\": 1", HostRun.Prefs(folder));
             Assert.DoesNotContain("Exception", HostRun.Log);
         }
 
@@ -81,8 +77,8 @@ namespace Program.Tests
             Assert.Contains("TF: Odnoklassniki login FAILED !!!", HostRun.Log);
             Assert.DoesNotContain("PlatformUserLoginned", HostRun.Log);
             Assert.StartsWith("== Login (WndLogin)", screen);
-            Assert.DoesNotContain("Profile_NickChosen", Prefs(folder));
-            Assert.DoesNotContain("Profile_Email", Prefs(folder));
+            Assert.DoesNotContain("Profile_NickChosen", HostRun.Prefs(folder));
+            Assert.DoesNotContain("Profile_Email", HostRun.Prefs(folder));
         }
 
         // Send is enabled only for an address with "@" of at least 4 characters and a password of at least 4; the mail

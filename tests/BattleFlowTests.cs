@@ -20,7 +20,7 @@ namespace Program.Tests
             "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\n" +
             "wait 16\n";
 
-        private const string ToBattle = ToUnitSelection + "tap UnitSelection Bottom\nwait 2\n";
+        internal const string ToBattle = ToUnitSelection + "tap UnitSelection Bottom\nwait 2\n";
 
         // Team 0 starts at the left spawn point, in the sight of the bot at the enemy's; an S-bend takes the tank to the
         // middle lane, and the drive ends inside the enemy base on the winter map, 100 m short of it on the desert map (the
@@ -36,7 +36,7 @@ namespace Program.Tests
         private const string Next = "next\n";
         private const string NextPrinted = "unknown command: next";
 
-        private static string ReturningPlayer()
+        internal static string ReturningPlayer()
         {
             string folder = HostRun.NewDataFolder();
             File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
@@ -44,7 +44,7 @@ namespace Program.Tests
             return folder;
         }
 
-        private static string Window(string screen, string name)
+        internal static string Window(string screen, string name)
         {
             Match m = Regex.Match(screen, "== " + name + " \\([^)]*\\)\n((?:  [^\n]*\n)*)");
             return m.Success ? m.Groups[1].Value : null;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Text.RegularExpressions;
 using RENRELOR;
 using UnityEngine;
@@ -10,25 +9,12 @@ namespace Program.Tests
     // Issue 15, job 1: the bots the master client puts in a battle its room did not fill.
     public class BotTests
     {
-        // A returning player asks for a battle from the hangar's console, waits for the map and picks the tank.
-        private const string ToBattle =
-            "wait 3\ntap Loader\nwait 5\n" +
-            "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\n" +
-            "wait 16\ntap UnitSelection Bottom\nwait 2\n";
+        // The way into a battle and the screen's windows are the battle flow tests' (a returning player, a bot ahead).
+        private const string ToBattle = BattleFlowTests.ToBattle;
 
-        private static string ReturningPlayer()
-        {
-            string folder = HostRun.NewDataFolder();
-            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
-                "{\"ints\":{\"ServerId\":0,\"Profile_Bloc\":0,\"Profile_NickChosen\":1,\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1},\"floats\":{},\"strings\":{\"URL\":\"http://127.0.0.1:8080\"}}");
-            return folder;
-        }
+        private static string ReturningPlayer() => BattleFlowTests.ReturningPlayer();
 
-        private static string Window(string screen, string name)
-        {
-            Match m = Regex.Match(screen, "== " + name + " \\([^)]*\\)\n((?:  [^\n]*\n)*)");
-            return m.Success ? m.Groups[1].Value : null;
-        }
+        private static string Window(string screen, string name) => BattleFlowTests.Window(screen, name);
 
         // Alone in the room, the player meets a bot on the other team: the chat tells it joined, the roster lists both
         // tanks, and the bot, aiming by itself, hits the player's tank with its scaled attack (110 x 0.15 = 16) every

@@ -42,6 +42,12 @@ namespace Program.Tests
             }
         }
 
+        // The program's saved PlayerPrefs in that data folder.
+        public static string Prefs(string dataFolder)
+        {
+            return File.ReadAllText(Path.Combine(dataFolder, "PlayerPrefs.json"));
+        }
+
         [ThreadStatic]
         public static string Log;
     }

@@ -112,10 +112,6 @@ namespace Program.Tests
             Assert.Matches("^(Victory|Defeat|Draw)$", asked[4]);
         }
 
-        private static string Prefs(string folder)
-        {
-            return File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
-        }
 
         [Fact]
         public void SettingsChangedOnTheScreenAreSavedAndReadBackAtTheNextStart()
@@ -126,7 +122,7 @@ namespace Program.Tests
                 + "tap Settings Tab#2\nwait 0.2\n" + Option(2)
                 + "tap Settings Tab#3\nwait 0.2\n" + Option(3)
                 + "tap Settings buttonBack\nwait 0.5", folder);
-            Assert.Contains("\"CommonSettings_Notifications\": 0", Prefs(folder));
+            Assert.Contains("\"CommonSettings_Notifications\": 0", HostRun.Prefs(folder));
 
             // The next start reads them back: each row shows its saved option selected, and closing the settings again
             // saves the same values.
@@ -141,7 +137,7 @@ namespace Program.Tests
             string last = screen.Substring(screen.LastIndexOf("== PanelBot", StringComparison.Ordinal));
             Assert.Contains("== Hangar (WndHangar)", screen);
             Assert.DoesNotContain("== Settings", last);
-            string prefs = Prefs(folder);
+            string prefs = HostRun.Prefs(folder);
             Assert.Contains("\"CommonSettings_Notifications\": 0", prefs);
             Assert.Contains("\"GraphicsSettings_Shadows\": 0", prefs);
             Assert.Contains("\"ControlsSettings_BackingReverse\": 1", prefs);
@@ -162,7 +158,7 @@ namespace Program.Tests
                 + "tap Settings panelMain/lineNick/inputNick\ntype Commander\nwait 1\nscreen\n" + Sliders, folder);
             Assert.Contains("Text: Графика", screen);
             Assert.Contains("Text: Commander", screen);
-            string prefs = Prefs(folder);
+            string prefs = HostRun.Prefs(folder);
             Assert.Contains("\"CommonSettings_Language\": 30", prefs);
             Assert.Contains("\"Profile_Gold\": 200", prefs);
             Assert.Contains("\"SoundSettings_MusicVolume\": 0.99", prefs);
@@ -172,7 +168,7 @@ namespace Program.Tests
             Assert.Contains("Text: Language_Russian", screen);
             Assert.Contains("[button2#1 disabled]", screen);
             Assert.Contains("Text: Commander", screen);
-            prefs = Prefs(folder);
+            prefs = HostRun.Prefs(folder);
             Assert.Contains("\"SoundSettings_MusicVolume\": 0.98", prefs);
             Assert.Contains("\"SoundSettings_EffectsVolume\": 0.96", prefs);
         }
@@ -186,7 +182,7 @@ namespace Program.Tests
             string folder = Player();
             HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\n" + Option(3)
                 + "tap Settings buttonBack\nwait 0.5", folder);
-            string prefs = Prefs(folder);
+            string prefs = HostRun.Prefs(folder);
             Assert.Contains("\"GraphicsSettings_Quality\": 0", prefs);
             Assert.Contains("\"GraphicsSettings_Shadows\": 0", prefs);
             Assert.Contains("\"GraphicsSettings_Effects\": 0", prefs);
@@ -195,7 +191,7 @@ namespace Program.Tests
             string screen = HostRun.Run(OpenSettings + "tap Settings Tab#1\nwait 0.2\nscreen\n" + Option(4)
                 + "tap Settings buttonBack\nwait 0.5", folder);
             Assert.Contains("[SettingsOption(Clone)#1]\n  [SettingsOption(Clone) selected]\n  [lineShadows#3]", screen);
-            prefs = Prefs(folder);
+            prefs = HostRun.Prefs(folder);
             Assert.Contains("\"GraphicsSettings_Quality\": -1", prefs);
             Assert.Contains("\"GraphicsSettings_Shadows\": 1", prefs);
             Assert.Contains("\"GraphicsSettings_Effects\": 0", prefs);
@@ -221,7 +217,7 @@ namespace Program.Tests
             Assert.Contains("PriceValue_1: 50", screens[1]);
             Assert.Contains("Message: This nickname cannot be used.", screens[2]);
             Assert.DoesNotContain("Commander", screen);
-            Assert.DoesNotContain("Profile_Gold", Prefs(folder));
+            Assert.DoesNotContain("Profile_Gold", HostRun.Prefs(folder));
         }
 
         [Fact]
@@ -239,7 +235,7 @@ namespace Program.Tests
             Assert.DoesNotContain("== MessageBox", screens[1]);
             Assert.Contains("== Settings (WndSettings)", screens[1]);
             Assert.Contains("Message: Choose a server.", screens[2]);
-            Assert.Contains("\"ServerId\": -1", Prefs(folder));
+            Assert.Contains("\"ServerId\": -1", HostRun.Prefs(folder));
 
             screen = HostRun.Run("wait 2\nscreen", folder);
             Assert.StartsWith("== PickServer (WndPickServer)", screen);

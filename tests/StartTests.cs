@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace Program.Tests
@@ -10,10 +9,6 @@ namespace Program.Tests
         // server has no ping here), the loader waits for any key (a touch or a key), and the first side is chosen.
         private const string ToLogin = "wait 1\nkey Return\nwait 2\nkey Escape\nwait 1\ntap PickParty button\nwait 1\n";
 
-        private static string Prefs(string folder)
-        {
-            return File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
-        }
 
         [Fact]
         public void FirstStartReachesHangarAndSecondStartRemembersServer()
@@ -38,8 +33,8 @@ namespace Program.Tests
             Assert.Contains("== Equipment (WndEquipment)", hangar);
             Assert.Contains("== Hangar (WndHangar)", hangar);
             Assert.Contains("Text: Tanker", hangar);
-            Assert.Contains("\"ServerId\": 0", Prefs(folder));
-            Assert.Contains("\"Profile_Bloc\": 0", Prefs(folder));
+            Assert.Contains("\"ServerId\": 0", HostRun.Prefs(folder));
+            Assert.Contains("\"Profile_Bloc\": 0", HostRun.Prefs(folder));
 
             screen = HostRun.Run("wait 2\nscreen\ntap Loader\nwait 2\nscreen", folder);
             Assert.DoesNotContain("PickServer", screen);
@@ -59,7 +54,7 @@ namespace Program.Tests
             Assert.Contains("[buttonB#100 disabled]", screen.Substring(0, hangar));
             Assert.True(hangar > 0);
             Assert.DoesNotContain("Text: Bob", screen);
-            Assert.Contains("\"Profile_NickChosen\": 1", Prefs(folder));
+            Assert.Contains("\"Profile_NickChosen\": 1", HostRun.Prefs(folder));
         }
 
         [Fact]
@@ -100,7 +95,7 @@ namespace Program.Tests
             Assert.StartsWith("== Login (WndLogin)", screen);
             Assert.Contains("Message: Quit the game?", screen);
             Assert.EndsWith("(the game has quit)\n", screen);
-            Assert.DoesNotContain("Profile_NickChosen", Prefs(folder));
+            Assert.DoesNotContain("Profile_NickChosen", HostRun.Prefs(folder));
         }
     }
 }
