@@ -128,9 +128,9 @@ namespace Program.Tests
             string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\nscreen\ntap TanksTree button\nwait 2\n"
                 + "tap TanksTree button\nwait 2\nscreen\ntap TanksTree button\nwait 2\nscreen", folder);
             string[] trees = screen.Split("== TanksTree ");
-            Assert.Contains("Text: UI_Research", trees[1]);
+            Assert.Contains("Text: Research", trees[1]);
             Assert.Contains("Value: Sell", trees[2]);
-            Assert.Contains("Text: UI_Buy", trees[3]);
+            Assert.Contains("Text: Buy", trees[3]);
             string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
             Assert.Contains("\"Profile_Expa\": 500", prefs);
             Assert.Contains("\"Profile_Silver\": 25000", prefs);
@@ -160,7 +160,7 @@ namespace Program.Tests
             string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\ntap TanksTree button\nwait 2\nscreen", folder);
             string tree = Window(screen, "TanksTree");
             Assert.Contains("[button disabled]", tree);
-            Assert.Contains("Text: UI_Locked", tree);
+            Assert.Contains("Text: Locked", tree);
             Assert.Contains("\"Profile_Expa\": 2500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
         }
 

@@ -1,7 +1,7 @@
 /*
  * A named part of a view that shows one value: a text, a picture, a colour, a fill amount, an alpha,
  * a position, size, turn or scale. Set picks what to show by the value's type: a string is a text
- * (localized unless told not to), a Sprite a picture, a Color a colour, a float a fill, anything
+ * (localized; a text with no entry shows as it is), a Sprite a picture, a Color a colour, a float a fill, anything
  * else its text form. The values are kept here and copied to the Text and Image on the same object
  * when there are any, so a widget without art still reads back what was set.
  */
@@ -84,13 +84,13 @@ public class PSYWidget : MonoBehaviour
         get { return Rect.anchoredPosition3D; }
     }
 
-    /// <summary>Shows the value; flag is whether a string is a key to localize (for other values it is kept for the callers).</summary>
+    /// <summary>Shows the value; flag is handed to SetColor for a colour (animated) and otherwise unused here.</summary>
     public void Set(object value, bool flag = true)
     {
         if (value is string s)
         {
-            localeKey = flag ? s : null;
-            ShowText(flag ? PSYGUI.Localize(s) : s);
+            localeKey = s;
+            ShowText(PSYGUI.Localize(s));
         }
         else if (value is Sprite sprite)
         {
