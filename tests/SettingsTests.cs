@@ -165,7 +165,7 @@ namespace Program.Tests
             Assert.Contains("\"SoundSettings_EffectsVolume\": 0.98", prefs);
 
             screen = HostRun.Run(OpenSettings + "screen\n" + Sliders, folder);
-            Assert.Contains("Text: Language_Russian", screen);
+            Assert.Contains("Text: Русский", screen);
             Assert.Contains("[button2#1 disabled]", screen);
             Assert.Contains("Text: Commander", screen);
             prefs = HostRun.Prefs(folder);
