@@ -74,7 +74,7 @@ namespace Program.Tests
             string screen = HostRun.Run(ToHangarPastBonus + "tap Equipment btnBattle\nwait 1\nscreen", ReturningPlayer());
 
             Assert.Contains("[btnBattle disabled]", screen);
-            Assert.Contains("RedText: UI_UnitHasNoAmmo", screen);
+            Assert.Contains("RedText: No ammunition", screen);
             Assert.DoesNotContain("== MatchMaker", screen);
         }
 
@@ -113,7 +113,7 @@ namespace Program.Tests
             Assert.Contains("Value1: 1 000", screens[0]);
             // The pop-up's rank is shown in the ranks with its awards.
             Assert.Contains("== Ranks (WndRanks)", screens[1]);
-            Assert.Contains("Exp: UI_RankAquired\n  Text: UI_Silver\n  Value: 1 000\n  Text: UI_Gold\n  Value: 5", screens[1]);
+            Assert.Contains("Exp: Rank acquired\n  Text: Silver\n  Value: 1 000\n  Text: Gold\n  Value: 5", screens[1]);
         }
 
         [Fact]
@@ -125,7 +125,7 @@ namespace Program.Tests
             Assert.Contains("== Ranks (WndRanks)", screen);
             Assert.Contains("== Background (WndBackground)", screen);
             // The first rank has no level-up award.
-            Assert.Contains("Exp: UI_RankAquired\n  Text: UI_Silver\n  Value: 0\n  Text: UI_Gold\n  Value: 0", screen);
+            Assert.Contains("Exp: Rank acquired\n  Text: Silver\n  Value: 0\n  Text: Gold\n  Value: 0", screen);
             Assert.DoesNotContain("at RENRELOR.WndRanks", HostRun.Log);
         }
 
@@ -280,7 +280,7 @@ namespace Program.Tests
             Assert.Equal(1, Count(screens[0], "== Notification (WndNotification)"));
             Assert.Contains("Title: Gift", screens[0]);
             Assert.Contains("Message1: A gift for you", screens[0]);
-            Assert.Contains("Text: UI_Close", screens[0]);
+            Assert.Contains("Text: Close", screens[0]);
             Assert.Contains("== Hangar (WndHangar)", screens[1]);
             Assert.DoesNotContain("== Notification", screens[1]);
             Assert.DoesNotContain("Cant click", HostRun.Log);
@@ -295,6 +295,24 @@ namespace Program.Tests
             Assert.Contains("== Hangar (WndHangar)", screen);
             Assert.DoesNotContain("== MatchMaker", screen);
             Assert.DoesNotContain("Battle; previous: Hangar", HostRun.Log);
+        }
+
+        // Issue 22: texts on screen are the table's in the saved language (English where it has none): the hangar's
+        // no-ammunition line and page title (keys set for display), the daily bonus days counted from 1, and the
+        // shop's tabs (keys the table lacked).
+        [Theory]
+        [InlineData(10, "Text: Camouflages\n  Text: Decals")]
+        [InlineData(30, "Text: Камуфляж\n  Text: Наклейки")]
+        public void TextsOnScreenAreTheTablesTextsInTheSavedLanguage(int language, string shopTabs)
+        {
+            string[] screens = HostRun.Run(ToHangar + "screen\nnext\ntap DailyBonus button\nwait 1\ntap Equipment Equipment#2\nwait 2\nscreen",
+                ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"CommonSettings_Language\":" + language)).Split("unknown command: next");
+
+            Assert.Contains("RedText: No ammunition", screens[0]);
+            Assert.Contains("Text: Daily Bonus", screens[0]);
+            Assert.Contains("Title: Day 1\n", screens[0]);
+            Assert.Contains("Title: Day 5\n", screens[0]);
+            Assert.Contains(shopTabs, screens[1]);
         }
     }
 }
