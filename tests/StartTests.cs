@@ -97,5 +97,19 @@ namespace Program.Tests
             Assert.EndsWith("(the game has quit)\n", screen);
             Assert.DoesNotContain("Profile_NickChosen", HostRun.Prefs(folder));
         }
+
+        [Fact]
+        public void NewPlayerPicksTheSecondSideAndTheThirdCannotBeConfirmed()
+        {
+            string folder = HostRun.NewDataFolder();
+            string screen = HostRun.Run("wait 1\nkey Return\nwait 2\nkey Escape\nwait 1\n" +
+                "tap PickParty party2\nwait 1\nscreen\ntap PickParty party1\nwait 1\nscreen\ntap PickParty button\nwait 1", folder);
+
+            string[] screens = screen.Split("== PickParty", System.StringSplitOptions.None);
+            Assert.Contains("[button disabled]", screens[1]);
+            Assert.Contains("Text: UI_PickParty_Description_2", screens[1]);
+            Assert.Contains("[button]", screens[2]);
+            Assert.Contains("\"Profile_Bloc\": 1", HostRun.Prefs(folder));
+        }
     }
 }

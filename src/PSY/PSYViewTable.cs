@@ -7,7 +7,7 @@
  * A view marked selectable is selected (or toggled) by a tap, as a prefab's toggle is; one marked radio keeps one of its children selected; one marked disabled starts disabled.
  * A named part (a template object a GameObject field holds) gets the components its prefab carried.
  * A field the prefab left empty (its view is made by the code when needed) is emptied again.
- * An array (or list) field the prefab filled holds the views (or their transforms) it names, or the enum values it names.
+ * An array (or list) field the prefab filled holds the views it names (or a component of theirs: a transform, an image, made as a part), or the enum values it names.
  * It may hold numbers or records instead (a member of each set to a name), and a single controller field of any object the view named.
  * A view made from a prefab named after an item kind gets that item's class.
  * A view may start hidden and be shown or hidden at the end of the animations named (its prefab's fades).
@@ -137,6 +137,30 @@ public class PSYViewTable : ScriptableObject
             view.isEnabledOnStart &= !entry.disabled;
         }
         Transform[] objects = root.GetComponentsInChildren<Transform>(true);
+        foreach (Part part in parts)
+        {
+            Transform found = Array.Find(objects, t => t != root && t.name == part.name && (string.IsNullOrEmpty(part.parent) || t.parent.name == part.parent));
+            if (found == null && !string.IsNullOrEmpty(part.parent))
+            {
+                found = new GameObject(part.name).transform;
+                found.SetParent(Array.Find(objects, t => t.name == part.parent), false);
+            }
+            object added = null;
+            foreach (string component in part.components)
+            {
+                Type type = typeof(Component).Assembly.GetType(component);
+                if (found != null && type != null)
+                {
+                    added = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(found.gameObject, null);
+                }
+            }
+            if (!string.IsNullOrEmpty(part.field))
+            {
+                Component holder = Array.Find(found.parent.GetComponents<Component>(), c => c.GetType().GetProperty(part.field) != null);
+                holder.GetType().GetProperty(part.field).SetValue(holder, added);
+            }
+        }
+        objects = root.GetComponentsInChildren<Transform>(true);
         foreach (Fill array in arrays)
         {
             PSYController holder = string.IsNullOrEmpty(array.on) ? controller : Array.Find(objects, t => t.name == array.on).GetComponent<PSYController>();
@@ -168,36 +192,12 @@ public class PSYViewTable : ScriptableObject
                 else
                 {
                     Transform named = Array.Find(objects, t => t.name == name);
-                    item = element == typeof(Transform) ? named : (object)named.GetComponent<PSYController>();
+                    item = Array.Find(named.GetComponents<Component>(), c => element.IsInstanceOfType(c));
                 }
                 value.SetValue(item, i);
             }
             info.SetValue(holder, info.FieldType.IsArray ? value : Activator.CreateInstance(info.FieldType, value));
         }
-        foreach (Part part in parts)
-        {
-            Transform found = Array.Find(objects, t => t != root && t.name == part.name && (string.IsNullOrEmpty(part.parent) || t.parent.name == part.parent));
-            if (found == null && !string.IsNullOrEmpty(part.parent))
-            {
-                found = new GameObject(part.name).transform;
-                found.SetParent(Array.Find(objects, t => t.name == part.parent), false);
-            }
-            object added = null;
-            foreach (string component in part.components)
-            {
-                Type type = typeof(Component).Assembly.GetType(component);
-                if (found != null && type != null)
-                {
-                    added = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(type).Invoke(found.gameObject, null);
-                }
-            }
-            if (!string.IsNullOrEmpty(part.field))
-            {
-                Component holder = Array.Find(found.parent.GetComponents<Component>(), c => c.GetType().GetProperty(part.field) != null);
-                holder.GetType().GetProperty(part.field).SetValue(holder, added);
-            }
-        }
-        objects = root.GetComponentsInChildren<Transform>(true);
         foreach (Value value in values)
         {
             Transform named = Array.Find(objects, t => t.name == value.name);
