@@ -327,5 +327,16 @@ namespace Program.Tests
             Assert.Contains("Value: 3 000", Window(screen, "Module"));
             Assert.Contains("\"Cannon\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
+
+        // The tree shows the Sherman's offer (20% off 500 gold) as the price it charges.
+        [Fact]
+        public void TreeShowsTheDiscountedPriceItCharges()
+        {
+            string folder = Player(",\"Profile_Gold\":450", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree Tab#1\nwait 1\ntap TanksTree M4 Sherman\nwait 1\nscreen\n"
+                + "tap TanksTree button\nwait 2", folder);
+            Assert.Contains("Time: 500\n  Value: 400\n  Text: UI_Buy", Window(screen, "TanksTree"));
+            Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
     }
 }

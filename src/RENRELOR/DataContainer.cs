@@ -468,6 +468,7 @@ namespace RENRELOR
             if (UnitOffers.TryGetValue(unit.ID, out value))
             {
                 unit.SalePercent = value;
+                unit.SalePrice = unit.CurrentPrice * (1 - value);
             }
         }
 
