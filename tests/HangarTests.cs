@@ -106,14 +106,15 @@ namespace Program.Tests
             Assert.Contains("Value: 300", screen.Split("== TanksTree ")[0]);
         }
 
-        // A delivered module raises the "!" badge on the upgrades button of the tanks panel.
+        // The upgrades button of the tanks panel shows a module's delivery progress, then the "!" badge once delivered.
         [Fact]
         public void DeliveredModuleRaisesTheUpgradesBadge()
         {
             string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap PanelTop btnBack\nwait 2\nscreen\nwait 70\nscreen",
                 Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
             string[] panels = screen.Split("== PanelBot ");
-            Assert.DoesNotContain("[notificator]", panels[1].Split("\n== ")[0]);
+            Assert.Contains("[notificator]", panels[1].Split("\n== ")[0]);
+            Assert.Contains("Percent: 5%", panels[1].Split("\n== ")[0]);
             string panel = Window(screen, "PanelBot");
             Assert.Contains("[notificator]", panel);
             Assert.Contains("Value: !", panel);

@@ -6,7 +6,7 @@ namespace RENRELOR
         Crew,
         Tasks,
         Actions,
-        ItemSelected,
+        ItemSelected = Module,
         Upgrade = Module
     }
 }
