@@ -291,7 +291,7 @@ namespace Program.Tests
         public void GoldBoughtForMoneyIsRefusedByTheStore()
         {
             string folder = Player(",\"Profile_Gold\":50", "{\"vehicleId\":1,\"status\":\"Bought\"}");
-            string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#3\nwait 1\nscreen", folder);
+            string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#4\nwait 1\nscreen", folder);
             string[] banks = screen.Split("== Donation ");
             Assert.Contains("Title: 100", banks[1]);
             Assert.DoesNotContain("== Locker ", banks[0] + banks[1]);
@@ -338,6 +338,23 @@ namespace Program.Tests
                 + "tap TanksTree button\nwait 2", folder);
             Assert.Contains("Time: 500\n  Value: 400\n  Text: UI_Buy", Window(screen, "TanksTree"));
             Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
+        // The silver counter opens the bank's silver tab: its pack of 10 000 silver costs 10 gold; with 5 gold left
+        // the next one is refused.
+        [Fact]
+        public void SilverPackIsBoughtForGoldUntilTheGoldRunsShort()
+        {
+            string folder = Player(",\"Profile_Gold\":15", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelTop silver\nwait 2\nscreen\ntap Donation button\nwait 3", folder);
+            Assert.Contains("[Tab#2 selected]", Window(screen, "Donation"));
+            Assert.Contains("\"Profile_Silver\": 15000", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+
+            screen = InHangar("tap PanelTop silver\nwait 2\ntap Donation button\nwait 2\nscreen", folder);
+            Assert.Contains("Title: Not enough money", Window(screen, "MessageBox"));
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Gold\": 5", prefs);
+            Assert.Contains("\"Profile_Silver\": 15000", prefs);
         }
     }
 }

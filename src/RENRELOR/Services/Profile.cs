@@ -639,7 +639,7 @@ namespace RENRELOR
         }
 
         /// <summary>
-        /// A VIP product bought for game currency: its price is charged and its time added.
+        /// A VIP product (or a silver pack) bought for game currency: its price is charged and its time (or the silver its data lists as bonus) added.
         /// </summary>
         private void BuyVip(string productCode)
         {
@@ -666,6 +666,11 @@ namespace RENRELOR
                 if (!items[i].ForCash)
                 {
                     ChangeBalance(items[i].Price);
+                }
+                if (items[i].Type == DonationType.Silver)
+                {
+                    ChangeBalance(Credit(items[i].CurrencyBonusContent));
+                    return;
                 }
                 int start = Mathf.Max(PlayerPrefs.GetInt("Profile_VipEnd", 0), (int)GameData.CurrentTimeStamp);
                 PlayerPrefs.SetInt("Profile_VipEnd", start + items[i].VipSeconds);
