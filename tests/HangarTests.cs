@@ -356,5 +356,14 @@ namespace Program.Tests
             Assert.Contains("\"Profile_Gold\": 5", prefs);
             Assert.Contains("\"Profile_Silver\": 15000", prefs);
         }
+
+        // A module upgrade (1 000 silver) with 500 silver: "Not enough money" → OK opens the bank on its silver tab.
+        [Fact]
+        public void NotEnoughSilverLeadsToTheBanksSilverTab()
+        {
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap MessageBox buttonAccept\nwait 2\nscreen",
+                Player(",\"Profile_Silver\":500", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            Assert.Contains("[Tab#2 selected]", Window(screen, "Donation"));
+        }
     }
 }

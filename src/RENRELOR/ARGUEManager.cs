@@ -193,7 +193,7 @@ namespace RENRELOR
                                 ARGUETools.DataRequest(
                                     DataKey.GetBankItems,
                                     DataType.UI,
-                                    param.Get<DonationType>());
+                                    param.Get<DonationType>(), true);
 
                             break;
 
