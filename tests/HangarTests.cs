@@ -106,14 +106,15 @@ namespace Program.Tests
             Assert.Contains("Value: 300", screen.Split("== TanksTree ")[0]);
         }
 
-        // A delivered module raises the "!" badge on the upgrades button of the tanks panel.
+        // The upgrades button of the tanks panel shows a module's delivery progress, then the "!" badge once delivered.
         [Fact]
         public void DeliveredModuleRaisesTheUpgradesBadge()
         {
             string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap PanelTop btnBack\nwait 2\nscreen\nwait 70\nscreen",
                 Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
             string[] panels = screen.Split("== PanelBot ");
-            Assert.DoesNotContain("[notificator]", panels[1].Split("\n== ")[0]);
+            Assert.Contains("[notificator]", panels[1].Split("\n== ")[0]);
+            Assert.Contains("Percent: 5%", panels[1].Split("\n== ")[0]);
             string panel = Window(screen, "PanelBot");
             Assert.Contains("[notificator]", panel);
             Assert.Contains("Value: !", panel);
@@ -290,7 +291,7 @@ namespace Program.Tests
         public void GoldBoughtForMoneyIsRefusedByTheStore()
         {
             string folder = Player(",\"Profile_Gold\":50", "{\"vehicleId\":1,\"status\":\"Bought\"}");
-            string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#3\nwait 1\nscreen", folder);
+            string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#4\nwait 1\nscreen", folder);
             string[] banks = screen.Split("== Donation ");
             Assert.Contains("Title: 100", banks[1]);
             Assert.DoesNotContain("== Locker ", banks[0] + banks[1]);
@@ -326,6 +327,43 @@ namespace Program.Tests
             string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 70\nscreen", folder);
             Assert.Contains("Value: 3 000", Window(screen, "Module"));
             Assert.Contains("\"Cannon\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+
+        // The tree shows the Sherman's offer (20% off 500 gold) as the price it charges.
+        [Fact]
+        public void TreeShowsTheDiscountedPriceItCharges()
+        {
+            string folder = Player(",\"Profile_Gold\":450", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree Tab#1\nwait 1\ntap TanksTree M4 Sherman\nwait 1\nscreen\n"
+                + "tap TanksTree button\nwait 2", folder);
+            Assert.Contains("Time: 500\n  Value: 400\n  Text: UI_Buy", Window(screen, "TanksTree"));
+            Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
+        // The silver counter opens the bank's silver tab: its pack of 10 000 silver costs 10 gold; with 5 gold left
+        // the next one is refused.
+        [Fact]
+        public void SilverPackIsBoughtForGoldUntilTheGoldRunsShort()
+        {
+            string folder = Player(",\"Profile_Gold\":15", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelTop silver\nwait 2\nscreen\ntap Donation button\nwait 3", folder);
+            Assert.Contains("[Tab#2 selected]", Window(screen, "Donation"));
+            Assert.Contains("\"Profile_Silver\": 15000", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+
+            screen = InHangar("tap PanelTop silver\nwait 2\ntap Donation button\nwait 2\nscreen", folder);
+            Assert.Contains("Title: Not enough money", Window(screen, "MessageBox"));
+            string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
+            Assert.Contains("\"Profile_Gold\": 5", prefs);
+            Assert.Contains("\"Profile_Silver\": 15000", prefs);
+        }
+
+        // A module upgrade (1 000 silver) with 500 silver: "Not enough money" → OK opens the bank on its silver tab.
+        [Fact]
+        public void NotEnoughSilverLeadsToTheBanksSilverTab()
+        {
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap MessageBox buttonAccept\nwait 2\nscreen",
+                Player(",\"Profile_Silver\":500", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            Assert.Contains("[Tab#2 selected]", Window(screen, "Donation"));
         }
     }
 }
