@@ -327,5 +327,17 @@ namespace Program.Tests
             Assert.Contains("Value: 3 000", Window(screen, "Module"));
             Assert.Contains("\"Cannon\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
+
+        // The hangar's Offers button opens the bank on its offers tab (the kit in Resources/GameData/gameData.json makes
+        // the offers count), which lists the discounted M4 Sherman.
+        [Fact]
+        public void OffersButtonOpensTheBanksOffersTab()
+        {
+            string screen = InHangar("tap Hangar btnActions\nwait 2\nscreen", Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string bank = Window(screen, "Donation");
+            Assert.Contains("[Tab selected]", bank);
+            Assert.Contains("Title: M4 Sherman", bank);
+            Assert.Contains("Text: Donation_Actions", bank);
+        }
     }
 }
