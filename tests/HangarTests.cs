@@ -284,15 +284,16 @@ namespace Program.Tests
             Assert.Contains("\"vehicleId\":3,\"status\":\"Bought\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
 
-        // The bank opens on the gold tab, whose pack is sold for real money: the purchase goes to the store, which
-        // answers unpaid; the screen is unlocked again and nothing is credited. The premium tab is a tap away.
+        // The bank opens on the gold tab, whose pack is sold for real money at the store's price (the product list's
+        // 0.99 USD): the purchase goes to the store, which answers unpaid; the screen is unlocked again and nothing is
+        // credited. The premium tab is a tap away.
         [Fact]
         public void GoldBoughtForMoneyIsRefusedByTheStore()
         {
             string folder = Player(",\"Profile_Gold\":50", "{\"vehicleId\":1,\"status\":\"Bought\"}");
             string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#3\nwait 1\nscreen", folder);
             string[] banks = screen.Split("== Donation ");
-            Assert.Contains("Title: 100", banks[1]);
+            Assert.Contains("Value: 0.99 USD\n  Title: 100", banks[1]);
             Assert.DoesNotContain("== Locker ", banks[0] + banks[1]);
             Assert.Contains("Title: 7 days", banks[2]);
             Assert.Contains("OnPurchaseFailed: FAIL. Product: 'telrono.tankforce.gold_package_0', PurchaseFailureReason: PurchasingUnavailable", HostRun.Log);

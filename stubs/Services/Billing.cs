@@ -1,6 +1,6 @@
 // Stand-in for the game's billing plug-in pieces on top of Unity IAP: the product database (ProductDatabase,
 // TelronoProduct, StoreSpecificId) lists the products of its asset at Resources/ProductDatabase (none when it is
-// absent), and the receipt validator (IapBillValidator, IapPayment) refuses every purchase: onPurchasedCallback
+// absent) with their store price in USD, and the receipt validator (IapBillValidator, IapPayment) refuses every purchase: onPurchasedCallback
 // raises onPurchaseDeclinedEvent.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ public class TelronoProduct
     public ProductType Type;
 
     public List<StoreSpecificId> IdOverrides = new List<StoreSpecificId>();
+
+    public double Price;
 }
 
 public class ProductDatabase : ScriptableObject

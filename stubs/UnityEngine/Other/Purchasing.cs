@@ -2,7 +2,8 @@
 // ProductDefinition, ProductMetadata, Product, ProductCollection, IStoreController, IStoreListener,
 // IExtensionProvider, IPurchasingModule, StandardPurchasingModule, UnityPurchasing,
 // PurchaseEventArgs and the result/reason enums. There is no store here: initialization succeeds
-// with the configured products, and every purchase fails unpaid.
+// with the configured products, priced in USD as the product list (Resources/ProductDatabase) gives,
+// and every purchase fails unpaid.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -93,22 +94,20 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    /// <summary>No store reports a price or title: the price is 0 and the title is the product id.</summary>
+    /// <summary>No store reports a title: the title is the product id; the price is the product list's, in USD.</summary>
     public class ProductMetadata
     {
-        internal ProductMetadata(string title)
+        internal ProductMetadata(string title, decimal price)
         {
             localizedTitle = title;
+            localizedPrice = price;
         }
 
-        public decimal localizedPrice
-        {
-            get { return 0m; }
-        }
+        public decimal localizedPrice { get; }
 
         public string isoCurrencyCode
         {
-            get { return string.Empty; }
+            get { return "USD"; }
         }
 
         public string localizedTitle { get; }
@@ -116,10 +115,10 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        internal Product(ProductDefinition definition)
+        internal Product(ProductDefinition definition, decimal price)
         {
             this.definition = definition;
-            metadata = new ProductMetadata(definition.id);
+            metadata = new ProductMetadata(definition.id, price);
         }
 
         public ProductDefinition definition { get; }
@@ -243,10 +242,12 @@ namespace UnityEngine.Purchasing
         /// <summary>Reports OnInitialized at once with a controller holding the configured products.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            List<TelronoProduct> list = ProductDatabase.GetProducts(true);
             List<Product> products = new List<Product>();
             foreach (ProductDefinition definition in builder.products)
             {
-                products.Add(new Product(definition));
+                TelronoProduct listed = list.Find(p => p.Id == definition.id);
+                products.Add(new Product(definition, listed != null ? (decimal)listed.Price : 0m));
             }
             listener.OnInitialized(new Controller(listener, new ProductCollection(products.ToArray())), new Extensions());
         }
