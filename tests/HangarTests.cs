@@ -153,16 +153,7 @@ namespace Program.Tests
             Assert.Contains("'Sherman(Clone)' try on camouflage", HostRun.Log);
         }
 
-        [Fact]
-        public void LockedTankCannotBeResearched()
-        {
-            string folder = Player(",\"Profile_Expa\":2500", "{\"vehicleId\":1,\"status\":\"Bought\"}");
-            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\ntap TanksTree button\nwait 2\nscreen", folder);
-            string tree = Window(screen, "TanksTree");
-            Assert.Contains("[button disabled]", tree);
-            Assert.Contains("Text: UI_Locked", tree);
-            Assert.Contains("\"Profile_Expa\": 2500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
-        }
+
 
         // The first consumables slot offers the repair kit (300 silver, sold back for 150). The tank's consumables are
         // saved when the shop closes and read back at the next start.
@@ -339,6 +330,20 @@ namespace Program.Tests
             Assert.Contains("[Tab selected]", bank);
             Assert.Contains("Title: M4 Sherman", bank);
             Assert.Contains("Text: Donation_Actions", bank);
+        }
+
+        // The T-34 a player starts with is researched (bought), so the KV-1 it leads to is open for research
+        // (Resources/GameData/vehiclesDataStorage.json): with 2 000 of its 2 500 experience it is researched.
+        [Fact]
+        public void KV1IsResearchedByAPlayerWhoOwnsTheT34()
+        {
+            string folder = Player(",\"Profile_Expa\":2500", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\nscreen\ntap TanksTree button\nwait 2\nscreen", folder);
+            string[] trees = screen.Split("== TanksTree ");
+            Assert.Contains("Text: UI_Research", trees[1]);
+            Assert.Contains("Text: UI_Buy", trees[2]);
+            Assert.Contains("\"Profile_Expa\": 500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            Assert.Contains("\"vehicleId\":2,\"status\":\"Examined\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
     }
 }
