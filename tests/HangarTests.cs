@@ -345,5 +345,17 @@ namespace Program.Tests
             Assert.Contains("\"Profile_Expa\": 500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
             Assert.Contains("\"vehicleId\":2,\"status\":\"Examined\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
+
+        // The module window, shown beside the upgrades window, takes the upgrades window's first ModuleTypeSelected
+        // after its own Init: the cannon's price shows and nothing fails.
+        [Fact]
+        public void UpgradesOpenOnTheCannonWithNoException()
+        {
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\nscreen", Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string module = Window(screen, "Module");
+            Assert.Contains("Value: 1 000", module);
+            Assert.Contains("Title: Cannon", module);
+            Assert.DoesNotContain("NullReferenceException", HostRun.Log);
+        }
     }
 }

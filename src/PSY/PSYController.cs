@@ -10,8 +10,8 @@
  * reports WindowInited. Taps, presses, holds, opens and selections of its view reach it as OnViewX
  * and its parent as OnChildX; an OnChildX left unhandled goes on up to the grandparent. Animation
  * completions reach the controller, and go on up the same way while left unhandled. PSY events
- * reach windows, and other controllers once they EnableEvents; timed updates reach those that
- * EnableUpdate.
+ * reach windows, and other controllers once they EnableEvents (a window shown but not yet inited
+ * that gets an event raised by an Init is inited first); timed updates reach those that EnableUpdate.
  */
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,9 @@ public class PSYController : MonoBehaviour
     private PSYController parentController;
     private bool parentResolved;
     private bool started;
+
+    /// <summary>How many Inits are running (one Init may raise an event that starts another window).</summary>
+    private static int initing;
 
     /// <summary>The window this controller is, when the manager made it for one.</summary>
     internal PSYWindow? window;
@@ -203,10 +206,22 @@ public class PSYController : MonoBehaviour
     /// <summary>Runs Init, then the start hooks and flags; a window then reports WindowInited.</summary>
     private void Start()
     {
+        if (started)
+        {
+            return;
+        }
         started = true;
         _ = parent;
         BindChildren(transform);
-        Init();
+        initing++;
+        try
+        {
+            Init();
+        }
+        finally
+        {
+            initing--;
+        }
         AfterInit();
         OnStart();
         view.ApplyStartFlags();
@@ -282,6 +297,15 @@ public class PSYController : MonoBehaviour
                 action();
             }
         });
+    }
+
+    internal void Receive(PSYEvent e, PSYParams param)
+    {
+        if (IsWindow && !started && initing > 0)
+        {
+            Start();
+        }
+        PSYEventHandler(e, param);
     }
 
     public virtual void PSYEventHandler(PSYEvent e, PSYParams param)

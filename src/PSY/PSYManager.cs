@@ -132,7 +132,7 @@ public class PSYManager : PSYController
         {
             if (listener != null)
             {
-                listener.PSYEventHandler(e, param);
+                listener.Receive(e, param);
             }
         }
         if (manager != null)
