@@ -357,5 +357,17 @@ namespace Program.Tests
             Assert.Contains("Title: Cannon", module);
             Assert.DoesNotContain("NullReferenceException", HostRun.Log);
         }
+
+        // The selected tank is kept in the profile: the next start opens on the T-34 rather than the first tank.
+        [Fact]
+        public void SelectedTankIsTheHangarsVehicleAtTheNextStart()
+        {
+            string folder = Player("", TwoTanks);
+            InHangar("tap PanelBot Bottom#1\nwait 1", folder);
+            Assert.Contains("\"selectedVehicleId\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+            string screen = InHangar("screen", folder);
+            Assert.Contains("Vehicle: T-34", Window(screen, "PanelTop"));
+            Assert.Contains("[Model] CurrentUnit set to 1 T-34", HostRun.Log);
+        }
     }
 }

@@ -1,8 +1,8 @@
 /*
  * The player's profile: name, country, id, VIP and newbie flags, clan, the vehicles with double
- * experience and the state of each vehicle (VehicleUpgrades). There is no game server here: the
- * profile is kept in a JSON file under Application.persistentDataPath, and a new player starts from
- * the profile shipped in Resources/GameData/profile.json.
+ * experience, the state of each vehicle (VehicleUpgrades) and the selected vehicle. There is no game
+ * server here: the profile is kept in a JSON file under Application.persistentDataPath, and a new
+ * player starts from the profile shipped in Resources/GameData/profile.json.
  */
 using System;
 using System.Collections.Generic;
@@ -64,6 +64,11 @@ public static class ProfileInfo
 
     public static Dictionary<int, VehicleUpgrades> vehicleUpgrades = new Dictionary<int, VehicleUpgrades>();
 
+    /// <summary>
+    /// The vehicle last selected in the hangar; -1 when none was.
+    /// </summary>
+    public static int selectedVehicleId = -1;
+
     private static string FilePath
     {
         get { return Path.Combine(Application.persistentDataPath, FileName); }
@@ -102,6 +107,7 @@ public static class ProfileInfo
         IsNewbie = prefs.ValueBool("isNewbie");
         IsPlayerVip = prefs.ValueBool("isPlayerVip");
         isHideMyFlag = prefs.ValueBool("isHideMyFlag");
+        selectedVehicleId = prefs.ValueInt("selectedVehicleId", -1);
 
         Dictionary<string, object> clan = prefs.Contains("clan") ? prefs.ValueObjectDict("clan") : null;
 
@@ -210,6 +216,7 @@ public static class ProfileInfo
             { "isHideMyFlag", isHideMyFlag },
             { "clan", Clan == null ? null : new Dictionary<string, object> { { "name", Clan.Name } } },
             { "doubleExpVehicles", doubleExp },
+            { "selectedVehicleId", selectedVehicleId },
             { "vehicleUpgrades", vehicles }
         };
     }

@@ -314,6 +314,7 @@ namespace RENRELOR
                 if (currentUnitSelected == null)
                 {
                     currentUnitSelected = MyUnits.Count > 0 ? MyUnits[0] : null;
+                    currentUnitSelected = MyUnits.Find(x => x.ID == ProfileInfo.selectedVehicleId) ?? currentUnitSelected;
                 }
                 return currentUnitSelected;
             }

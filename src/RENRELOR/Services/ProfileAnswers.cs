@@ -23,6 +23,12 @@ namespace RENRELOR
             Dictionary<string, object> answer;
             switch (key)
             {
+                // The selected vehicle is kept in the profile, which carries it to the next start.
+                case DataKey.SelectUnit:
+                    ints.TryGetValue("unitId", out ProfileInfo.selectedVehicleId);
+                    ProfileInfo.SaveToServer(null);
+                    return;
+
                 case DataKey.SetChatMessage:
                 case DataKey.SetClanChatMessage:
                     {
