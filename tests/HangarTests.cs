@@ -154,17 +154,6 @@ namespace Program.Tests
             Assert.Contains("'Sherman(Clone)' try on camouflage", HostRun.Log);
         }
 
-        [Fact]
-        public void LockedTankCannotBeResearched()
-        {
-            string folder = Player(",\"Profile_Expa\":2500", "{\"vehicleId\":1,\"status\":\"Bought\"}");
-            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\ntap TanksTree button\nwait 2\nscreen", folder);
-            string tree = Window(screen, "TanksTree");
-            Assert.Contains("[button disabled]", tree);
-            Assert.Contains("Text: Locked", tree);
-            Assert.Contains("\"Profile_Expa\": 2500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
-        }
-
         // The first consumables slot offers the repair kit (300 silver, sold back for 150). The tank's consumables are
         // saved when the shop closes and read back at the next start.
         [Fact]
@@ -285,15 +274,16 @@ namespace Program.Tests
             Assert.Contains("\"vehicleId\":3,\"status\":\"Bought\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
 
-        // The bank opens on the gold tab, whose pack is sold for real money: the purchase goes to the store, which
-        // answers unpaid; the screen is unlocked again and nothing is credited. The premium tab is a tap away.
+        // The bank opens on the gold tab, whose pack is sold for real money at the store's price (the product list's
+        // 0.99 USD): the purchase goes to the store, which answers unpaid; the screen is unlocked again and nothing is
+        // credited. The premium tab is a tap away.
         [Fact]
         public void GoldBoughtForMoneyIsRefusedByTheStore()
         {
             string folder = Player(",\"Profile_Gold\":50", "{\"vehicleId\":1,\"status\":\"Bought\"}");
             string screen = InHangar("tap PanelTop gold\nwait 2\ntap Donation button\nwait 2\nscreen\ntap Donation Tab#4\nwait 1\nscreen", folder);
             string[] banks = screen.Split("== Donation ");
-            Assert.Contains("Title: 100", banks[1]);
+            Assert.Contains("Value: 0.99 USD\n  Title: 100", banks[1]);
             Assert.DoesNotContain("== Locker ", banks[0] + banks[1]);
             Assert.Contains("Title: 7 days", banks[2]);
             Assert.Contains("OnPurchaseFailed: FAIL. Product: 'telrono.tankforce.gold_package_0', PurchaseFailureReason: PurchasingUnavailable", HostRun.Log);
@@ -336,7 +326,7 @@ namespace Program.Tests
             string folder = Player(",\"Profile_Gold\":450", "{\"vehicleId\":1,\"status\":\"Bought\"}");
             string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree Tab#1\nwait 1\ntap TanksTree M4 Sherman\nwait 1\nscreen\n"
                 + "tap TanksTree button\nwait 2", folder);
-            Assert.Contains("Time: 500\n  Value: 400\n  Text: UI_Buy", Window(screen, "TanksTree"));
+            Assert.Contains("Time: 500\n  Value: 400\n  Text: Buy", Window(screen, "TanksTree"));
             Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
         }
 
@@ -364,6 +354,56 @@ namespace Program.Tests
             string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap MessageBox buttonAccept\nwait 2\nscreen",
                 Player(",\"Profile_Silver\":500", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
             Assert.Contains("[Tab#2 selected]", Window(screen, "Donation"));
+        }
+
+        // The hangar's Offers button opens the bank on its offers tab (the kit in Resources/GameData/gameData.json makes
+        // the offers count), which lists the discounted M4 Sherman.
+        [Fact]
+        public void OffersButtonOpensTheBanksOffersTab()
+        {
+            string screen = InHangar("tap Hangar btnActions\nwait 2\nscreen", Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string bank = Window(screen, "Donation");
+            Assert.Contains("[Tab selected]", bank);
+            Assert.Contains("Title: M4 Sherman", bank);
+            Assert.Contains("Text: Actions", bank);
+        }
+
+        // The T-34 a player starts with is researched (bought), so the KV-1 it leads to is open for research
+        // (Resources/GameData/vehiclesDataStorage.json): with 2 000 of its 2 500 experience it is researched.
+        [Fact]
+        public void KV1IsResearchedByAPlayerWhoOwnsTheT34()
+        {
+            string folder = Player(",\"Profile_Expa\":2500", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\nscreen\ntap TanksTree button\nwait 2\nscreen", folder);
+            string[] trees = screen.Split("== TanksTree ");
+            Assert.Contains("Text: Research", trees[1]);
+            Assert.Contains("Text: Buy", trees[2]);
+            Assert.Contains("\"Profile_Expa\": 500", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            Assert.Contains("\"vehicleId\":2,\"status\":\"Examined\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+        }
+
+        // The module window, shown beside the upgrades window, takes the upgrades window's first ModuleTypeSelected
+        // after its own Init: the cannon's price shows and nothing fails.
+        [Fact]
+        public void UpgradesOpenOnTheCannonWithNoException()
+        {
+            string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\nscreen", Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string module = Window(screen, "Module");
+            Assert.Contains("Value: 1 000", module);
+            Assert.Contains("Title: Cannon", module);
+            Assert.DoesNotContain("NullReferenceException", HostRun.Log);
+        }
+
+        // The selected tank is kept in the profile: the next start opens on the T-34 rather than the first tank.
+        [Fact]
+        public void SelectedTankIsTheHangarsVehicleAtTheNextStart()
+        {
+            string folder = Player("", TwoTanks);
+            InHangar("tap PanelBot Bottom#1\nwait 1", folder);
+            Assert.Contains("\"selectedVehicleId\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+            string screen = InHangar("screen", folder);
+            Assert.Contains("Vehicle: T-34", Window(screen, "PanelTop"));
+            Assert.Contains("[Model] CurrentUnit set to 1 T-34", HostRun.Log);
         }
     }
 }
