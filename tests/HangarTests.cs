@@ -8,7 +8,7 @@ namespace Program.Tests
     // bonus taken, tutorial done) starts the game, presses a key on the loader and acts in the hangar.
     public class HangarTests
     {
-        private const string TwoTanks = "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":3,\"status\":\"Bought\"}";
+        private const string TwoTanks = "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":6,\"status\":\"Bought\"}";
 
         // Saved state of a returning player; extraPrefs are more "name":int pairs, vehicles the saved vehicle states.
         private static string Player(string extraPrefs = "", string vehicles = null)
@@ -265,13 +265,13 @@ namespace Program.Tests
         [Fact]
         public void DiscountedTankIsBoughtInTheBankAtItsSalePrice()
         {
-            string folder = Player(",\"Profile_Gold\":450", "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":3,\"status\":\"Examined\"}");
+            string folder = Player(",\"Profile_Gold\":450", "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":6,\"status\":\"Examined\"}");
             string screen = InHangar("tap PanelTop btnDonate\nwait 2\nscreen\ntap Donation button\nwait 2\nscreen", folder);
             string[] banks = screen.Split("== Donation ");
             Assert.Contains("Value: 400\n  DiscountValue: 500\n  DiscountText: Sale\n  Title: M4 Sherman", banks[1]);
             Assert.DoesNotContain("M4 Sherman", banks[2]);
             Assert.Contains("\"Profile_Gold\": 50", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
-            Assert.Contains("\"vehicleId\":3,\"status\":\"Bought\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+            Assert.Contains("\"vehicleId\":6,\"status\":\"Bought\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
 
         // The bank opens on the gold tab, whose pack is sold for real money at the store's price (the product list's

@@ -110,6 +110,7 @@ namespace Program.Tests
             Assert.Contains("Text: UI_PickParty_Description_2", screens[1]);
             Assert.Contains("[button]", screens[2]);
             Assert.Contains("\"Profile_Bloc\": 1", HostRun.Prefs(folder));
+            Assert.DoesNotContain("Exception", HostRun.Log);
         }
     }
 }
