@@ -16,12 +16,13 @@ public static class PSYTools
         return separator ? InsertSeparator(digits, " ") : digits;
     }
 
-    /// <summary>Puts the separator between each group of three digits from the right: ("-12345", ",") gives "-12,345".</summary>
+    /// <summary>Puts the separator between each group of three whole digits from the right: ("-12345.5", ",") gives "-12,345.5".</summary>
     public static string InsertSeparator(string number, string separator)
     {
         int start = number.StartsWith("-") ? 1 : 0;
+        int end = number.IndexOf('.') < 0 ? number.Length : number.IndexOf('.');
         StringBuilder result = new StringBuilder(number);
-        for (int i = number.Length - 3; i > start; i -= 3)
+        for (int i = end - 3; i > start; i -= 3)
         {
             result.Insert(i, separator);
         }

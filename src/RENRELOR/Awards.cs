@@ -134,7 +134,13 @@ namespace RENRELOR
                     Event(Message.LayoutRequest, ARPage.Hangar);
 
                     if (StaticType.Profile.Instance<IProfile>().HangarTutorialCompleted)
-                        Event(Message.LayoutRequest, PSYWindow.BattleResult, CalculateResultParams(parameters));
+                    {
+                        bool serverAward = LastServerAward != null;
+                        IUIBattleResult result = CalculateResultParams(parameters);
+                        Event(Message.LayoutRequest, PSYWindow.BattleResult, result);
+                        if (!serverAward)
+                            CreditAward(StaticType.Profile.Instance<IProfile>().IsVip ? result.PremiumValues : result.NormalValues);
+                    }
 
                     LastServerAward = null;
                     LastServerRating = null;
@@ -147,6 +153,17 @@ namespace RENRELOR
                     var res = parameters.Get<BattleResult>(0);
                     if (res == BattleResult.Victory) StaticType.Profile.Instance<IProfile>().CheckRate();
                     break;
+            }
+        }
+
+        /// <summary>
+        /// With no award from the server, the profile is credited the award the result shows.
+        /// </summary>
+        private void CreditAward(List<CurrencyValue> award)
+        {
+            for (int i = 0; i < award.Count; i++)
+            {
+                StaticType.Profile.Instance<IProfile>().ChangeBalance(new CurrencyValue(award[i].Type, -award[i].Amount));
             }
         }
 

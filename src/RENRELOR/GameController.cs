@@ -444,9 +444,9 @@ namespace RENRELOR
 
             yield return new WaitForSeconds(2);
 
-            IStatisticItem exp = StaticContainer.Statistics.GetStatByParameter(StatisticParameter.Experience);
+            IStatisticItem damage = StaticContainer.Statistics.GetStatByParameter(StatisticParameter.Damage);
             IStatisticItem kills = StaticContainer.Statistics.GetStatByParameter(StatisticParameter.Kills);
-            IUIEndBattle battleResult = new EndBattle(result, GetPlace(), exp != null ? (int)exp.Value : 0, kills != null ? (int)kills.Value : 0);
+            IUIEndBattle battleResult = new EndBattle(result, GetPlace(), damage != null ? (int)damage.Value : 0, kills != null ? (int)kills.Value : 0);
             Event(Message.LayoutRequest, PSYWindow.EndBattle, battleResult);
 
             yield return new WaitForSeconds(3);

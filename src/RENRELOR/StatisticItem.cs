@@ -22,7 +22,7 @@ namespace RENRELOR
         public StatisticItem(StatisticParameter _parameter, float _value)
         {
             this.parameter = _parameter;
-            this.value = _value;
+            this.Value = _value;
         }
 
         public StatisticItem()
@@ -93,7 +93,7 @@ namespace RENRELOR
             }
             set
             {
-                this.value = value;
+                this.value = parameter != StatisticParameter.Accuracy ? value : value / 100f;
             }
         }
 

@@ -281,6 +281,16 @@ namespace RENRELOR
             {
                 parameter = parametersInBattleResult[i];
                 resultItems[parameter] = null;
+                if (parameter == StatisticParameter.Hits || parameter == StatisticParameter.Accuracy)
+                {
+                    // A hit's value is its damage: the row counts the hits, and accuracy is hits per shot.
+                    float hits = GetStatByParameter(this.SummaryStats, StatisticParameter.Hits).Count;
+                    float shots = GetStatByParameter(this.SummaryStats, StatisticParameter.Shots).Count;
+                    resultItems[parameter] = this.factory.Create(StatisticItemType.Simple, parameter, new object[] { parameter == StatisticParameter.Hits ? hits : shots > 0 ? hits / shots : 0f });
+                    items.Add(resultItems[parameter]);
+                    list.Remove(parameter);
+                    continue;
+                }
                 for (int j = 0; j < stat.Count; j++)
                 {
                     if (parameter != stat[j].Parameter) continue;

@@ -386,6 +386,7 @@ namespace RENRELOR
         }
         private void UpdateBalance()
         {
+            profile = StaticContainer.Get<IProfile>(StaticType.Profile);
             gold.view.SetWidget("Value", PSYTools.CurrencyFormat(profile.Balance.Gold, false), false);
             silver.view.SetWidget("Value", PSYTools.CurrencyFormat(profile.Balance.Silver, false), false);
             exp.view.SetWidget("Value", PSYTools.CurrencyFormat(profile.Balance.Expa, false), false);

@@ -429,6 +429,10 @@ namespace RENRELOR
                     }
                     break;
 
+                case Message.StatisticsCalculated:
+                    RecordBattle(parameters.Get<List<IStatisticItem>>(0));
+                    break;
+
                 case Message.PlayerActionRequest:
                     if (parameters.Get<PlayerActionRequest>(0) == PlayerActionRequest.RateGame)
                     {
@@ -743,6 +747,7 @@ namespace RENRELOR
             DontDestroyOnLoad(this);
             SaveInstance();
             Dispatcher.Subscribe(EventId.ServerDataReceived, OnServerDataReceived, 5);
+            ExtensionMethods.AddSubscriber(StaticType.DataHandler, this);
         }
 
         private void Start()
@@ -750,6 +755,7 @@ namespace RENRELOR
             ExtensionMethods.AddSubscriber(StaticType.UI, this);
             ExtensionMethods.AddSubscriber(StaticType.DataHandler, this);
             ExtensionMethods.AddSubscriber(StaticType.SceneManager, this);
+            ExtensionMethods.AddSubscriber(StaticType.Statistics, this);
             AddSubscriber(ExtensionMethods.Instance(StaticType.UI));
             AddSubscriber(ExtensionMethods.Instance(StaticType.Bank));
             AddSubscriber(ExtensionMethods.Instance(StaticType.NotificationDispatcher));
@@ -761,6 +767,7 @@ namespace RENRELOR
             ExtensionMethods.RemoveSubscriber(StaticType.UI, this);
             ExtensionMethods.RemoveSubscriber(StaticType.DataHandler, this);
             ExtensionMethods.RemoveSubscriber(StaticType.SceneManager, this);
+            ExtensionMethods.RemoveSubscriber(StaticType.Statistics, this);
             DeleteInstance();
         }
 

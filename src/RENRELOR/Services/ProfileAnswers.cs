@@ -1,10 +1,13 @@
 /*
  * What the game server answers from the player's own state, for the requests whose offline echo
  * (LocalDataTransfer) carries no answer: the player's own chat lines (kept here as the server keeps
- * them, numbered in the order they were sent) and the player's own row in every rating area. The
- * echo is answered once, through the DataHandler, with the data the request's reader looks for.
+ * them, numbered in the order they were sent), the player's own row in every rating area and the
+ * player's own statistics (from the battles the profile has recorded). The profile, the DataHandler's
+ * first subscriber, puts the data the request's reader looks for into the echo itself, so the reader
+ * gets the answer once and never an empty echo.
  */
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace RENRELOR
 {
@@ -87,10 +90,68 @@ namespace RENRELOR
                     }
                     break;
 
+                case DataKey.PlayerStat:
+                    {
+                        int playerId;
+                        if (!ints.TryGetValue("playerId", out playerId) || playerId != ID)
+                        {
+                            return;
+                        }
+                        Dictionary<string, object> battleStats = new Dictionary<string, object>();
+                        foreach (string count in battleCounts.Values)
+                        {
+                            battleStats[count] = PlayerPrefs.GetInt("Profile_" + count, 0);
+                        }
+                        int shots = PlayerPrefs.GetInt("Profile_TotalShoots", 0);
+                        battleStats["OverralAccuracy"] = shots > 0 ? PlayerPrefs.GetInt("Profile_TotalHits", 0) * 100 / shots : 0;
+                        Dictionary<string, object> player = new Dictionary<string, object>
+                        {
+                            { "nickName", PlayerName },
+                            { "experience", LevelCalculator.Expa },
+                            { "battleStats", battleStats }
+                        };
+                        answer = new Dictionary<string, object> { { "player", player } };
+                    }
+                    break;
+
                 default:
                     return;
             }
-            StaticContainer.Get(StaticType.DataHandler).Reaction(Message.DataResponse, DataType.Server, key, true, ints, strings, answer);
+            parameters[parameters.Length - 1] = answer;
+        }
+
+        /// <summary>
+        /// The battle's figures the profile adds up, under the names its statistics are answered with.
+        /// </summary>
+        private static readonly Dictionary<StatisticParameter, string> battleCounts = new Dictionary<StatisticParameter, string>
+        {
+            { StatisticParameter.Battles, "BattlesCount" },
+            { StatisticParameter.Victories, "Victories" },
+            { StatisticParameter.Kills, "TotalFrags" },
+            { StatisticParameter.Deaths, "TotalDeaths" },
+            { StatisticParameter.Shots, "TotalShoots" },
+            { StatisticParameter.Hits, "TotalHits" },
+            { StatisticParameter.Damage, "TotalGivenDamage" }
+        };
+
+        /// <summary>
+        /// Adds a finished battle to the profile's counts: one for each item, the damage by its value.
+        /// </summary>
+        private void RecordBattle(List<IStatisticItem> stat)
+        {
+            if (stat == null)
+            {
+                return;
+            }
+            for (int i = 0; i < stat.Count; i++)
+            {
+                string count;
+                if (battleCounts.TryGetValue(stat[i].Parameter, out count))
+                {
+                    int value = stat[i].Parameter == StatisticParameter.Damage ? (int)stat[i].Value : 1;
+                    PlayerPrefs.SetInt("Profile_" + count, PlayerPrefs.GetInt("Profile_" + count, 0) + value);
+                }
+            }
         }
 
         /// <summary>
