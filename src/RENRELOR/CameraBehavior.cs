@@ -522,20 +522,24 @@ namespace RENRELOR
                 {
                     num = i + direction;
                 }
-                if (!units[i].IsAvailable)
+            }
+            // The first live unit from there on in the direction.
+            for (int i = 0; i < units.Length; i++, num += direction)
+            {
+                if (num >= units.Length)
                 {
-                    num = i + direction;
+                    num = 0;
+                }
+                if (num < 0)
+                {
+                    num = units.Length - 1;
+                }
+                if (units[num].IsAvailable)
+                {
+                    SetTarget(units[num]);
+                    return;
                 }
             }
-            if (num >= units.Length)
-            {
-                num = 0;
-            }
-            if (num < 0)
-            {
-                num = units.Length - 1;
-            }
-            SetTarget(units[num]);
         }
 
         private void OnDestroy()
