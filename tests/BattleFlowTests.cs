@@ -366,5 +366,73 @@ namespace Program.Tests
                 Destroy(game, enemy);
             }));
         }
+
+        private const string ShootTheBotDown = "wait 3\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n" +
+            "tap BattleShooting button\nwait 8\n";
+
+        // Issue 21 job 1: the award the result lists (normal, as the player has no VIP) is credited and saved: silver and
+        // experience, which also reaches rank 2 and its award (1000 silver) on top of the start balance and the day's 500.
+        [Fact]
+        public void AWonBattleCreditsTheAwardTheResultListsToTheProfile()
+        {
+            string folder = ReturningPlayer();
+            string screen = HostRun.Run(ToBattle + ShootTheBotDown + "tap EndBattle button\nwait 8\nscreen", folder);
+
+            Match award = Regex.Match(Window(screen, "BattleResult"), @"Text: UI_Silver\n  Value: ([\d ]+)\n  Text: UI_Exp\n  Value: ([\d ]+)\n");
+            int silver = int.Parse(award.Groups[1].Value.Replace(" ", ""));
+            int exp = int.Parse(award.Groups[2].Value.Replace(" ", ""));
+            Assert.True(silver > 0 && exp > 0);
+            string prefs = HostRun.Prefs(folder);
+            Assert.Contains("\"Profile_Silver\": " + (5500 + silver + 1000) + ",", prefs);
+            Assert.Contains("\"Profile_Experience\": " + exp + ",", prefs);
+            Assert.Contains("\"Profile_Rank\": 2,", prefs);
+            Assert.Contains("Value: " + exp + "\n  Value: " + (5500 + silver + 1000) + "\n", Window(screen, "PanelTop"));
+        }
+
+        // Issue 21 jobs 2, 3 and 6: the end screen's experience is the battle's damage; the result counts the three hits
+        // (not their damage) and their accuracy; its experience amounts group only their whole digits.
+        [Fact]
+        public void TheEndScreenAndTheResultShowTheBattlesOwnFigures()
+        {
+            string[] screens = HostRun.Run(ToBattle + ShootTheBotDown + "screen\n" + Next + "tap EndBattle button\nwait 8\nscreen",
+                ReturningPlayer()).Split(NextPrinted);
+
+            Assert.Contains("Value1: 300\n", Window(screens[0], "EndBattle"));
+            string result = Window(screens[1], "BattleResult");
+            Assert.Contains("Text: UI_Parameter_Shots\n  Value: 3\n  Text: UI_Parameter_Hits\n  Value: 3\n  Text: UI_Parameter_Accuracy\n  Value: 100\n", result);
+            MatchCollection exps = Regex.Matches(result, @"Text: UI_Exp\n  Value: ([^\n]*)\n");
+            Assert.Equal(2, exps.Count);
+            Assert.All(exps, m => Assert.Matches(@"^\d{1,3}( \d{3})*(\.\d+)?$", m.Groups[1].Value));
+        }
+
+        // Issue 21 job 4: after a won battle the statistics page (PanelTop's statistics button) shows what the profile has
+        // recorded, and the battle's end asks for the ratings without an empty answer.
+        [Fact]
+        public void TheStatisticsPageShowsTheBattlesTheProfileRecorded()
+        {
+            string folder = ReturningPlayer();
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
+                File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")).Replace("\"ints\":{", "\"ints\":{\"Profile_Rated\":1,"));
+            string screen = HostRun.Run(ToBattle + ShootTheBotDown + "tap EndBattle button\nwait 8\ntap BattleResult buttonClose\nwait 2\n" +
+                "tap RankUp\nwait 2\ntap PanelTop btnBack\nwait 2\ntap PanelTop btnStat\nwait 3\nscreen", folder);
+
+            string stat = Window(screen, "Stat");
+            Assert.Contains("Rating: 2\n", stat);
+            Assert.Matches(@"Text: Victories\n  Value: 1\n  Text: Battles\n  Value: 1\n  Text: Average damage\n  Value: 300\n" +
+                @"  Text: Experience\n  Value: [1-9]\d*\n  Text: Hits\n  Value: 3\n  Text: Damage\n  Value: 300\n  Text: Accuracy\n" +
+                @"  Value: 100\n  Text: Shots\n  Value: 3\n  Text: Kills\n  Value: 1\n  Text: Deaths\n  Value: 0\n", stat);
+            Assert.DoesNotContain("data == null", HostRun.Log);
+        }
+
+        // Issue 21 job 5: in the tutorial battle the bot destroys the player's tank (its last hit near 555 s); the unit
+        // selection's spectator button then watches the live bot, not the dead tank.
+        [Fact]
+        public void SpectatingAfterDeathWatchesALiveTank()
+        {
+            string screen = HostRun.Run(ToUnitSelection + "wait 6\ntap BattleTutorialTask buttonSkip\nwait 565\n" +
+                "tap UnitSelection buttonBack\nwait 1\nscreen", NewToBattle());
+
+            Assert.Contains("Nick: Bot 1\n", Window(screen, "BattleSpectator"));
+        }
     }
 }
