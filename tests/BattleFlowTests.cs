@@ -378,7 +378,7 @@ namespace Program.Tests
             string folder = ReturningPlayer();
             string screen = HostRun.Run(ToBattle + ShootTheBotDown + "tap EndBattle button\nwait 8\nscreen", folder);
 
-            Match award = Regex.Match(Window(screen, "BattleResult"), @"Text: UI_Silver\n  Value: ([\d ]+)\n  Text: UI_Exp\n  Value: ([\d ]+)\n");
+            Match award = Regex.Match(Window(screen, "BattleResult"), @"Text: Silver\n  Value: ([\d ]+)\n  Text: Experience\n  Value: ([\d ]+)\n");
             int silver = int.Parse(award.Groups[1].Value.Replace(" ", ""));
             int exp = int.Parse(award.Groups[2].Value.Replace(" ", ""));
             Assert.True(silver > 0 && exp > 0);
@@ -399,8 +399,8 @@ namespace Program.Tests
 
             Assert.Contains("Value1: 300\n", Window(screens[0], "EndBattle"));
             string result = Window(screens[1], "BattleResult");
-            Assert.Contains("Text: UI_Parameter_Shots\n  Value: 3\n  Text: UI_Parameter_Hits\n  Value: 3\n  Text: UI_Parameter_Accuracy\n  Value: 100\n", result);
-            MatchCollection exps = Regex.Matches(result, @"Text: UI_Exp\n  Value: ([^\n]*)\n");
+            Assert.Contains("Text: Shots\n  Value: 3\n  Text: Hits\n  Value: 3\n  Text: Accuracy\n  Value: 100\n", result);
+            MatchCollection exps = Regex.Matches(result, @"Text: Experience\n  Value: ([^\n]*)\n");
             Assert.Equal(2, exps.Count);
             Assert.All(exps, m => Assert.Matches(@"^\d{1,3}( \d{3})*(\.\d+)?$", m.Groups[1].Value));
         }
