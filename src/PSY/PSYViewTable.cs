@@ -203,8 +203,9 @@ public class PSYViewTable : ScriptableObject
             Transform named = Array.Find(objects, t => t.name == value.name);
             Component component = Array.Find(named.GetComponents<Component>(), c => c.GetType().FullName == value.component);
             System.Reflection.PropertyInfo property = component.GetType().GetProperty(value.property);
-            System.Reflection.FieldInfo field = property == null ? component.GetType().GetField(value.property) : null;
-            object converted = Convert.ChangeType(value.value, property != null ? property.PropertyType : field.FieldType, System.Globalization.CultureInfo.InvariantCulture);
+            System.Reflection.FieldInfo field = property == null ? component.GetType().GetField(value.property, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) : null;
+            Type type = property != null ? property.PropertyType : field.FieldType;
+            object converted = type.IsEnum ? Enum.Parse(type, value.value) : Convert.ChangeType(value.value, type, System.Globalization.CultureInfo.InvariantCulture);
             if (property != null)
             {
                 property.SetValue(component, converted);

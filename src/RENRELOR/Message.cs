@@ -163,11 +163,11 @@ namespace RENRELOR
         ServerApproved,
         FullScreenSale,
         CursorEnabled,
-        ButtonClick,
         AddToInterfaceWindows,
         RemoveMapIndicator,
         ChatButtonClick,
         InputAction = Button,
+        ButtonClick = Button,
         Kill = Destroy
     }
 }

@@ -1,6 +1,7 @@
 /*
  * The player's ranks as the rank window shows them: for each rank its number, name and chevron, the
- * award for reaching it and its daily award.
+ * award for reaching it and its daily award, and the player's experience towards the experience at which it starts
+ * (reached when the two are equal).
  */
 using UnityEngine;
 
@@ -15,7 +16,13 @@ namespace RENRELOR
             Sprite = sprite;
             Awards = awards;
             Daily = daily;
-            Exp = new Clamper();
+            ILevelCalculator levels = StaticType.Profile.Instance<IProfile>().LevelCalculator;
+            float start = 0f;
+            for (int level = 0; level <= id; level++)
+            {
+                start += levels.GetExpFromLevel(level).Max;
+            }
+            Exp = new Clamper(0f, Mathf.Min(levels.Expa, start), start);
             Status = Status.Unlocked;
         }
 
