@@ -98,5 +98,15 @@ namespace Program.Tests
             Assert.Contains("[buttonB#100 disabled]", Window(screen, "Mail", 5));
             Assert.Contains("[buttonB#100]", Window(screen, "Mail", 6));
         }
+
+        // A row of the Social screen tries the sign-in, which the stand-in refuses.
+        [Fact]
+        public void SocialRowTriesTheSignInAndTheRefusalIsLogged()
+        {
+            HostRun.Run("wait 2\ntap Loader\nwait 2\ntap Hangar btnFacebook\nwait 1\ntap Social button#1\nwait 1", Player());
+
+            Assert.Contains("TF: Reaction Button Click FBLogin", HostRun.Log);
+            Assert.Contains("TF: Facebook login FAILED !!!", HostRun.Log);
+        }
     }
 }

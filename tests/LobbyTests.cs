@@ -1,4 +1,9 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -26,6 +31,11 @@ namespace Program.Tests
         // window holds the ammunition slots it points at.
         private const string BuyAmmunition = "tap Tutorial Equipment#1\nwait 2\ntap Ammunition plus1\ntap Ammunition plus1\n"
             + "tap Ammunition button1\nwait 2\ntap PanelTop btnBack\nwait 2\n";
+
+        private static string Window(string screen, string name)
+        {
+            return BattleFlowTests.Window(screen, name);
+        }
 
         private static int Count(string text, string part)
         {
@@ -295,6 +305,126 @@ namespace Program.Tests
             Assert.Contains("== Hangar (WndHangar)", screen);
             Assert.DoesNotContain("== MatchMaker", screen);
             Assert.DoesNotContain("Battle; previous: Hangar", HostRun.Log);
+        }
+
+        // Another player's line comes from the chat server (on a free port of this machine): the player pop-up starts
+        // hidden (its buttons cannot be tapped) and opens on a tap on that line.
+        [Fact]
+        public void ChatPlayerPopUpOpensOnATapOnAnotherPlayersLine()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string folder = ReturningPlayer(",\"Profile_Experience\":1500");
+            string prefsFile = Path.Combine(folder, "PlayerPrefs.json");
+            File.WriteAllText(prefsFile, File.ReadAllText(prefsFile).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
+            string[] screens;
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                server.Start();
+                var serving = new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext context = server.GetContext();
+                            byte[] bytes = Encoding.UTF8.GetBytes("{\"messages\": {\"country\": {\"messages\": [{\"messageId\": 1, "
+                                + "\"message\": \"hi\", \"createTime\": 0, \"id\": 7, \"nickName\": \"Ivan\", \"experience\": 0}]}}}");
+                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                            context.Response.Close();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // The listener was stopped.
+                    }
+                });
+                serving.IsBackground = true;
+                serving.Start();
+                screens = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 61\nscreen\nnext\ntap Chat popupButtonPrefab(Clone)\n"
+                    + "tap Chat chatItem(Clone)\nwait 1\nscreen", folder).Split("unknown command: next");
+                server.Stop();
+            }
+
+            Assert.Contains("Name: Ivan", screens[0]);
+            Assert.DoesNotContain("[popup]", screens[0]);
+            Assert.Contains("no popupButtonPrefab(Clone) in Chat", screens[1]);
+            Assert.Contains("[popup]", screens[1]);
+            Assert.Contains("[popupButtonPrefab(Clone)#101]", screens[1]);
+            Assert.DoesNotContain("at RENRELOR.WndChat", HostRun.Log);
+        }
+
+        // Two notifications in the start-up summary: the first shows, and once it is answered the second shows.
+        [Fact]
+        public void ServerNotificationsShowInTurn()
+        {
+            string folder = ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_DailyDate\":"
+                + DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400);
+            string notification = "{\"id\": 5, \"header\": \"Gift\", \"text\": \"A gift for you\", \"buttons\": [{\"button\": \"Acquire\"}, {\"button\": \"Close\"}]}";
+            string summary = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "GameData", "summaryData.json"));
+            File.WriteAllText(Path.Combine(folder, "summaryData.json"), "{\"notifications\": [" + notification + ", "
+                + notification.Replace("5", "6").Replace("Gift", "News") + "]," + summary.Substring(summary.IndexOf('{') + 1));
+
+            string[] screens = HostRun.Run(ToHangar + "screen\nnext\ntap Notification buttonCancel\nwait 2\nscreen\nnext\n"
+                + "tap Notification buttonCancel\nwait 2\nscreen", folder).Split("unknown command: next");
+
+            Assert.Contains("Title: Gift", Window(screens[0], "Notification"));
+            Assert.Contains("Title: News", Window(screens[1], "Notification"));
+            Assert.Null(Window(screens[2], "Notification"));
+        }
+
+        // The rating's area tabs and period tabs change the list: Country shows the country's board, Month (no board
+        // offline) clears it.
+        [Fact]
+        public void RatingTabsChangeTheListByAreaAndPeriod()
+        {
+            string[] screens = HostRun.Run(ToHangar + "tap Hangar btnRating\nwait 2\ntap Rating TabRating#1\nwait 1\nscreen\nnext\n"
+                + "tap Rating TabRating#6\nwait 1\nscreen", ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_Experience\":1500,\"Profile_DailyDate\":"
+                + DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400)).Split("unknown command: next");
+
+            Assert.Contains("Tab: US", Window(screens[0], "Rating"));
+            Assert.DoesNotContain("Tab: ", Window(screens[1], "Rating"));
+            Assert.Contains("Country + Month RATINGS IS NULL", HostRun.Log);
+            Assert.DoesNotContain("at RENRELOR.WndRating", HostRun.Log);
+        }
+
+        // A rank-3 player: rank 3 is acquired, rank 4 (from 3000 experience) is not.
+        [Fact]
+        public void RanksShowAcquiredOnlyUpToThePlayersRank()
+        {
+            string[] screens = HostRun.Run(ToHangarPastBonus + "key BackQuote\ngui type layout Ranks\ngui key Return\nkey BackQuote\nwait 2\n"
+                + "tap Ranks Rank#2\nwait 1\nscreen\nnext\ntap Ranks Rank#3\nwait 1\nscreen", ReturningPlayer(",\"Profile_Experience\":1500"))
+                .Split("unknown command: next");
+
+            Assert.Contains("Title: UI_NameRank_2\n  Exp: UI_RankAquired", Window(screens[0], "Ranks"));
+            Assert.Contains("Title: UI_NameRank_3", Window(screens[1], "Ranks"));
+            Assert.DoesNotContain("UI_RankAquired", Window(screens[1], "Ranks"));
+        }
+
+        // The phone's Back key in the hangar asks the quit question, as the top panel's Back button does.
+        [Fact]
+        public void BackKeyInTheHangarAsksToQuit()
+        {
+            string screen = HostRun.Run(ToHangar + "key Escape\nwait 1\nscreen", ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_DailyDate\":"
+                + DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400));
+
+            Assert.Contains("HOT KEY FOUND: btnBack PanelTop", HostRun.Log);
+            Assert.Contains("Title: Quit", Window(screen, "MessageBox"));
+        }
+
+        // Our games lists the shipped game; its button leads back to the hangar.
+        [Fact]
+        public void OurGamesListsAGameAndItsButtonReturnsToTheHangar()
+        {
+            string[] screens = HostRun.Run(ToHangarPastBonus + "tap Hangar btnGames\nwait 1\nscreen\nnext\ntap OurGames OurGames#1\nwait 1\nscreen",
+                ReturningPlayer()).Split("unknown command: next");
+
+            Assert.Contains("Text: Other Game", Window(screens[0], "OurGames"));
+            Assert.Null(Window(screens[1], "OurGames"));
+            Assert.NotNull(Window(screens[1], "Hangar"));
         }
     }
 }
