@@ -5,7 +5,7 @@
  * Resources/GameData/; the server's summary for this player is summaryData.json in the persistent
  * data folder when there is one. The component registered as StaticType.GameData sends the summary
  * data (slots, consumables, daily bonuses, reward) to its subscribers, and its notifications each
- * time the hangar is laid out.
+ * time the hangar has appeared (as a server's answer comes after it; the layout queue starts anew then).
  */
 using System;
 using System.Collections.Generic;
@@ -233,12 +233,12 @@ public class GameData : MonoBehaviour, IStatic, ISender, ISubscriber
     }
 
     /// <summary>
-    /// Once the hangar is laid out, the server's notifications (the summary's "notifications": each
+    /// Once the hangar has appeared, the server's notifications (the summary's "notifications": each
     /// {"id", "header", "text", "imageUri", "buttons": [{"button", "action": {"value"}}]}) are sent on.
     /// </summary>
     public void Reaction(Message message, params object[] parameters)
     {
-        if (message == Message.LayoutComplete && parameters.Get<ARPage>(0) == ARPage.Hangar)
+        if (message == Message.WindowAppeared && parameters.Get<PSYWindow>(0) == PSYWindow.Hangar)
         {
             Event(Message.ServerDataReceived, ServerDataType.Notifications, new JsonPrefs(summaryData).ValueObjectList("notifications"));
         }
