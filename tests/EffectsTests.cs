@@ -267,5 +267,45 @@ namespace Program.Tests
                 EngineLoop.Reset();
             }
         }
+    
+
+        // Issue 25 job 1, run in this process so the sources can be looked at: the saved volumes (master 0.5, music 0.5,
+        // effects 0.8) reach the music's source and the mixers' sources the played sounds copy; a slider step on the
+        // settings screen reaches them at once.
+        [Fact]
+        public void SavedVolumesReachTheMusicAndTheSoundsSources()
+        {
+            string folder = BattlePlayer();
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"), File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"))
+                .Replace("\"floats\":{}", "\"floats\":{\"SoundSettings_MasterVolume\":0.5,\"SoundSettings_MusicVolume\":0.5,\"SoundSettings_EffectsVolume\":0.8}"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", folder);
+            EngineLoop.Reset();
+            try
+            {
+                var game = new Host.Game();
+                game.Start();
+                game.Command("wait 3");
+                game.Command("tap Loader");
+                game.Command("wait 10");
+                AudioSource music = GameObject.Find("MusicDispatcher").GetComponent<AudioSource>();
+                var sources = (AudioMixerSource[])typeof(Sounds).GetField("sources", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(GameObject.Find("Sounds").GetComponent<Sounds>());
+                Assert.Equal(0.25f, music.volume, 3);
+                Assert.Equal(0.4f, sources[0].Source.volume, 3);
+
+                foreach (string line in ("tap PanelTop btnOptions\nwait 0.5\ntap Settings Tab#4\nwait 0.2\n"
+                    + "tap Settings panelSound/lineMusicVolume/sliderMusic/minus\ntap Settings panelSound/lineSoundsVolume/sliderSounds/minus").Split('\n'))
+                {
+                    game.Command(line);
+                }
+                Assert.Equal(0.245f, music.volume, 3);
+                Assert.Equal(0.395f, sources[0].Source.volume, 3);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
+            }
+        }
     }
 }

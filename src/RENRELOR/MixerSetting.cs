@@ -1,6 +1,6 @@
 /*
- * A volume of the game's sound settings (master, effects, music, speech), set from 0 to 1. Nothing
- * is played here, so the volume is only kept.
+ * A volume of the game's sound settings (master, effects, music, speech), set from 0 to 1. Sounds
+ * gives it, times the master volume, to the mixers' sources that the played sounds copy.
  */
 using System;
 using UnityEngine;
@@ -18,6 +18,11 @@ namespace RENRELOR
         public GameSettingsParameter Parameter
         {
             get { return parameter; }
+        }
+
+        public float Volume
+        {
+            get { return volume; }
         }
 
         public void Set(float percent)

@@ -11,6 +11,14 @@ namespace RENRELOR
         [SerializeField]
         private AudioMixerGroup outputAudioMixerGroup;
 
+        // The fade's level; the source plays it at the saved master and music volumes.
+        private float level = 1;
+
+        private void Update()
+        {
+            source.volume = level * StaticContainer.Options.GetSoundVolume(GameSettingsParameter.MasterVolume) * StaticContainer.Options.GetSoundVolume(GameSettingsParameter.MusicVolume);
+        }
+
         protected override void Init()
         {
             source.outputAudioMixerGroup = outputAudioMixerGroup;
@@ -20,7 +28,7 @@ namespace RENRELOR
         {
             if (map != null && map.MapType == MapType.Hangar)
             {
-                source.volume = 1;
+                level = 1;
             }
         }
 
@@ -71,12 +79,12 @@ namespace RENRELOR
                     delta = 1 - delta;
                 }
 
-                source.volume = Mathf.Clamp01(delta);
+                level = Mathf.Clamp01(delta);
 
                 yield return new WaitForEndOfFrame();
             }
 
-            source.volume = Mathf.Clamp01(volume);
+            level = Mathf.Clamp01(volume);
 
             if (sendFadeComplete)
             {

@@ -204,6 +204,7 @@ namespace RENRELOR
 								setting.Set(percent);
 							}
 						}
+						SetVolumes();
 					}
 					break;
 			}
@@ -374,6 +375,25 @@ namespace RENRELOR
 
 				setting.Set(ExtensionMethods.Instance<IOptions>(RENRELOR.StaticType.Options).GetSoundVolume(setting.Parameter));
 			}
+			SetVolumes();
+		}
+
+		// The mixers' volumes: each source plays at the master volume times its own (speech, or effects for the rest).
+		void SetVolumes()
+		{
+			foreach (AudioMixerSource source in SourcesByMixer.Values)
+			{
+				source.Source.volume = Volume(GameSettingsParameter.MasterVolume) * Volume(source.Mixer == SoundMixer.Speech ? GameSettingsParameter.SpeechVolume : GameSettingsParameter.EffectsVolume);
+			}
+		}
+
+		float Volume(GameSettingsParameter parameter)
+		{
+			for (int i = 0; i < settings.Length; i++)
+			{
+				if (settings[i].Parameter == parameter) return settings[i].Volume;
+			}
+			return 1;
 		}
 
 		void OnDestroy()
