@@ -327,5 +327,17 @@ namespace Program.Tests
             Assert.Contains("Value: 3 000", Window(screen, "Module"));
             Assert.Contains("\"Cannon\":1", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
         }
+    
+
+        // Issue 25 job 2: the UI sounds of the hangar's tank items and the tree's research and buy buttons are in the
+        // first scene's sound table, played through the UI mixer's source.
+        [Fact]
+        public void HangarAndTreeButtonSoundsAreFoundInTheSoundTable()
+        {
+            InHangar("tap PanelBot btnTree\nwait 2\ntap TanksTree KV-1\nwait 1\ntap TanksTree button\nwait 2\ntap TanksTree button\nwait 2",
+                Player(",\"Profile_Expa\":2500,\"Profile_Silver\":40000", "{\"vehicleId\":1,\"status\":\"Bought\"},{\"vehicleId\":2,\"status\":\"Unlocked\"}"));
+            Assert.Contains("[Model] CurrentUnit set to 1 T-34", HostRun.Log);
+            Assert.DoesNotContain("- not found", HostRun.Log);
+        }
     }
 }
