@@ -240,5 +240,16 @@ namespace Program.Tests
             screen = HostRun.Run("wait 2\nscreen", folder);
             Assert.StartsWith("== PickServer (WndPickServer)", screen);
         }
+    
+
+        // Issue 25 job 3: the saved graphics quality (High) is read back at start, before the hangar map's load applies
+        // its material quality, so no quality index of -1 is met.
+        [Fact]
+        public void TheSavedQualityIsReadBeforeTheHangarMapLoads()
+        {
+            HostRun.Run("wait 3\ntap Loader\nwait 2", Player(",\"FirstBoot\":1,\"GraphicsSettings_Quality\":2"));
+            Assert.Contains("LEVEL LOADED scn_main", HostRun.Log);
+            Assert.DoesNotContain("Index of GraphicsQualityLogic", HostRun.Log);
+        }
     }
 }

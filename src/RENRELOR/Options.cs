@@ -116,6 +116,9 @@ namespace RENRELOR
 
             soundApplier.LoadSettings();
             commonApplier.LoadSettings();
+            // The saved graphics, controls and markers too, before the first map's LoadMapComplete reads the quality.
+            LoadSettings();
+            firstEnter = false;
         }
 
         public int GetParameter(GameSettingsParameter param)
