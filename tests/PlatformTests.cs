@@ -27,7 +27,7 @@ namespace Program.Tests
 
         // The platforms are loaded from Resources/Platforms and Android signs in at start; the statistics window's
         // leaderboard and achievements buttons sign in first, and the sign-in stand-in refuses. The screenshot post
-        // goes to the Facebook platform (its post is the base platform's, which sends nothing).
+        // goes to the Facebook platform, which signs in first too and logs the refusal as its login does.
         [Fact]
         public void StatButtonsReachTheAndroidPlatformWhoseSignInIsRefused()
         {
@@ -41,12 +41,13 @@ namespace Program.Tests
             Assert.Contains("TF: Cant ShowLeaderboardUI! Auth failed!", log);
             Assert.Contains("TF: Cant ShowMyAchievments! Auth failed!", log);
             Assert.Contains("TF: PlatformScreenshotPost: Facebook", log);
+            Assert.Contains("TF: Facebook post FAILED !!!", log);
             Assert.DoesNotContain("PlatformUserLoginned", log);
         }
 
-        // Launches are counted; from the third one, for a player above level 4, the retention event goes out. When the
-        // server data is in, the offer wall connects and asks for its placement and the push service registers (refused
-        // on this machine).
+        // Launches are counted; from the third one, for a player above level 4, the retention event goes out once, with
+        // the player's id when the profile is read. When the server data is in, the offer wall connects and asks for its
+        // placement and the push service registers (refused on this machine).
         [Fact]
         public void RetentionEventFromTheThirdLaunchOfferWallAndPushAfterServerData()
         {
@@ -56,11 +57,14 @@ namespace Program.Tests
 
             InHangar("", folder);
             string log = HostRun.Log;
-            Assert.Contains("[AppsFlyerImpl] AppsFlyerImpl player_retension player_id:", log);
+            Assert.Contains("[AppsFlyerImpl] AppsFlyerImpl player_retension player_id: 100001", log);
             Assert.Contains("\"Retension\": 3", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+            Assert.Contains("\"RetensionSended\": 1", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
             Assert.Contains("TF: TapJoy connect success", log);
             Assert.Contains("TF: Requesting TapJoy placement content", log);
             Assert.Contains("TF: PushWoosh.OnFailedToRegisteredForPushNotifications", log);
+            InHangar("", folder);
+            Assert.DoesNotContain("player_retension", HostRun.Log);
         }
 
         // The camouflage shop tries the camouflage on the shown tank; its season slots switch it to winter and desert,

@@ -53,6 +53,9 @@ namespace RENRELOR
 
         public void Reaction(Message message, params System.Object[] parameters)
         {
+            // The profile's id is known once the profile is read.
+            if (message == Message.ProfileUpdated)
+                CheckRetension(PlayerPrefs.GetInt("Retension", 0));
         }
 
         private void Awake()
@@ -65,7 +68,7 @@ namespace RENRELOR
         {
             int enters = PlayerPrefs.GetInt("Retension", 0) + 1;
             PlayerPrefs.SetInt("Retension", enters);
-            CheckRetension(enters);
+            StaticType.Profile.AddSubscriber(this);
         }
 
         void CheckRetension(int enters)
@@ -82,6 +85,7 @@ namespace RENRELOR
             {
                 {"player_id", RENRELOR.StaticType.Profile.Instance<IProfile>().ID.ToString() },
             });
+            PlayerPrefs.SetInt("RetensionSended", 1);
         }
     }
 }

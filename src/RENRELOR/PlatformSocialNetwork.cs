@@ -2,7 +2,8 @@
  * A social network's platform (Facebook, VKontakte or Odnoklassniki: the type comes from its data under
  * Resources/Platforms). Login signs in through Unity's Social API, as PlatformAndroid does. A sign-in is
  * reported to the factory as PlatformUserLoginned with the platform's type; a refusal is only logged, as
- * PlatformAndroid reports it, and the player stays on the screen he is on. Leaderboards and achievements
+ * PlatformAndroid reports it, and the player stays on the screen he is on. A post (the statistics window's
+ * screenshot) signs in the same way and logs a refusal as Login does. Leaderboards and achievements
  * belong to the Android platform, so here they do nothing.
  */
 using UnityEngine;
@@ -53,6 +54,18 @@ namespace RENRELOR
                     else
                     {
                         Debug.LogError("TF: " + TypePlatform + " login FAILED !!!");
+                    }
+                });
+        }
+
+        // A post signs in first, as Login does; a refusal is logged the same way.
+        public override void Post(string text, Texture2D img)
+        {
+            Social.localUser.Authenticate((bool success) =>
+                {
+                    if (!success)
+                    {
+                        Debug.LogError("TF: " + TypePlatform + " post FAILED !!!");
                     }
                 });
         }
