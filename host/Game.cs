@@ -15,12 +15,26 @@ namespace Host
         // Set when the quit came from the typed input rather than from the game.
         public bool QuitTyped { get; private set; }
 
-        public void Start()
+        // Starts with the first scene, or plays a named scene (Resources/Scenes) as Unity plays the scene that is open,
+        // its parts logged (SceneLog). A scene whose file names "services" (a scene, e.g. the first one) is played after
+        // that scene, with the services that stay from it.
+        public void Start(string scene = null)
         {
             EngineLoop.DataPath = AppContext.BaseDirectory;
             EngineLoop.BuildScene = SceneTable.Build;
-            SceneTable.BuildFirst();
-            Run(FrameTime);
+            string services = scene == null ? null : SceneTable.Services(scene);
+            if (scene == null || services != null)
+            {
+                SceneTable.BuildFirst(services);
+                Run(FrameTime);
+            }
+            if (scene != null)
+            {
+                var before = SceneLog.Roots();
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(scene);
+                Run(FrameTime);
+                new GameObject("SceneLog").AddComponent<SceneLog>().Watch(before);
+            }
         }
 
         // Runs frames until the given game time has passed.

@@ -10,7 +10,7 @@ namespace Host
         public static int Main(string[] args)
         {
             var game = new Game();
-            game.Start();
+            game.Start(args.Length > 0 ? args[0] : null);
             TextReader input = Console.In;
             string line;
             while (!game.Quit && (line = input.ReadLine()) != null)

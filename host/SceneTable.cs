@@ -6,7 +6,8 @@
 //                 "components": [{"type": "ARGUEStatic", "data": {...saved fields, as JsonUtility reads them...},
 //                                 "refs": {"field": "ObjectName", "nested.field": "ObjectName", "list": ["A", "B"]}},
 //                                ...]},
-//                ...]}
+//                ...],
+//   "services": "LoadingScene" (optional: a scene played by name at the start is played after that one)}
 // Only "name" is required. A parent is an object named earlier in the same file, else an active object already
 // in the scene (one kept from an earlier scene). "data" holds saved fields as JsonUtility reads them (a string
 // for an engine-object field names a Resources asset); "refs" links saved fields to objects of the scene, as a
@@ -42,9 +43,23 @@ namespace Host
         // The first scene. The stand-in's SceneManager gives the host no way to name the active scene, which the
         // game reads in Scenes.Awake; so the first scene is loaded as the game loads any scene: the load runs at
         // the start of the next frame, makes it the active scene, builds it (Build) and raises sceneLoaded.
-        public static void BuildFirst()
+        public static void BuildFirst(string scene = null)
         {
-            SceneManager.LoadSceneAsync(FirstScene);
+            SceneManager.LoadSceneAsync(scene ?? FirstScene);
+        }
+
+        // The scene a scene file names as "services", whose services it is played with; null if none.
+        public static string Services(string name)
+        {
+            string file = Path.Combine(EngineLoop.DataPath, "Resources", "Scenes", name + ".json");
+            if (!File.Exists(file))
+            {
+                return null;
+            }
+            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+            {
+                return Text(document.RootElement, "services");
+            }
         }
 
         // Builds a scene the game loads by name (EngineLoop.BuildScene).

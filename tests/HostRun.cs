@@ -14,11 +14,11 @@ namespace Program.Tests
             return dir;
         }
 
-        // Returns what the program printed on standard output; its log goes to Log.
-        public static string Run(string input, string dataFolder = null)
+        // Returns what the program printed on standard output; its log goes to Log. A scene name starts with that scene.
+        public static string Run(string input, string dataFolder = null, string scene = null)
         {
             dataFolder = dataFolder ?? NewDataFolder();
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"" + (scene != null ? " " + scene : ""))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,

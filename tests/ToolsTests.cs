@@ -468,5 +468,42 @@ namespace Program.Tests
             Assert.Equal(new Vector3(0f, 3f, 0f), joint.localPosition);
             EngineLoop.Reset();
         }
+    
+
+        // ---- Issue 25 job 6: scenes played by name at the start ----
+
+        // The walking unit, with the first scene's services: the typed stick walks it (its animator's input).
+        [Fact]
+        public void UnitWalkPlayedByNameWalksOnTheTypedStick()
+        {
+            HostRun.Run("wait 1\nstick Vertical 1\nwait 1", null, "UnitWalk");
+            Assert.Contains("[Scene] Walker at (0, 0, 5) turned (0, 0, 0) animator IsStopRU=False IsStopLU=False InputMagnitude=1 Vertical=1", HostRun.Log);
+            Assert.DoesNotContain("Exception", HostRun.Log);
+        }
+
+        // The scene tools alone: the rotator turns, the timed object goes, the sprite sheet ends, the grass is drawn
+        // instanced, space takes a screenshot and b doubles the time scale.
+        [Fact]
+        public void ToolsScenePlayedByNameLogsItsParts()
+        {
+            HostRun.Run("wait 1\nkey Space\nhold B 0.5\nwait 1", null, "ToolsScene");
+            string log = HostRun.Log;
+            Assert.Contains("[Scene] Rotator at (0, 0, 0) turned (0, 21.33, 0)", log);
+            Assert.Contains("[Scene] Timed gone", log);
+            Assert.Contains("[Scene] Sheet at (0, 0, 0) turned (0, 0, 0) off: ARSpriteSheetAnimation", log);
+            Assert.Contains("[Scene] instanced draws Grass x4, Grass x0", log);
+            Assert.Contains("shot_0.png", log);
+            Assert.Contains("[Scene] time scale 2", log);
+            Assert.DoesNotContain("LEVEL LOADED", log);
+        }
+
+        // The neural net's scene: its forward pass at start.
+        [Fact]
+        public void NeuronNetPlayedByNameLogsItsForwardPass()
+        {
+            HostRun.Run("wait 1", null, "NeuronNet");
+            Assert.Contains("Result: 0.34049135", HostRun.Log);
+            Assert.Contains("Error: 0.43495166", HostRun.Log);
+        }
     }
 }
