@@ -259,7 +259,8 @@ namespace Program.Tests
         }
 
         // The turret stick turns the camera at the sensitivity of the camera's state: in the normal view 75 degrees a
-        // second (the scene's data; the binoculars' is 25), so half a second of full stick turns it about 30 degrees.
+        // second (the scene's data; the binoculars' is 25), with the controls' saved settings read at start (joystick
+        // sensitivity 0.5: factor 1.25), so half a second of full stick turns it about 47 degrees.
         [Fact]
         public void TurretStickTurnsTheCameraAtItsStatesSensitivity()
         {
@@ -288,7 +289,7 @@ namespace Program.Tests
                 {
                     EngineLoop.Frame(0.1f);
                 }
-                Assert.InRange(camera.eulerAngles.y - before, 20f, 40f); // a third of that at the zoom's sensitivity
+                Assert.InRange(camera.eulerAngles.y - before, 40f, 55f); // a third of that at the zoom's sensitivity
             }
             finally
             {

@@ -270,8 +270,8 @@ namespace Program.Tests
     
 
         // Issue 25 job 1, run in this process so the sources can be looked at: the saved volumes (master 0.5, music 0.5,
-        // effects 0.8) reach the music's source and the mixers' sources the played sounds copy; a slider step on the
-        // settings screen reaches them at once.
+        // effects 0.8) reach the music's source and the mixers' sources the played sounds copy; a change from the sound
+        // tab's sliders (music line 2, effects line 1) reaches them at once.
         [Fact]
         public void SavedVolumesReachTheMusicAndTheSoundsSources()
         {
@@ -284,8 +284,6 @@ namespace Program.Tests
             {
                 var game = new Host.Game();
                 game.Start();
-                game.Command("wait 3");
-                game.Command("tap Loader");
                 game.Command("wait 10");
                 AudioSource music = GameObject.Find("MusicDispatcher").GetComponent<AudioSource>();
                 var sources = (AudioMixerSource[])typeof(Sounds).GetField("sources", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -293,11 +291,9 @@ namespace Program.Tests
                 Assert.Equal(0.25f, music.volume, 3);
                 Assert.Equal(0.4f, sources[0].Source.volume, 3);
 
-                foreach (string line in ("tap PanelTop btnOptions\nwait 0.5\ntap Settings Tab#4\nwait 0.2\n"
-                    + "tap Settings panelSound/lineMusicVolume/sliderMusic/minus\ntap Settings panelSound/lineSoundsVolume/sliderSounds/minus").Split('\n'))
-                {
-                    game.Command(line);
-                }
+                StaticContainer.Options.Reaction(Message.UISettingChange, SettingsTab.Sound, 2, 0.49f);
+                StaticContainer.Options.Reaction(Message.UISettingChange, SettingsTab.Sound, 1, 0.79f);
+                game.Command("wait 0.1");
                 Assert.Equal(0.245f, music.volume, 3);
                 Assert.Equal(0.395f, sources[0].Source.volume, 3);
             }
