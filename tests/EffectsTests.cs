@@ -267,5 +267,41 @@ namespace Program.Tests
                 EngineLoop.Reset();
             }
         }
+    
+
+        // Issue 25 job 1, run in this process so the sources can be looked at: the saved volumes (master 0.5, music 0.5,
+        // effects 0.8) reach the music's source and the mixers' sources the played sounds copy; a change from the sound
+        // tab's sliders (music line 2, effects line 1) reaches them at once.
+        [Fact]
+        public void SavedVolumesReachTheMusicAndTheSoundsSources()
+        {
+            string folder = BattlePlayer();
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"), File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"))
+                .Replace("\"floats\":{}", "\"floats\":{\"SoundSettings_MasterVolume\":0.5,\"SoundSettings_MusicVolume\":0.5,\"SoundSettings_EffectsVolume\":0.8}"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", folder);
+            EngineLoop.Reset();
+            try
+            {
+                var game = new Host.Game();
+                game.Start();
+                game.Command("wait 10");
+                AudioSource music = GameObject.Find("MusicDispatcher").GetComponent<AudioSource>();
+                var sources = (AudioMixerSource[])typeof(Sounds).GetField("sources", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(GameObject.Find("Sounds").GetComponent<Sounds>());
+                Assert.Equal(0.25f, music.volume, 3);
+                Assert.Equal(0.4f, sources[0].Source.volume, 3);
+
+                StaticContainer.Options.Reaction(Message.UISettingChange, SettingsTab.Sound, 2, 0.49f);
+                StaticContainer.Options.Reaction(Message.UISettingChange, SettingsTab.Sound, 1, 0.79f);
+                game.Command("wait 0.1");
+                Assert.Equal(0.245f, music.volume, 3);
+                Assert.Equal(0.395f, sources[0].Source.volume, 3);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
+            }
+        }
     }
 }
