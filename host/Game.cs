@@ -73,11 +73,13 @@ namespace Host
                 }
                 case "stick":
                 {
-                    // stick <action> <value>: an axis of the on-screen sticks and the keyboard (Unity and Rewired).
-                    string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    float value = float.Parse(parts[1], CultureInfo.InvariantCulture);
-                    EngineLoop.SetAxis(parts[0], value);
-                    Rewired.ReInput.SetAxis(parts[0], value);
+                    // stick <action> <value>: an axis of the on-screen sticks and the keyboard (Unity and Rewired);
+                    // the action is all words but the last ("Turret Rotation X").
+                    int last = rest.LastIndexOf(' ');
+                    string axis = rest.Substring(0, last).Trim();
+                    float value = float.Parse(rest.Substring(last + 1), CultureInfo.InvariantCulture);
+                    EngineLoop.SetAxis(axis, value);
+                    Rewired.ReInput.SetAxis(axis, value);
                     Run(FrameTime);
                     return "";
                 }

@@ -127,16 +127,20 @@ namespace Program.Tests
             Assert.Contains("textTime: 1m", Window(screens[2], "BattleConsumables"));
         }
 
-        // Aiming on the phone: the enemy (the bot, ahead across the map) is taken into the sight by itself and the
-        // camera keeps to it even while the player turns the camera away with the turret stick for a second; the gun,
-        // following the camera, hits it with each shot until it is destroyed: the kill line names both, and the battle
-        // is won.
+        // Aiming on the phone: the enemy (the bot, ahead across the map) is taken into the sight by itself. The turret
+        // stick turns the camera away for a second and the enemy leaves the sight (its marker drops the name); turned
+        // back, it is in the sight again and the camera keeps to it; the gun, following the camera, hits it with each
+        // shot until it is destroyed: the kill line names both, and the battle is won.
         [Fact]
         public void AutoAimKeepsTheGunOnTheEnemyUntilItIsDestroyed()
         {
             const string Fire = "tap BattleShooting button\nwait 0.1\nscreen\nwait 7.5\n";
-            string screens = HostRun.Run(ArmedToBattle + "stick Turret Rotation X 1\nwait 1\nstick Turret Rotation X 0\nwait 2\n" +
-                Fire + Fire + Fire + Fire + Fire + Fire + Fire + Fire + "screen", ArmedPlayer());
+            string[] turned = HostRun.Run(ArmedToBattle + "stick Turret Rotation X 1\nwait 1\nstick Turret Rotation X 0\nwait 2\nscreen\nnext\n" +
+                "stick Turret Rotation X -1\nwait 1\nstick Turret Rotation X 0\nwait 2\n" +
+                Fire + Fire + Fire + Fire + Fire + Fire + Fire + Fire + "screen", ArmedPlayer()).Split("unknown command: next");
+            Assert.DoesNotContain("TextNamePlayer: Bot 1", Window(turned[0], "BattleIndicators"));
+            string screens = turned[1];
+            Assert.Contains("TextNamePlayer: Bot 1", Window(screens, "BattleIndicators"));
             Assert.Contains("[BattleChatMessage]\n  TextLeft: Tanker\n  TextRight: Bot 1\n", screens); // the kill line
             Assert.Contains("Title: Victory", Window(screens.Substring(screens.LastIndexOf("== EndBattle")), "EndBattle"));
             Assert.Contains("ourTeamCountLabels: 1\n", Window(screens.Substring(screens.LastIndexOf("== BattleScoreOfCommand")), "BattleScoreOfCommand"));
