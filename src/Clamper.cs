@@ -4,8 +4,9 @@
  * from Min to Max) and as a game parameter, whose value is its Max (a unit's damage, armor, speed).
  * Current is not clamped on its own; Clamp and Plus keep it within the bounds.
  * A Clamper is shared by reference: "timer -= 1" and "value += 0.5f" change Current of the same
- * object, while Clamper + Clamper (and -, *) give a new one, bound by bound; Summ, Subtract and
- * Multiply change this one bound by bound. Read as a number it is its Current.
+ * object, while Clamper + Clamper (and -, *) give a new one, bound by bound; Summ and Subtract
+ * change this one bound by bound, Multiply scales it by the other's value (its Max: a share of a
+ * unit's parameter, a crew multiplier). Read as a number it is its Current.
  * From the server it comes as {"min", "current", "max"}.
  */
 using System;
@@ -151,7 +152,7 @@ public class Clamper
 
     public void Multiply(Clamper other)
     {
-        Set(min * other.min, current * other.current, max * other.max);
+        Set(min * other.max, current * other.max, max * other.max);
     }
 
     public Clamper Clone()

@@ -150,7 +150,7 @@ public class Settings
         }
     }
 
-    /// <summary>Multiplies every value by the factor, bound by bound.</summary>
+    /// <summary>Multiplies every value by the factor's value (its Max).</summary>
     public void Multiply(Clamper factor)
     {
         for (int i = 0; i < values.Count; i++)

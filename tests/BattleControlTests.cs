@@ -174,7 +174,7 @@ namespace Program.Tests
 
         // The buff dispatcher's rules on a tank: a timed buff adds its share while it lasts and is taken back when
         // its time runs out (each step told to the dispatcher's subscribers); a second buff of the same type renews
-        // the first rather than adding again; an HP buff heals by its share of the hit points left.
+        // the first rather than adding again; an HP buff heals by its share of the full hit points.
         [Fact]
         public void TimedBuffAppliesOnceRenewsExpiresAndHeals()
         {
@@ -207,7 +207,7 @@ namespace Program.Tests
 
                 tank.ChangeHitPoints(102, 60, Vector3.zero, GunShellInfo.ShellType.Usual);
                 dispatcher.AddBuff(tank, TimedBuff(Setting.HP, 0.5f, 1f));
-                Assert.Equal(60, tank.HPSystem.Armor);
+                Assert.Equal(90, tank.HPSystem.Armor);
             }
             finally
             {
@@ -521,6 +521,18 @@ namespace Program.Tests
                 PhotonNetwork.offlineMode = false;
                 EngineLoop.Reset();
             }
+        }
+
+        // The repair kit (the first consumable), used once the bot's hits have taken the tank below 420 HP, heals +180
+        // (30 % of the 600 HP, as the shop shows) and the HP bar shows the healed value at once.
+        [Fact]
+        public void RepairKitHealsItsShareOfFullHPAndTheBarShowsIt()
+        {
+            string[] screens = HostRun.Run(ArmedToBattle + "wait 170\nscreen\nnext\ntap BattleConsumables slot0\nwait 0.1\nscreen",
+                ArmedPlayer()).Split("unknown command: next");
+            int before = int.Parse(Regex.Match(Window(screens[0], "BattleEquipment"), "Value: ([0-9]+)/600").Groups[1].Value);
+            Assert.InRange(before, 1, 419);
+            Assert.Contains("Value: " + (before + 180) + "/600", Window(screens[1], "BattleEquipment"));
         }
     }
 }

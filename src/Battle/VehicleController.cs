@@ -497,6 +497,11 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         hpSystem.ChangeHitPoints(delta, attackerID, crit);
         if (delta < 0)
         {
+            if (isMine)
+            {
+                // The HP bars (the UI's Hit) show the healed value; nobody else hears a hit.
+                StaticContainer.UI.Reaction(Message.Hit, this, delta, attackerID, hpSystem.Settings[Setting.HP], crit, 0.25f, hitPoint);
+            }
             return; // a heal (an HP buff): nobody's damage
         }
         Dispatcher.Send(EventId.TankTakesDamage, new EventInfo_U(OwnerID, hpSystem.Armor, delta, attackerID, hitPoint, true),
