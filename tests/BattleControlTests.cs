@@ -534,5 +534,16 @@ namespace Program.Tests
             Assert.InRange(before, 1, 419);
             Assert.Contains("Value: " + (before + 180) + "/600", Window(screens[1], "BattleEquipment"));
         }
+
+        // A tank with no shells (the returning player's, picked in the unit selection with "no ammo") does not fire: the
+        // three shots that destroy the half-health bot when it has shells leave the bot alive and the score at 0.
+        [Fact]
+        public void TankWithNoShellsDoesNotFire()
+        {
+            string screen = HostRun.Run(BattleFlowTests.ToBattle + "wait 3\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n" +
+                "tap BattleShooting button\nwait 8\nscreen", BattleFlowTests.ReturningPlayer());
+            Assert.Contains("ourTeamCountLabels: 0\n", Window(screen, "BattleScoreOfCommand"));
+            Assert.DoesNotContain("== EndBattle", screen);
+        }
     }
 }

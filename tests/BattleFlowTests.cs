@@ -44,6 +44,15 @@ namespace Program.Tests
             return folder;
         }
 
+        // The returning player's T-34 carries 20 bought armour-piercing shells (with none it doesn't fire).
+        internal static string WithShells(string folder)
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "JSONData"));
+            File.WriteAllText(Path.Combine(folder, "JSONData", "1.txt"), "{\"0\":{\"id\":101,\"name\":\"\",\"slotType\":1,\"slotID\":8,"
+                + "\"amount\":{\"min\":0,\"current\":20,\"max\":-1},\"amountBase\":{\"min\":0,\"current\":20,\"max\":-1}}}");
+            return folder;
+        }
+
         internal static string Window(string screen, string name)
         {
             Match m = Regex.Match(screen, "== " + name + " \\([^)]*\\)\n((?:  [^\n]*\n)*)");
@@ -109,7 +118,7 @@ namespace Program.Tests
         public void ShootingTheBotDownWinsWithTheKillLineTheScoreAndTheResults()
         {
             string[] screens = HostRun.Run(ToBattle + "wait 3\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n" +
-                "tap BattleShooting button\nwait 8\nscreen\n" + Next + "tap EndBattle button\nwait 8\nscreen", ReturningPlayer()).Split(NextPrinted);
+                "tap BattleShooting button\nwait 8\nscreen\n" + Next + "tap EndBattle button\nwait 8\nscreen", WithShells(ReturningPlayer())).Split(NextPrinted);
 
             Assert.Contains("TextLeft: Player\n  TextRight: Bot 1", Window(screens[0], "BattleChatMessage"));
             Assert.Contains("ourTeamCountLabels: 1\n  enemyTeamCountLabels: 0", Window(screens[0], "BattleScoreOfCommand"));

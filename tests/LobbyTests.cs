@@ -153,7 +153,7 @@ namespace Program.Tests
         [Fact]
         public void AVictoryAsksToRateTheGameUntilThePlayerAnswers()
         {
-            string folder = ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1");
+            string folder = BattleFlowTests.WithShells(ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1"));
             string first = HostRun.Run(ToHangar + Victory + "tap BattleResult buttonClose\nwait 2\nscreen\ntap RateGame buttonLater\nwait 1", folder);
             string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
             string second = HostRun.Run(ToHangar + Victory + "tap BattleResult buttonClose\nwait 2\nscreen", folder);

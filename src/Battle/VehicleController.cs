@@ -845,8 +845,8 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
 
     /// <summary>
     /// The shell for the next shot: the chosen one while it has ammunition, else the first installed
-    /// one that has. False when shells are installed and none has ammunition left; a tank with no
-    /// shells installed fires its gun's own shell (null).
+    /// one that has. False when none has ammunition left, or none is installed (the unit has no ammo);
+    /// only a tank given no consumables (a bot, or one with no unit) fires its gun's own shell (null).
     /// </summary>
     public bool TakeShell(out IConsumableBattle shell)
     {
@@ -856,7 +856,8 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
             SetCurrentShell(shell);
             return true;
         }
-        return installedBattleConsumables.GetListBySlotType<IConsumableBattle>(ConsumableSlotType.Ammunition).Count == 0;
+        return installedBattleConsumables.GetListBySlotType<IConsumableBattle>(ConsumableSlotType.Ammunition).Count == 0
+            && (unitBattle == null || unitBattle.InstalledConsumables == null || BotDispatcher.IsBotId(OwnerID));
     }
 
     /// <summary>The damage of one shot: the gun's Damage, raised by the shell's Damage share.</summary>
