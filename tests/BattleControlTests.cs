@@ -545,5 +545,16 @@ namespace Program.Tests
             Assert.Contains("ourTeamCountLabels: 0\n", Window(screen, "BattleScoreOfCommand"));
             Assert.DoesNotContain("== EndBattle", screen);
         }
+
+
+        // The console's distances cheat in battle shows the distance on the enemy's marker; typed again, it hides it.
+        [Fact]
+        public void DistancesCheatShowsAndHidesTheMarkersDistance()
+        {
+            const string Distances = "key BackQuote\ngui type distances\ngui key Return\nkey BackQuote\nwait 1\nscreen\nnext\n";
+            string[] screens = HostRun.Run(ArmedToBattle + Distances + Distances, ArmedPlayer()).Split("unknown command: next");
+            Assert.Matches("TestDistance: [1-9][0-9]*\n", Window(screens[0], "BattleIndicators"));
+            Assert.DoesNotContain("TestDistance", Window(screens[1], "BattleIndicators"));
+        }
     }
 }

@@ -151,7 +151,7 @@ namespace RENRELOR
             {
                 unitIndicator = param.Get<IUnitIndicator>(0, null, true);
                 rectTransform = GetComponent<RectTransform>();
-                showDistances = param.Get<bool>(6, null, true);
+                showDistances = param.Get<bool>(1, null, true); // after the first-setup flag, as WndBattleIndicators adds it
                 mCameraTransform = param.Get<Transform>(0, null, true);
             }
 
