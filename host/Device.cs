@@ -94,7 +94,7 @@ namespace Host
             return "";
         }
 
-        // Types into the focused input field (or the first one shown) and ends the edit.
+        // Types into the focused input field (or the first one shown) and ends the edit; a disabled field is left alone.
         public static string Type(string text)
         {
             InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused)
@@ -102,6 +102,11 @@ namespace Host
             if (field == null)
             {
                 return "no input field\n";
+            }
+            if (!field.interactable || !field.enabled)
+            {
+                // As a phone does, a shut field takes no typing.
+                return "the input field " + field.name + " is disabled\n";
             }
             field.text = text;
             field.DeactivateInputField();

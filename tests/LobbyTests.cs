@@ -36,7 +36,7 @@ namespace Program.Tests
         public void ChatSendsATypedMessageOnceAndIgnoresEmptyAndRepeatedOnes()
         {
             string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\n"
-                + "tap Chat btnSend\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer());
+                + "tap Chat btnSend\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer(",\"Profile_Experience\":1500"));
 
             Assert.Contains("== Chat (WndChat)", screen);
             // The chat controller logs each send request it takes twice (on entry and in its SetChatMessage case).
@@ -295,6 +295,17 @@ namespace Program.Tests
             Assert.Contains("== Hangar (WndHangar)", screen);
             Assert.DoesNotContain("== MatchMaker", screen);
             Assert.DoesNotContain("Battle; previous: Hangar", HostRun.Log);
+        }
+
+
+        // A rank-1 player's chat field is shut: the device types nothing into it and says so, and Send posts nothing.
+        [Fact]
+        public void TypingIntoTheShutChatFieldIsRefused()
+        {
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer());
+
+            Assert.StartsWith("the input field input is disabled\n", screen);
+            Assert.DoesNotContain("SetChatMessage", HostRun.Log);
         }
     }
 }
