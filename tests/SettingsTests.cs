@@ -44,7 +44,7 @@ namespace Program.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string folder = Player();
+            string folder = Player(",\"Profile_Experience\":1500"); // rank 3: the chat field is open
             string prefsFile = Path.Combine(folder, "PlayerPrefs.json");
             File.WriteAllText(prefsFile, File.ReadAllText(prefsFile).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
 
