@@ -127,16 +127,20 @@ namespace Program.Tests
             Assert.Contains("textTime: 1m", Window(screens[2], "BattleConsumables"));
         }
 
-        // Aiming on the phone: the enemy (the bot, ahead across the map) is taken into the sight by itself and the
-        // camera keeps to it even while the player turns the camera away with the turret stick for a second; the gun,
-        // following the camera, hits it with each shot until it is destroyed: the kill line names both, and the battle
-        // is won.
+        // Aiming on the phone: the enemy (the bot, ahead across the map) is taken into the sight by itself. The turret
+        // stick turns the camera away for a second and the enemy leaves the sight (its marker drops the name); turned
+        // back, it is in the sight again and the camera keeps to it; the gun, following the camera, hits it with each
+        // shot until it is destroyed: the kill line names both, and the battle is won.
         [Fact]
         public void AutoAimKeepsTheGunOnTheEnemyUntilItIsDestroyed()
         {
             const string Fire = "tap BattleShooting button\nwait 0.1\nscreen\nwait 7.5\n";
-            string screens = HostRun.Run(ArmedToBattle + "stick Turret Rotation X 1\nwait 1\nstick Turret Rotation X 0\nwait 2\n" +
-                Fire + Fire + Fire + Fire + Fire + Fire + Fire + Fire + "screen", ArmedPlayer());
+            string[] turned = HostRun.Run(ArmedToBattle + "stick Turret Rotation X 1\nwait 1\nstick Turret Rotation X 0\nwait 2\nscreen\nnext\n" +
+                "stick Turret Rotation X -1\nwait 1\nstick Turret Rotation X 0\nwait 2\n" +
+                Fire + Fire + Fire + Fire + Fire + Fire + Fire + Fire + "screen", ArmedPlayer()).Split("unknown command: next");
+            Assert.DoesNotContain("TextNamePlayer: Bot 1", Window(turned[0], "BattleIndicators"));
+            string screens = turned[1];
+            Assert.Contains("TextNamePlayer: Bot 1", Window(screens, "BattleIndicators"));
             Assert.Contains("[BattleChatMessage]\n  TextLeft: Tanker\n  TextRight: Bot 1\n", screens); // the kill line
             Assert.Contains("Title: Victory", Window(screens.Substring(screens.LastIndexOf("== EndBattle")), "EndBattle"));
             Assert.Contains("ourTeamCountLabels: 1\n", Window(screens.Substring(screens.LastIndexOf("== BattleScoreOfCommand")), "BattleScoreOfCommand"));
@@ -170,7 +174,7 @@ namespace Program.Tests
 
         // The buff dispatcher's rules on a tank: a timed buff adds its share while it lasts and is taken back when
         // its time runs out (each step told to the dispatcher's subscribers); a second buff of the same type renews
-        // the first rather than adding again; an HP buff heals by its share of the hit points left.
+        // the first rather than adding again; an HP buff heals by its share of the full hit points.
         [Fact]
         public void TimedBuffAppliesOnceRenewsExpiresAndHeals()
         {
@@ -203,7 +207,7 @@ namespace Program.Tests
 
                 tank.ChangeHitPoints(102, 60, Vector3.zero, GunShellInfo.ShellType.Usual);
                 dispatcher.AddBuff(tank, TimedBuff(Setting.HP, 0.5f, 1f));
-                Assert.Equal(60, tank.HPSystem.Armor);
+                Assert.Equal(90, tank.HPSystem.Armor);
             }
             finally
             {
@@ -518,6 +522,40 @@ namespace Program.Tests
                 PhotonNetwork.offlineMode = false;
                 EngineLoop.Reset();
             }
+        }
+
+        // The repair kit (the first consumable), used once the bot's hits have taken the tank below 420 HP, heals +180
+        // (30 % of the 600 HP, as the shop shows) and the HP bar shows the healed value at once.
+        [Fact]
+        public void RepairKitHealsItsShareOfFullHPAndTheBarShowsIt()
+        {
+            string[] screens = HostRun.Run(ArmedToBattle + "wait 170\nscreen\nnext\ntap BattleConsumables slot0\nwait 0.1\nscreen",
+                ArmedPlayer()).Split("unknown command: next");
+            int before = int.Parse(Regex.Match(Window(screens[0], "BattleEquipment"), "Value: ([0-9]+)/600").Groups[1].Value);
+            Assert.InRange(before, 1, 419);
+            Assert.Contains("Value: " + (before + 180) + "/600", Window(screens[1], "BattleEquipment"));
+        }
+
+        // A tank with no shells (the returning player's, picked in the unit selection with "no ammo") does not fire: the
+        // three shots that destroy the half-health bot when it has shells leave the bot alive and the score at 0.
+        [Fact]
+        public void TankWithNoShellsDoesNotFire()
+        {
+            string screen = HostRun.Run(BattleFlowTests.ToBattle + "wait 3\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n" +
+                "tap BattleShooting button\nwait 8\nscreen", BattleFlowTests.ReturningPlayer());
+            Assert.Contains("ourTeamCountLabels: 0\n", Window(screen, "BattleScoreOfCommand"));
+            Assert.DoesNotContain("== EndBattle", screen);
+        }
+
+
+        // The console's distances cheat in battle shows the distance on the enemy's marker; typed again, it hides it.
+        [Fact]
+        public void DistancesCheatShowsAndHidesTheMarkersDistance()
+        {
+            const string Distances = "key BackQuote\ngui type distances\ngui key Return\nkey BackQuote\nwait 1\nscreen\nnext\n";
+            string[] screens = HostRun.Run(ArmedToBattle + Distances + Distances, ArmedPlayer()).Split("unknown command: next");
+            Assert.Matches("TestDistance: [1-9][0-9]*\n", Window(screens[0], "BattleIndicators"));
+            Assert.DoesNotContain("TestDistance", Window(screens[1], "BattleIndicators"));
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Program.Tests
         public void ChatSendsATypedMessageOnceAndIgnoresEmptyAndRepeatedOnes()
         {
             string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\n"
-                + "tap Chat btnSend\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer());
+                + "tap Chat btnSend\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer(",\"Profile_Experience\":1500"));
 
             Assert.Contains("== Chat (WndChat)", screen);
             // The chat controller logs each send request it takes twice (on entry and in its SetChatMessage case).
@@ -163,7 +163,7 @@ namespace Program.Tests
         [Fact]
         public void AVictoryAsksToRateTheGameUntilThePlayerAnswers()
         {
-            string folder = ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1");
+            string folder = BattleFlowTests.WithShells(ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1"));
             string first = HostRun.Run(ToHangar + Victory + "tap BattleResult buttonClose\nwait 2\nscreen\ntap RateGame buttonLater\nwait 1", folder);
             string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
             string second = HostRun.Run(ToHangar + Victory + "tap BattleResult buttonClose\nwait 2\nscreen", folder);
@@ -443,6 +443,16 @@ namespace Program.Tests
             Assert.Contains("Text: Other Game", Window(screens[0], "OurGames"));
             Assert.Null(Window(screens[1], "OurGames"));
             Assert.NotNull(Window(screens[1], "Hangar"));
+        }
+
+        // A rank-1 player's chat field is shut: the device types nothing into it and says so, and Send posts nothing.
+        [Fact]
+        public void TypingIntoTheShutChatFieldIsRefused()
+        {
+            string screen = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 1\ntype hello\ntap Chat btnSend\nscreen", ReturningPlayer());
+
+            Assert.StartsWith("the input field input is disabled\n", screen);
+            Assert.DoesNotContain("SetChatMessage", HostRun.Log);
         }
     }
 }
