@@ -384,7 +384,7 @@ namespace Program.Tests
         [Fact]
         public void AWonBattleCreditsTheAwardTheResultListsToTheProfile()
         {
-            string folder = ReturningPlayer();
+            string folder = WithShells(ReturningPlayer());
             string screen = HostRun.Run(ToBattle + ShootTheBotDown + "tap EndBattle button\nwait 8\nscreen", folder);
 
             Match award = Regex.Match(Window(screen, "BattleResult"), @"Text: Silver\n  Value: ([\d ]+)\n  Text: Experience\n  Value: ([\d ]+)\n");
@@ -404,7 +404,7 @@ namespace Program.Tests
         public void TheEndScreenAndTheResultShowTheBattlesOwnFigures()
         {
             string[] screens = HostRun.Run(ToBattle + ShootTheBotDown + "screen\n" + Next + "tap EndBattle button\nwait 8\nscreen",
-                ReturningPlayer()).Split(NextPrinted);
+                WithShells(ReturningPlayer())).Split(NextPrinted);
 
             Assert.Contains("Value1: 300\n", Window(screens[0], "EndBattle"));
             string result = Window(screens[1], "BattleResult");
@@ -419,7 +419,7 @@ namespace Program.Tests
         [Fact]
         public void TheStatisticsPageShowsTheBattlesTheProfileRecorded()
         {
-            string folder = ReturningPlayer();
+            string folder = WithShells(ReturningPlayer());
             File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"),
                 File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")).Replace("\"ints\":{", "\"ints\":{\"Profile_Rated\":1,"));
             string screen = HostRun.Run(ToBattle + ShootTheBotDown + "tap EndBattle button\nwait 8\ntap BattleResult buttonClose\nwait 2\n" +
