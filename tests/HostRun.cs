@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 
 namespace Program.Tests
 {
@@ -46,6 +51,48 @@ namespace Program.Tests
         public static string Prefs(string dataFolder)
         {
             return File.ReadAllText(Path.Combine(dataFolder, "PlayerPrefs.json"));
+        }
+
+        // Runs the program with a chat server on a free port of this machine as the settings' address: each request
+        // (method, path and form) is added to asked, and each is answered with one line of the country room from Ivan.
+        public static string RunWithChatServer(string input, string dataFolder, List<string> asked)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string prefsFile = Path.Combine(dataFolder, "PlayerPrefs.json");
+            File.WriteAllText(prefsFile, File.ReadAllText(prefsFile).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                server.Start();
+                var serving = new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext context = server.GetContext();
+                            string form = new StreamReader(context.Request.InputStream).ReadToEnd();
+                            lock (asked) { asked.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + form); }
+                            byte[] bytes = Encoding.UTF8.GetBytes("{\"messages\": {\"country\": {\"messages\": [{\"messageId\": 1, "
+                                + "\"message\": \"hi from the server\", \"createTime\": 0, \"id\": 7, \"nickName\": \"Ivan\", \"experience\": 0}]}}}");
+                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                            context.Response.Close();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // The listener was stopped.
+                    }
+                });
+                serving.IsBackground = true;
+                serving.Start();
+                string output = Run(input, dataFolder);
+                server.Stop();
+                return output;
+            }
         }
 
         [ThreadStatic]

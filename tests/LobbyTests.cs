@@ -1,9 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -330,42 +327,8 @@ namespace Program.Tests
         [Fact]
         public void ChatPlayerPopUpOpensOnATapOnAnotherPlayersLine()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string folder = ReturningPlayer(",\"Profile_Experience\":1500");
-            string prefsFile = Path.Combine(folder, "PlayerPrefs.json");
-            File.WriteAllText(prefsFile, File.ReadAllText(prefsFile).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
-            string[] screens;
-            using (var server = new HttpListener())
-            {
-                server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                server.Start();
-                var serving = new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                        {
-                            HttpListenerContext context = server.GetContext();
-                            byte[] bytes = Encoding.UTF8.GetBytes("{\"messages\": {\"country\": {\"messages\": [{\"messageId\": 1, "
-                                + "\"message\": \"hi\", \"createTime\": 0, \"id\": 7, \"nickName\": \"Ivan\", \"experience\": 0}]}}}");
-                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                            context.Response.Close();
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        // The listener was stopped.
-                    }
-                });
-                serving.IsBackground = true;
-                serving.Start();
-                screens = HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 61\nscreen\nnext\ntap Chat popupButtonPrefab(Clone)\n"
-                    + "tap Chat chatItem(Clone)\nwait 1\nscreen", folder).Split("unknown command: next");
-                server.Stop();
-            }
+            string[] screens = HostRun.RunWithChatServer(ToHangarPastBonus + "tap Hangar chatButton\nwait 61\nscreen\nnext\ntap Chat popupButtonPrefab(Clone)\n"
+                + "tap Chat chatItem(Clone)\nwait 1\nscreen", ReturningPlayer(",\"Profile_Experience\":1500"), new List<string>()).Split("unknown command: next");
 
             Assert.Contains("Name: Ivan", screens[0]);
             Assert.DoesNotContain("[popup]", screens[0]);

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 namespace Program.Tests
@@ -40,45 +36,9 @@ namespace Program.Tests
         [Fact]
         public void ChatPollGoesToTheServerAtTheSettingsAddressWhileASentMessageStaysLocal()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             string folder = Player(",\"Profile_Experience\":1500"); // rank 3: the chat field is open
-            string prefsFile = Path.Combine(folder, "PlayerPrefs.json");
-            File.WriteAllText(prefsFile, File.ReadAllText(prefsFile).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
-
             var asked = new List<string>();
-            using (var server = new HttpListener())
-            {
-                server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                server.Start();
-                var serving = new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                        {
-                            HttpListenerContext context = server.GetContext();
-                            string form = new StreamReader(context.Request.InputStream).ReadToEnd();
-                            lock (asked) { asked.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + form); }
-                            byte[] bytes = Encoding.UTF8.GetBytes("{\"messages\": {\"country\": {\"messages\": [{\"messageId\": 1, "
-                                + "\"message\": \"hi from the server\", \"createTime\": 0, \"id\": 7, \"nickName\": \"Ivan\", \"experience\": 0}]}}}");
-                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                            context.Response.Close();
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        // The listener was stopped.
-                    }
-                });
-                serving.IsBackground = true;
-                serving.Start();
-
-                HostRun.Run("wait 3\ntap Loader\nwait 2\ntap Hangar chatButton\nwait 61\ntype hello\ntap Chat btnSend\nwait 1", folder);
-                server.Stop();
-            }
+            HostRun.RunWithChatServer("wait 3\ntap Loader\nwait 2\ntap Hangar chatButton\nwait 61\ntype hello\ntap Chat btnSend\nwait 1", folder, asked);
 
             // The next poll names the last message the first answer brought, as the form field of the chat's room (the
             // answer comes on the machine's clock, so the polls made before it arrives name none).
