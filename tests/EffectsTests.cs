@@ -267,7 +267,6 @@ namespace Program.Tests
                 EngineLoop.Reset();
             }
         }
-    
 
         // Issue 25 job 1, run in this process so the sources can be looked at: the saved volumes (master 0.5, music 0.5,
         // effects 0.8) reach the music's source and the mixers' sources the played sounds copy; a change from the sound

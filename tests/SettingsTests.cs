@@ -200,7 +200,6 @@ namespace Program.Tests
             screen = HostRun.Run("wait 2\nscreen", folder);
             Assert.StartsWith("== PickServer (WndPickServer)", screen);
         }
-    
 
         // Issue 25 job 3: the saved graphics quality (High) is read back at start, before the hangar map's load applies
         // its material quality, so no quality index of -1 is met.

@@ -468,8 +468,6 @@ namespace Program.Tests
             Assert.Equal(new Vector3(0f, 3f, 0f), joint.localPosition);
             EngineLoop.Reset();
         }
-    
-
         // ---- Issue 25 job 6: scenes played by name at the start ----
 
         // The walking unit, with the first scene's services: the typed stick walks it (its animator's input).
