@@ -758,7 +758,6 @@ namespace RENRELOR
         private void Start()
         {
             ExtensionMethods.AddSubscriber(StaticType.UI, this);
-            ExtensionMethods.AddSubscriber(StaticType.DataHandler, this);
             ExtensionMethods.AddSubscriber(StaticType.SceneManager, this);
             ExtensionMethods.AddSubscriber(StaticType.Statistics, this);
             AddSubscriber(ExtensionMethods.Instance(StaticType.UI));
