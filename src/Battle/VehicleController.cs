@@ -135,7 +135,7 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         aimingBehaviour.Init(this);
 
         // A bot drives the master's tank type but not the player's own shells and consumables (the same objects).
-        installedBattleConsumables = unitBattle != null && unitBattle.InstalledConsumables != null && !BotDispatcher.IsBotId(tankData.playerId)
+        installedBattleConsumables = GivenConsumables
             ? unitBattle.InstalledConsumables.Clone()
             : new Consumables();
         installedBattleConsumables.Init(this);
@@ -857,7 +857,13 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
             return true;
         }
         return installedBattleConsumables.GetListBySlotType<IConsumableBattle>(ConsumableSlotType.Ammunition).Count == 0
-            && (unitBattle == null || unitBattle.InstalledConsumables == null || BotDispatcher.IsBotId(OwnerID));
+            && !GivenConsumables;
+    }
+
+    /// <summary>Whether the tank takes its unit's consumables: a player's tank with a unit does, a bot doesn't.</summary>
+    private bool GivenConsumables
+    {
+        get { return unitBattle != null && unitBattle.InstalledConsumables != null && !BotDispatcher.IsBotId(OwnerID); }
     }
 
     /// <summary>The damage of one shot: the gun's Damage, raised by the shell's Damage share.</summary>
