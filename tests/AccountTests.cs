@@ -50,7 +50,7 @@ namespace Program.Tests
         public void MailLoginFromTheSocialScreenLinksTheAccountAndReturnsToTheHangar()
         {
             string folder = Player();
-            string screen = HostRun.Run("wait 2\ntap Loader\nwait 2\ntap Hangar btnFacebook\nwait 1\ntap Social button#4\nwait 1\n" +
+            string screen = HostRun.Run("wait 2\ntap Loader\nwait 2\n" + HostRun.CloseSale + "tap Hangar btnFacebook\nwait 1\ntap Social button#4\nwait 1\n" +
                 "tap Mail tabLogin\ntap Mail mailInput1\ntype tanker@mail.test\ntap Mail mailInput2\ntype secret1\nscreen\n" +
                 "tap Mail buttonB\nwait 1\nscreen", folder);
 

@@ -536,6 +536,17 @@ namespace Program.Tests
             Assert.Contains("Value: " + (before + 180) + "/600", Window(screens[1], "BattleEquipment"));
         }
 
+        // The player's one repair kit, used and waited out past its 60 s cooldown, is not used again: no new cooldown
+        // and no new buff show.
+        [Fact]
+        public void RepairKitWithNoneLeftIsNotUsedAgain()
+        {
+            string screen = HostRun.Run(ArmedToBattle + "tap BattleConsumables slot0\nwait 62\ntap BattleConsumables slot0\nwait 1\nscreen",
+                ArmedPlayer());
+            Assert.DoesNotContain("textTime", Window(screen, "BattleConsumables"));
+            Assert.DoesNotContain("[BattleDebuf]", Window(screen, "BattleDebuff"));
+        }
+
         // A tank with no shells (the returning player's, picked in the unit selection with "no ammo") does not fire: the
         // three shots that destroy the half-health bot when it has shells leave the bot alive and the score at 0.
         [Fact]

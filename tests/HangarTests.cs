@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Program.Tests
@@ -354,6 +355,7 @@ namespace Program.Tests
             string screen = InHangar("tap PanelBot btnUpgrades\nwait 2\ntap Module button\nwait 1\ntap MessageBox buttonAccept\nwait 2\nscreen",
                 Player(",\"Profile_Silver\":500", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
             Assert.Contains("[Tab#2 selected]", Window(screen, "Donation"));
+            Assert.Contains("Text: Silver", Window(screen, "Donation"));
         }
 
         // The hangar's Offers button opens the bank on its offers tab (the kit in Resources/GameData/gameData.json makes
@@ -366,6 +368,28 @@ namespace Program.Tests
             Assert.Contains("[Tab selected]", bank);
             Assert.Contains("Title: M4 Sherman", bank);
             Assert.Contains("Text: Actions", bank);
+        }
+
+        // The M4 Sherman's offer ships as a full-screen sale (Resources/GameData/gameData.json): once the hangar has
+        // appeared, its window shows and the Offers button counts down to the offer's end; its Buy buys the tank at the
+        // sale price (400 of the 500 gold).
+        [Fact]
+        public void FullScreenSaleShowsCountsDownAndSellsTheTank()
+        {
+            string folder = Player(",\"Profile_Gold\":1000", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            string[] screens = InHangar("screen\nnext\nwait 2\nscreen\ntap FullScreenSale buttonBuy\nwait 3", folder)
+                .Split("unknown command: next");
+            Assert.Contains("== FullScreenSale (WndFullScreenSale)", screens[0]);
+            int before = Seconds(Window(screens[0], "Hangar")), after = Seconds(Window(screens[1], "Hangar"));
+            Assert.InRange(before - after, 1, 3);
+            Assert.Contains("{\"vehicleId\":6,\"status\":\"Bought\"", File.ReadAllText(Path.Combine(folder, "ProfileInfo.json")));
+            Assert.Contains("\"Profile_Gold\": 600", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+        }
+
+        private static int Seconds(string window)
+        {
+            Match m = Regex.Match(window, "Time: ([0-9]+):([0-9]{2})");
+            return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
         }
 
         // The T-34 a player starts with is researched (bought), so the KV-1 it leads to is open for research

@@ -97,5 +97,8 @@ namespace Program.Tests
 
         [ThreadStatic]
         public static string Log;
+
+        // Input that closes the full-screen sale, which the hangar shows at its first appearance.
+        public const string CloseSale = "tap FullScreenSale buttonClose\nwait 1\n";
     }
 }

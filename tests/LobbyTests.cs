@@ -12,8 +12,9 @@ namespace Program.Tests
         // Input that takes a returning player (side and name already chosen) from the start to the hangar.
         private const string ToHangar = "wait 3\ntap Loader\nwait 3\n";
 
-        // The same for a player who has not finished the hangar tutorial: the day's bonus page comes first and is claimed.
-        private const string ToHangarPastBonus = ToHangar + "tap DailyBonus button\nwait 1\n";
+        // The same for a player who has not finished the hangar tutorial: the day's bonus page comes first and is claimed,
+        // then the full-screen sale is closed.
+        private const string ToHangarPastBonus = ToHangar + "tap DailyBonus button\nwait 1\n" + HostRun.CloseSale;
 
         // A data folder for a returning player; extra is more "name": value pairs for PlayerPrefs' ints.
         private static string ReturningPlayer(string extra = "")
@@ -90,7 +91,7 @@ namespace Program.Tests
         {
             string before = HostRun.Run(ToHangar + "tap Hangar btnRating\nwait 2\nscreen", ReturningPlayer());
             // After the tutorial the day's bonus comes first; claiming it leads back to the hangar.
-            string after = HostRun.Run(ToHangar + "tap DailyBonus button\nwait 1\ntap Hangar btnRating\nwait 2\nscreen",
+            string after = HostRun.Run(ToHangarPastBonus + "tap Hangar btnRating\nwait 2\nscreen",
                 ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_Experience\":1500"));
 
             Assert.DoesNotContain("== Rating", before);
@@ -106,7 +107,7 @@ namespace Program.Tests
         {
             // Experience enough for rank 3 while rank 1 is the last rewarded; a battle left from the unit selection ends it.
             string folder = ReturningPlayer(",\"Profile_BattleTutorialCompleted\":1,\"Profile_HangarTutorialCompleted\":1,\"Profile_Experience\":1500,\"Profile_Rank\":1");
-            string[] screens = HostRun.Run(ToHangar + "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\nwait 16\n"
+            string[] screens = HostRun.Run(ToHangar + HostRun.CloseSale + "key BackQuote\ngui type layout MatchMaker\ngui key Return\nkey BackQuote\nwait 16\n"
                 + "tap UnitSelection buttonQuit\nwait 1\ntap MessageBox buttonAccept\nwait 6\ntap BattleResult buttonClose\nwait 2\nscreen\nnext\n"
                 + "tap RankUp\nwait 2\nscreen", folder).Split("unknown command: next");
             string prefs = File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json"));
@@ -362,7 +363,7 @@ namespace Program.Tests
         [Fact]
         public void RatingTabsChangeTheListByAreaAndPeriod()
         {
-            string[] screens = HostRun.Run(ToHangar + "tap Hangar btnRating\nwait 2\ntap Rating TabRating#1\nwait 1\nscreen\nnext\n"
+            string[] screens = HostRun.Run(ToHangar + HostRun.CloseSale + "tap Hangar btnRating\nwait 2\ntap Rating TabRating#1\nwait 1\nscreen\nnext\n"
                 + "tap Rating TabRating#6\nwait 1\nscreen", ReturningPlayer(",\"Profile_HangarTutorialCompleted\":1,\"Profile_Experience\":1500,\"Profile_DailyDate\":"
                 + DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400)).Split("unknown command: next");
 

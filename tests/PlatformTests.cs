@@ -31,7 +31,7 @@ namespace Program.Tests
         [Fact]
         public void StatButtonsReachTheAndroidPlatformWhoseSignInIsRefused()
         {
-            string screen = InHangar("tap PanelTop btnStat\nwait 1\ntap Stat button1\nwait 0.5\ntap Stat button2\nwait 0.5\n"
+            string screen = InHangar(HostRun.CloseSale + "tap PanelTop btnStat\nwait 1\ntap Stat button1\nwait 0.5\ntap Stat button2\nwait 0.5\n"
                 + "tap Stat buttonPost\nwait 0.5\nscreen", Player());
             Assert.Contains("== Stat (WndStat)", screen);
             string log = HostRun.Log;

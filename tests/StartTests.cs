@@ -16,7 +16,7 @@ namespace Program.Tests
             string folder = HostRun.NewDataFolder();
             string screen = HostRun.Run(
                 "wait 1\nscreen\ntap PickServer Text\nwait 1\nscreen\nkey Return\nwait 2\nscreen\n" +
-                "tap Loader\nwait 1\nscreen\ntap PickParty button\nwait 1\ntype Tanker\ntap Login buttonB\nwait 2\ntap DailyBonus button\nwait 1\nscreen", folder);
+                "tap Loader\nwait 1\nscreen\ntap PickParty button\nwait 1\ntype Tanker\ntap Login buttonB\nwait 2\ntap DailyBonus button\nwait 1\n" + HostRun.CloseSale + "screen", folder);
             string[] screens = screen.Split("== PickServer", System.StringSplitOptions.None);
 
             // Shown twice: a tap on the row of a server without ping is ignored.
@@ -107,7 +107,7 @@ namespace Program.Tests
 
             string[] screens = screen.Split("== PickParty", System.StringSplitOptions.None);
             Assert.Contains("[button disabled]", screens[1]);
-            Assert.Contains("Text: UI_PickParty_Description_2", screens[1]);
+            Assert.Contains("Text: China: coming soon.", screens[1]);
             Assert.Contains("[button]", screens[2]);
             Assert.Contains("\"Profile_Bloc\": 1", HostRun.Prefs(folder));
             Assert.DoesNotContain("Exception", HostRun.Log);

@@ -820,7 +820,7 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
     private void UseConsumable(int number)
     {
         IConsumableBattle consumable = SlotConsumable(ConsumableSlotType.Consumables, number);
-        if (consumable != null)
+        if (consumable != null && HasAmmo(consumable))
         {
             consumable.Use();
         }
@@ -877,7 +877,7 @@ public class VehicleController : MonoBehaviour, IUnitBehaviour, IUnitIndicator, 
         return Mathf.Max(0, Mathf.RoundToInt(damage.Max));
     }
 
-    /// <summary>Shells left: the amount bought (a template's amount of -1 counts none).</summary>
+    /// <summary>Shells (or consumables) left: the amount bought (a template's amount of -1 counts none).</summary>
     private static bool HasAmmo(IConsumableBattle shell)
     {
         return shell.Amount == null || shell.Amount.Current >= 1f;

@@ -6,6 +6,7 @@
  * data folder when there is one. The component registered as StaticType.GameData sends the summary
  * data (slots, consumables, daily bonuses, reward) to its subscribers, and its notifications each
  * time the hangar has appeared (as a server's answer comes after it; the layout queue starts anew then).
+ * The first time, it also has the bank announce the full-screen sales (the hangar keeps their countdown).
  */
 using System;
 using System.Collections.Generic;
@@ -234,13 +235,18 @@ public class GameData : MonoBehaviour, IStatic, ISender, ISubscriber
 
     /// <summary>
     /// Once the hangar has appeared, the server's notifications (the summary's "notifications": each
-    /// {"id", "header", "text", "imageUri", "buttons": [{"button", "action": {"value"}}]}) are sent on.
+    /// {"id", "header", "text", "imageUri", "buttons": [{"button", "action": {"value"}}]}) are sent on;
+    /// the first time, the bank announces the full-screen sales.
     /// </summary>
     public void Reaction(Message message, params object[] parameters)
     {
         if (message == Message.WindowAppeared && parameters.Get<PSYWindow>(0) == PSYWindow.Hangar)
         {
             Event(Message.ServerDataReceived, ServerDataType.Notifications, new JsonPrefs(summaryData).ValueObjectList("notifications"));
+            if (StaticContainer.UI.FullScreenSale == null)
+            {
+                StaticContainer.Get<IBank>(StaticType.Bank).SendEventuiFullScreenSaleBankOffers(true);
+            }
         }
     }
 

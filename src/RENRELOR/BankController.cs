@@ -73,6 +73,7 @@ namespace RENRELOR
             purchasable.SetPriceValue(unit.CurrentPrice.Type, (int)(unit.CurrentPrice.Amount - unit.CurrentPrice.Amount * unit.SalePercent));
             purchasable.SetCurrencyBonusContent(unit.CurrentPrice.Type, unit.CurrentPrice.Amount);
             purchasable.SetUnitID(unit.ID);
+            purchasable.SetStringID(unit.ID.ToString());
             purchasable.SetSale(true);
             
             this.itemsList.Add(purchasable);
