@@ -283,6 +283,7 @@ public class ARGUEStatic : MonoBehaviour, IUI, IPSYEventHandler
     void OnDestroy()
     {
         PSYManager.OnUpdateEvent.RemoveListener(PSYUpdateHandler);
+        PSYManager.RemoveSubscriber(this);
 
         DeleteInstance();
 
