@@ -35,6 +35,8 @@ public class ARSpriteSheetAnimation : MonoBehaviour
 	[SerializeField]
     int lastIndex = -1;
 
+    private Material instancedMaterial;
+
     private void OnEnable()
 	{
 		if(image == null)
@@ -44,11 +46,23 @@ public class ARSpriteSheetAnimation : MonoBehaviour
 
 		if(image != null)
         {
-			material = Instantiate<Material>(image.material);
+			if(instancedMaterial == null)
+			{
+				instancedMaterial = Instantiate<Material>(image.material);
+			}
+			material = instancedMaterial;
 			image.material = material;
 		}
 
 		ReSize(framesX, framesY);
+	}
+
+	private void OnDestroy()
+	{
+		if(instancedMaterial != null)
+		{
+			Destroy(instancedMaterial);
+		}
 	}
 
 	public void Enable(bool value)
