@@ -84,6 +84,7 @@ public class GPUInstancing : MonoBehaviour {
 	public void Clear()
 	{
 		if(culling != null) culling.Dispose();
+		culling = null;
 		if(matProps != null) matProps.Clear();
 		spheres = null;
 	}
@@ -95,6 +96,8 @@ public class GPUInstancing : MonoBehaviour {
 			if(instances == null) return;
 			if(instParams == null) return;
 			if(currentCamera == null) return;
+			if(culling == null) Init();
+			if(culling == null) return;
 
 		// Calculate distance once
 			if(instances.lockDistance)
