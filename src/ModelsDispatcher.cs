@@ -185,19 +185,13 @@ using RENRELOR;
         {
             if (currentModel.PreviewCamouflage != null && currentModel.PreviewCamouflage.ID == consID)
             {
-                if (!camoDict.ContainsKey(currentModel.PreviewCamouflage.ID))
-                {
-                    camoDict.Add(currentModel.PreviewCamouflage.ID, currentModel.PreviewCamouflage);
-                }
+                camoDict[currentID] = currentModel.PreviewCamouflage;
                 currentModel.CurrentCamouflage = currentModel.PreviewCamouflage;
                 currentModel.Refresh();
             }
             else if (currentModel.PreviewDecal != null && currentModel.PreviewDecal.ID == consID)
             {
-                if (!decalDict.ContainsKey(currentModel.PreviewDecal.ID))
-                {
-                    decalDict.Add(currentModel.PreviewDecal.ID, currentModel.PreviewDecal);
-                }
+                decalDict[currentID] = currentModel.PreviewDecal;
                 currentModel.CurrentDecal = currentModel.PreviewDecal;
                 currentModel.Refresh();
             }
@@ -359,13 +353,13 @@ using RENRELOR;
                     }
                     if (currentModel.CurrentCamouflage != null && currentModel.CurrentCamouflage.ID == temp)
                     {
-                        camoDict.Remove(currentModel.CurrentCamouflage.ID);
+                        camoDict.Remove(currentID);
                         currentModel.CurrentCamouflage = null;
                         currentModel.Refresh();
                     }
                     else if (currentModel.CurrentDecal != null && currentModel.CurrentDecal.ID == temp)
                     {
-                        decalDict.Remove(currentModel.CurrentDecal.ID);
+                        decalDict.Remove(currentID);
                         currentModel.CurrentDecal = null;
                         currentModel.Refresh();
                     }
@@ -411,13 +405,13 @@ using RENRELOR;
                                     case StoreActionType.SuccessSell:
                                         if (currentModel.CurrentCamouflage != null && currentModel.CurrentCamouflage.ID == consumableID)
                                         {
-                                            camoDict.Remove(currentModel.CurrentCamouflage.ID);
+                                            camoDict.Remove(currentID);
                                             currentModel.CurrentCamouflage = null;
                                             currentModel.Refresh();
                                         }
                                         else if (currentModel.CurrentDecal != null && currentModel.CurrentDecal.ID == consumableID)
                                         {
-                                            decalDict.Remove(currentModel.CurrentDecal.ID);
+                                            decalDict.Remove(currentID);
                                             currentModel.CurrentDecal = null;
                                             currentModel.Refresh();
                                         }
