@@ -357,6 +357,10 @@ namespace RENRELOR
 			if (!ARGUEManager.IsGamepad)
 				return;
 
+			cont.OnJoySelect -= OnJoySelect;
+			cont.OnEnabled -= OnContEnabled;
+			cont.OnDisabled -= OnContDisabled;
+
 			if (!selectable.Contains(cont))
 			{
 				PSYDebug.Log(PSYDebug.Source.ARGUEInput, "GAMEPAD controller is absent: {0}", 
@@ -434,6 +438,8 @@ namespace RENRELOR
 					return;
 				}
 			}
+
+			current = null;
 		}
 
 		void OnJoySelect(ARController item)
