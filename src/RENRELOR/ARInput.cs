@@ -60,7 +60,7 @@ namespace RENRELOR
             }
 
             isInputActive = false;
-            input.interactable = false;
+            input.interactable = !ARGUEManager.IsGamepad;
 
             selectable.Select();
         }
