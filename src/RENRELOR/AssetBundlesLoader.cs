@@ -205,7 +205,13 @@ namespace RENRELOR
 
             UnityWebRequest loadSprite = UnityWebRequest.GetTexture(url);
             yield return loadSprite.Send();
-            Texture2D texture = DownloadHandlerTexture.GetContent(loadSprite);
+            Texture2D texture = loadSprite.isError ? null : DownloadHandlerTexture.GetContent(loadSprite);
+            loadSprite.Dispose();
+            if (texture == null)
+            {
+                callback(null);
+                yield break;
+            }
             Rect rect = new Rect(0, 0, texture.width, texture.height);
             callback(Sprite.Create(texture, rect, Vector3.one * .5f));
         }
@@ -317,6 +323,7 @@ namespace RENRELOR
                 Debug.LogErrorFormat("Error on load '{0}' from '{1}' is '{2}'",
                     bundleData.Type, manifestUrl, request.error);
             }
+            request.Dispose();
 
             string completeUrl = URL + "/" + bundleVersion + "/" + StaticType.DevelopmentData.
                 Instance<IDevelopmentData>().Platform + "/" + bundleData.Path;
@@ -358,6 +365,7 @@ namespace RENRELOR
                 StopCoroutine(coroutine);
             }
             SendProgress(bundleData, request);
+            request.Dispose();
             bundleData.Progress = 1;
             bundleData.Bundle = bundle;
             CheckComplete();

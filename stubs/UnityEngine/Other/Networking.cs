@@ -90,6 +90,11 @@ namespace UnityEngine.Networking
             get { return (ulong)downloadHandler.text.Length; }
         }
 
+        /// <summary>Nothing native is held here; the call is accepted.</summary>
+        public void Dispose()
+        {
+        }
+
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, new DownloadHandler());
