@@ -239,7 +239,7 @@ namespace RENRELOR
                 if (item.UnitID == -1) continue;
 
                 IUnitHangar unit = StaticContainer.MainData.GetUnitHangar(item.UnitID);
-                if (!units.ContainsKey(unit))
+                if (unit != null && !units.ContainsKey(unit))
                 {
                     units[unit] = unit.ExpaFactor;
                     unit.ExpaFactor = 1f;
@@ -256,9 +256,9 @@ namespace RENRELOR
                     CurrencyValue currencyValue;
                     if (basePointsDictionary.TryGetValue(par.Award[b].Type, out currencyValue))
                     {
-                        float val = par.Award[b].Amount * item.Value * units[unit];
+                        float val = par.Award[b].Amount * item.Value * (unit != null ? units[unit] : 1f);
                         currencyValue.ChangeAmount(val);
-                        if (debug) Debug.LogWarningFormat("Base award [{0}][{1}][{2}] = {3}",unit.Name, item.Parameter, currencyValue.Type, val);
+                        if (debug) Debug.LogWarningFormat("Base award [{0}][{1}][{2}] = {3}",unit != null ? unit.Name : "", item.Parameter, currencyValue.Type, val);
                     }
                 }
             }
@@ -313,7 +313,8 @@ namespace RENRELOR
 
                     resultNormal.Add(currencyValue);
                     float vipCrate = 1f;
-                    VIPRatios.TryGetValue(currencyValue.Type, out vipCrate);
+                    if (!VIPRatios.TryGetValue(currencyValue.Type, out vipCrate))
+                        vipCrate = 1f;
                     var permVal = currencyValue * vipCrate;
                     resultPremium.Add(permVal);
                     if (debug)
@@ -337,7 +338,8 @@ namespace RENRELOR
                 foreach (var currencyValue in awardDictionary.Values)
                 {
                     float val = 1f;
-                    VIPRatios.TryGetValue(currencyValue.Type, out val);
+                    if (!VIPRatios.TryGetValue(currencyValue.Type, out val))
+                        val = 1f;
                     int normalVal = (int)(!RENRELOR.StaticType.Profile.Instance<IProfile>().IsVip ? currencyValue.Amount : currencyValue.Amount / val);
                     int premiumVal = (int) (!RENRELOR.StaticType.Profile.Instance<IProfile>().IsVip? currencyValue.Amount*val : currencyValue.Amount);
                     resultNormal.Add(new CurrencyValue(currencyValue.Type, normalVal));
