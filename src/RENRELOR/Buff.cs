@@ -437,7 +437,10 @@ namespace RENRELOR
                             // Burning damage becomes an HP delta capped at the current armor and
                             // is dealt through ChangeHP, rather than summed into the HP setting.
                             Clamper delta = this.Calculate(Setting.HP, Unit.HPSystem.Settings[Setting.HP, false], buffParam, revoke, true);
-                            this.ChangeHP(delta);
+                            if (!revoke)
+                            {
+                                this.ChangeHP(delta);
+                            }
                             break;
                         }
 
@@ -469,7 +472,10 @@ namespace RENRELOR
                             // Ignores the buff's own value and sends a fixed Clamper down the same
                             // damage path as burning damage.
                             Clamper delta = this.Calculate(Setting.HP, Unit.HPSystem.Settings[Setting.HP, false], new Clamper(-2, -2, -2), revoke, true);
-                            this.ChangeHP(delta);
+                            if (!revoke)
+                            {
+                                this.ChangeHP(delta);
+                            }
                             break;
                         }
 
@@ -675,7 +681,11 @@ namespace RENRELOR
                 if (!this.cashedShellsParams.ContainsKey(shellID))
                 {
                     this.cashedShellsParams.Add(shellID, new Dictionary<Setting, Clamper>());
-                    this.cashedShellsParams[shellID].Add(paramName, origParam);
+                }
+
+                if (!this.cashedShellsParams[shellID].ContainsKey(paramName))
+                {
+                    this.cashedShellsParams[shellID].Add(paramName, origParam.Clone());
                 }
 
                 calcBuffParam = this.cashedShellsParams[shellID][paramName] * buffParam;
