@@ -187,7 +187,7 @@ namespace RENRELOR
             if (!(buff as Buff).IsFake)
             {
                 (buff as Buff).End();
-                if (buff.actionRoutine == null) { buffController.RemoveActiveBuff(buff, isNegative); return; }
+                if (buff.actionRoutine == null) { buffController.RemoveActiveBuff(buff, isNegative); }
                 else
                 {
                     this.StopCoroutine(buff.actionRoutine);
@@ -290,14 +290,14 @@ namespace RENRELOR
             {
                 for (int i = 0; i < current.Value.Count; i++)
                 {
-                    if (current.Value[i].performerID == unit) { this.RemoveBuff(current.Key, current.Value[i].Type, true); i--; }
+                    if (current.Value[i].performerID == unit) { Setting type = current.Value[i].Type; this.RemoveBuff(current.Key, type, true); this.RemoveFakeBuff(current.Key, type, true); i--; }
                 }
             }
             foreach (KeyValuePair<IBuffController, List<Buff>> current in this.fakeBuffs)
             {
                 for (int i = 0; i < current.Value.Count; i++)
                 {
-                    if (current.Value[i].performerID == unit) { this.RemoveBuff(current.Key, current.Value[i].Type, false); i--; }
+                    if (current.Value[i].performerID == unit) { Setting type = current.Value[i].Type; this.RemoveBuff(current.Key, type, false); this.RemoveFakeBuff(current.Key, type, false); i--; }
                 }
             }
         }
