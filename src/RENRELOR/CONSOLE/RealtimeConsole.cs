@@ -138,6 +138,7 @@ namespace RENRELOR.CONSOLE
 		private void Awake()
 		{
 			InitInstance();
+			if( StaticType.Console.Instance() != this ) { return; }
 			InitCheats();
 			InitGUI();
 			InitDebug();
@@ -199,7 +200,7 @@ namespace RENRELOR.CONSOLE
 
 		private void OnDestroy()
 		{
-			DeleteInstance();
+			if( StaticType.Console.Instance() == this ) { DeleteInstance(); }
 		}
 
 		private void Update()
@@ -351,7 +352,7 @@ namespace RENRELOR.CONSOLE
 			if( ev.keyCode == KeyCode.UpArrow ) { History( -1 ); }
 			if( ev.keyCode == KeyCode.DownArrow ) { History( 1 ); }
 			if( ev.keyCode == KeyCode.Tab ) { Hints(); currentHintsClear = false; }
-			if( ev.keyCode == openButton ) { Switch(); }
+			if( ev.keyCode == openButton ) { ev.Use(); }
 		}
 
 		private void History( int dir )

@@ -60,6 +60,12 @@ namespace UnityEngine
         public EventType type { get; set; }
 
         public KeyCode keyCode { get; set; }
+
+        /// <summary>Marks the event as handled: it becomes a Used event.</summary>
+        public void Use()
+        {
+            type = EventType.Used;
+        }
     }
 
     public class TextEditor
