@@ -107,7 +107,7 @@ namespace RENRELOR.CONSOLE
 
 		public FileDebug( string path )
 		{
-			stream = new System.IO.FileStream( path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite );
+			stream = new System.IO.FileStream( path, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite );
 			writer = new System.IO.StreamWriter( stream );
 		}
 
