@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace RENRELOR
@@ -12,6 +13,7 @@ namespace RENRELOR
 		private float effectFOV = 1;
 		[SerializeField]
 		private float time = 0.3f;
+		private readonly List<IUnitBehaviour> subscribedUnits = new List<IUnitBehaviour>();
 
 		#region ISubscriber implementation
 		public string Description {
@@ -26,7 +28,9 @@ namespace RENRELOR
 		public void Reaction(Message message, params object[] parameters) {
 			switch (message) {
 				case Message.UnitBattleCreated: {
-						parameters.Get<IUnitBehaviour>(0).Weapon.AddSubscriber(this);
+						IUnitBehaviour unit = parameters.Get<IUnitBehaviour>(0);
+						unit.Weapon.AddSubscriber(this);
+						subscribedUnits.Add(unit);
 						break;
 					}
 
@@ -50,6 +54,12 @@ namespace RENRELOR
 
 		private void OnDestroy() {
 			StaticType.GameManager.RemoveSubscriber(this);
+			foreach (IUnitBehaviour unit in subscribedUnits) {
+				if (unit != null && unit.Weapon != null) {
+					unit.Weapon.RemoveSubscriber(this);
+				}
+			}
+			subscribedUnits.Clear();
 		}
 	}
 }
