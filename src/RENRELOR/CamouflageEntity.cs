@@ -159,7 +159,7 @@ namespace RENRELOR
 
         public override int LifeTime
         {
-            get { return ((int)lifetime) * 60 * 60; }
+            get { return Mathf.RoundToInt((float)lifetime * 60f * 60f); }
         }
 
         public CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat DamageGain
