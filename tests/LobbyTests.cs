@@ -339,6 +339,15 @@ namespace Program.Tests
             Assert.DoesNotContain("at RENRELOR.WndChat", HostRun.Log);
         }
 
+        // With no chat server (nothing listens at the settings' address) each poll of the open chat fails; the chat
+        // polls again at its period instead of stopping after the first failed answer.
+        [Fact]
+        public void ChatPollsAgainAfterAFailedAnswer()
+        {
+            HostRun.Run(ToHangarPastBonus + "tap Hangar chatButton\nwait 30", ReturningPlayer());
+            Assert.True(Regex.Matches(HostRun.Log, "GetChatMessages, False").Count > 1);
+        }
+
         // Two notifications in the start-up summary: the first shows, and once it is answered the second shows.
         [Fact]
         public void ServerNotificationsShowInTurn()

@@ -119,6 +119,7 @@ namespace RENRELOR
 							if (!parameters.Get<bool>(0))
 							{
 								Debug.LogErrorFormat("{0} reaction on {1}; Parameters: {2} - False!", this.name, message, parameters.ToFullString());
+								this.inProcess = false;
 								return;
 							}
 
