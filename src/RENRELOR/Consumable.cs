@@ -271,7 +271,7 @@ namespace RENRELOR
         }
 
         public CurrencyValue GetPrice(int vehID, bool sell = false) =>
-            this.entity.GetPrice(vehID, false);
+            this.entity.GetPrice(vehID, sell);
 
         public IUIParameter GetParameter(Setting setting) =>
             this.entity.GetParameter(setting);
@@ -350,7 +350,7 @@ namespace RENRELOR
                 buff = this.entity.Buffs[i].CreateNew();
                 buff.MyConsumable = this;
                 buff.ConsumableOwnerID = this.entity.ID;
-                this.Buffs.Add(buff);
+                this.AddBuff(buff);
             }
         }
 
