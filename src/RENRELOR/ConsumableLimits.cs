@@ -45,6 +45,14 @@ namespace RENRELOR {
                 value = new ConsumableLimit(slotID, amount);
                 Limit[slotID] = value;
                 values.Add(value);
+            } else {
+                value = new ConsumableLimit(slotID, amount);
+                Limit[slotID] = value;
+                for (int i = 0; i < values.Count; i++) {
+                    if (values[i].SlotID == slotID) {
+                        values[i] = value;
+                    }
+                }
             }
         }
     }
