@@ -194,7 +194,7 @@ namespace RENRELOR
                     float delta = GetDelta(name, hangarMax, true).Current * crewMultiplier;
                     // Relative gain; for example, inGame.Max 200 and delta 20 give (220 / 200) - 1
                     // = 0.1.
-                    float difDelta = (inGame.Max + delta) / inGame.Max - 1;
+                    float difDelta = inGame.Max != 0 ? (inGame.Max + delta) / inGame.Max - 1 : 0;
                     list.Add(new UIParameter(clamper, delta, difDelta, 0, name));
                 }
                 return list;
@@ -275,7 +275,10 @@ namespace RENRELOR
             // level 3 totals.
             level += 1;
             currentLevelInfo = levelsInfos[(int) level.Current];
-            trainingTimer = new Clamper(currentLevelInfo.trainingTime);
+            if (levelsInfos.Count > (int) level.Current + 1)
+            {
+                trainingTimer = new Clamper(levelsInfos[(int) level.Current + 1].trainingTime);
+            }
             ApplyParameters(MyVehicle, true);
             MyVehicle.Save(SaveKey.Crew);
             // At the last entry, nextLevelInfo keeps its earlier value, so Price and similar
@@ -315,11 +318,7 @@ namespace RENRELOR
                     }
                     else
                     {
-                        if (MyVehicle.Settings.Contains(Setting.CrewSkillsMultiplier) && !MyVehicle.Settings[Setting.CrewSkillsMultiplier].IsZero)
-                        {
-                            newParams.Multiply(MyVehicle.Settings[Setting.CrewSkillsMultiplier]);
-                        }
-                        MyVehicle.Settings[parameter].Set(MyVehicle.Settings[parameter] + newParams[parameter]);
+                        MyVehicle.Settings[parameter].Set(MyVehicle.Settings[parameter] + ApplyCrewMultiplier(parameter, newParams[parameter]));
                     }
                     i++;
                 }
@@ -377,8 +376,21 @@ namespace RENRELOR
             return Clamper.Zero;
         }
 
+        private Clamper ApplyCrewMultiplier(Setting name, Clamper value)
+        {
+            if (!MyVehicle.Settings.Contains(Setting.CrewSkillsMultiplier) || MyVehicle.Settings[Setting.CrewSkillsMultiplier].IsZero)
+            {
+                return value;
+            }
+            Settings scaled = new Settings();
+            scaled.Add(name, value.Clone());
+            scaled.Multiply(MyVehicle.Settings[Setting.CrewSkillsMultiplier]);
+            return scaled[name];
+        }
+
         /// <summary>
-        /// Subtracts the previous level's value from every vehicle setting whose name matches one
+        /// Subtracts the previous level's value, scaled by CrewSkillsMultiplier when present, from
+        /// every vehicle setting whose name matches one
         /// of that level's stats. It does nothing at level 0 or before Init.
         /// </summary>
         private void RemovePrevLevelChanges()
@@ -396,7 +408,7 @@ namespace RENRELOR
                         if (parameter == MyVehicle.Settings.GetName(i))
                         {
                             Clamper param = MyVehicle.Settings[i];
-                            param.Set(param - PrevLvlInfo.DependentParameters[j]);
+                            param.Set(param - ApplyCrewMultiplier(parameter, PrevLvlInfo.DependentParameters[j]));
                         }
                     }
                 }
