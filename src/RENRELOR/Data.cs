@@ -1191,11 +1191,11 @@ namespace RENRELOR
             this.Name = name;
             this.Team = team;
             this.IsMe = unitBehavior == null || unitBehavior.IsMine;
-            this.UnitName = unitBehavior.Data.UnitBattle == null ? "NOT_SELECTED" : unitBehavior.Data.UnitBattle.Name;
+            this.UnitName = unitBehavior == null || unitBehavior.Data.UnitBattle == null ? "NOT_SELECTED" : unitBehavior.Data.UnitBattle.Name;
             this.unit = unitBehavior;
             this.PlayerLevel = playerLevel;
-            this.IsBot = unitBehavior.IsBot;
-            if (unitBehavior.Data.UnitBattle != null)
+            this.IsBot = unitBehavior != null && unitBehavior.IsBot;
+            if (unitBehavior != null && unitBehavior.Data.UnitBattle != null)
             {
                 this.UnitClass = unitBehavior.Data.UnitBattle.UnitClass;
                 this.UnitLevel = unitBehavior.Data.UnitBattle.Level;
@@ -1306,6 +1306,7 @@ namespace RENRELOR
                 IUIStatItem.Value += value;
             else
                 IUIStatItem.Value = value;
+            this.statisticItems = null;
         }
 
         public int GetStatisticItem(StatisticParameter parameter, int defaultValue = 0)
