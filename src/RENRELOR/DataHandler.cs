@@ -209,6 +209,12 @@ namespace RENRELOR
 
         private void OnDestroy()
         {
+            if (tranfersDictionary != null)
+            {
+                foreach (IDataTransfer transfer in localTransfers) transfer.RemoveSubscriber(this);
+                foreach (IDataTransfer transfer in serverTransfers) transfer.RemoveSubscriber(this);
+            }
+
             DeleteInstance();
         }
 
