@@ -310,7 +310,7 @@ namespace RENRELOR.ExternalPlatforms {
                 case Message.PlatformScreenshotPost: {
                         typePlatform = TypeExternalPlatform.Facebook;
                         string description = parameters.Get<string>();
-                        ScreenShot("Пробное описание к скриншоту");
+                        ScreenShot(description ?? "Пробное описание к скриншоту");
                         break;
                     }
                 case Message.PlatformShowMyLeaderboard:
