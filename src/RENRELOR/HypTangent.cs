@@ -10,7 +10,7 @@ namespace RENRELOR
 
 		public float Calculate(float input)
 		{
-			return (Mathf.Exp(2 * input) - 1) / (Mathf.Exp(2 * input) + 1);
+			return (float)System.Math.Tanh(input);
 		}
 
 		public float Derivative(float input)
