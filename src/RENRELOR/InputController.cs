@@ -396,7 +396,7 @@ namespace RENRELOR
                 LoggerContainer.SetAxis(InputSender.External, Axis.Vertical, TelroNo.Input.GetAxis("Vertical"));
             }
 
-            if (ReInput.controllers.joystickCount < 0)
+            if (ReInput.controllers.joystickCount > 0)
             {
                 if (controlsType != ControlsType.Gamepad)
                 {
@@ -534,7 +534,7 @@ namespace RENRELOR
                 return;
             }            
             
-            rect.Set(tapOffsets.x, tapOffsets.y, Screen.width - tapOffsets.x, Screen.height - tapOffsets.y);
+            rect.Set(tapOffsets.x, tapOffsets.y, Screen.width - tapOffsets.x * 2f, Screen.height - tapOffsets.y * 2f);
 
             if (Input.GetMouseButtonDown(0))
             {
