@@ -109,15 +109,15 @@ namespace RENRELOR
                 switch (unitIndicator.Class)
                 {
                     case UnitClass.Light:
-                        view.SetWidget("ImageTypeTank", ARGUETools.LoadSprite(patchSprites, nameTankOurLT));
+                        view.SetWidget("ImageTypeTank", ARGUETools.LoadSprite(patchSprites, unitIndicator.IsAlly ? nameTankOurLT : nameTankOtherLT));
                         break;
 
                     case UnitClass.Medium:
-                        view.SetWidget("ImageTypeTank", ARGUETools.LoadSprite(patchSprites, nameTankOurCT));
+                        view.SetWidget("ImageTypeTank", ARGUETools.LoadSprite(patchSprites, unitIndicator.IsAlly ? nameTankOurCT : nameTankOtherCT));
                         break;
 
                     case UnitClass.Heavy:
-                        view.SetWidget("ImageTypeTank", ARGUETools.LoadSprite(patchSprites, nameTankOurTT));
+                        view.SetWidget("ImageTypeTank", ARGUETools.LoadSprite(patchSprites, unitIndicator.IsAlly ? nameTankOurTT : nameTankOtherTT));
                         break;
                 }
             }
