@@ -75,6 +75,7 @@ namespace RENRELOR
             {
                 transform.SetAsLastSibling();
                 view.PlayAnimation(PSYAnimationEvent.Custom3);
+                return;
             }
 
             switch (indicator.Class)
