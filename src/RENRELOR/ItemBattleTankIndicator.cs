@@ -16,6 +16,9 @@ namespace RENRELOR
         [SerializeField] PSYWidget damage;
         [SerializeField] PSYWidget myDamage;
 
+        Vector3 damageScale = Vector3.one;
+        Vector3 myDamageScale = Vector3.one;
+
 	    List<PSYWidget> buffWidgets;
         private List<PSYWidget> BuffWidgets { get { if (buffWidgets == null) { buffWidgets = new List<PSYWidget>(); } return buffWidgets; } }
 
@@ -219,6 +222,8 @@ namespace RENRELOR
             {
                 origScale = rectTransform.localScale;
             }
+            damageScale = damage.Rect.localScale;
+            myDamageScale = myDamage.Rect.localScale;
             inited = true;
         }
 
@@ -456,7 +461,7 @@ namespace RENRELOR
 				        view.EnableWidget("IconReload", true);
 				        break;
 			        default:
-				        return;
+				        break;
 				}
 			}
 		RecalculateBuffsPositions();
@@ -564,7 +569,7 @@ namespace RENRELOR
 					hpChangeMyDelta = delta;
 					myDamage.Set(hpChangeMyDelta, false);
 					RectTransform rect1 = myDamage.Rect;
-					rect1.localScale = rect1.localScale * (crit == false ? 1f : 2f);
+					rect1.localScale = myDamageScale * (crit == false ? 1f : 2f);
 				}
 			}
 			else 
@@ -579,7 +584,7 @@ namespace RENRELOR
 					hpChangeDelta = delta;
 					damage.Set(hpChangeDelta, false);
 					RectTransform rect = damage.Rect;
-					rect.localScale = rect.localScale * (crit == false ? 1f : 2f);
+					rect.localScale = damageScale * (crit == false ? 1f : 2f);
 				}
 			}
 
