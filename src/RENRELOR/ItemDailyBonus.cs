@@ -96,7 +96,7 @@ namespace RENRELOR
                 i++;
             }
 
-            itemsParent.GetComponent<RectTransform>().sizeDelta = new Vector2(640, 47.5f * list.Count);
+            itemsParent.GetComponent<RectTransform>().sizeDelta = new Vector2(640, 47.5f * a);
 
             for (int i2 = items.Count - 1; i2 >= i; i2--)
             {
