@@ -41,8 +41,15 @@ namespace RENRELOR
 
             if (change < 0)
             {
-                view.SetWidget("Change", PSYTools.SetAlpha(placeLose, 0));
+                view.SetWidget("Change", placeLose);
                 view.SetWidget("Arrow", arrowRed);
+                view.EnableWidget("Arrow", true);
+            }
+            else if (change > 0)
+            {
+                view.SetWidget("Change", placeGain);
+                view.SetWidget("Arrow", arrowGreen);
+                view.EnableWidget("Arrow", true);
             }
         }
     }
