@@ -155,6 +155,14 @@ namespace Program.Tests
             Assert.Contains("'Sherman(Clone)' try on camouflage", HostRun.Log);
         }
 
+        // The tree's tiles show each tank's price: KV-1 is researched for 2 000 experience.
+        [Fact]
+        public void TreeTileShowsTheTanksPrice()
+        {
+            string screen = InHangar("tap PanelBot btnTree\nwait 2\nscreen", Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            Assert.Contains("Name: KV-1\n  Level: 2\n  PriceValue: 2 000\n", Window(screen, "TanksTree"));
+        }
+
         // The first consumables slot offers the repair kit (300 silver, sold back for 150). The tank's consumables are
         // saved when the shop closes and read back at the next start.
         [Fact]

@@ -55,7 +55,7 @@ namespace RENRELOR
             string price = ARGUETools.CurrencyFormat(content.CurrentPrice.Amount, true);
 
             view.SetWidget("PriceIcon", ARGUETools.LoadSprite("Money", "Money_" + content.CurrentPrice.Type));
-            view.SetWidget("PriceValue", string.Empty);
+            view.SetWidget("PriceValue", price);
             
             view.EnableWidget("GradientPrice", content.Status != Status.Bought ? true : messageBox);
             view.EnableWidget("Locked", content.Status == Status.Locked);
