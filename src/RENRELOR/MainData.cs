@@ -639,23 +639,23 @@ namespace RENRELOR
             {
                 Debug.LogErrorFormat("Consumables for slot '{0}' is not found!", type);
             }
-            return result;
+            return result == null || withHidden ? result : result.FindAll(c => !c.IsHidden);
         }
 
         public int GetNumberBySloId(int slotID)
         {
             int numberSlot = -1;
-            consumableSlotIDNumber.TryGetValue(slotID, out numberSlot);
-            return numberSlot;
+            return consumableSlotIDNumber.TryGetValue(slotID, out numberSlot) ? numberSlot : -1;
         }
 
         public int GetSlotIDByNumber(ConsumableSlotType typeSlot, int numberSlot)
         {
             int idSlot = -1;
             Dictionary<int, int> buffer = new Dictionary<int, int>();
-            consumableSlotsByID.TryGetValue(typeSlot, out buffer);
-
-            buffer.TryGetValue(numberSlot, out idSlot);
+            if (!consumableSlotsByID.TryGetValue(typeSlot, out buffer) || !buffer.TryGetValue(numberSlot, out idSlot))
+            {
+                return -1;
+            }
             return idSlot;
         }
 
@@ -731,6 +731,7 @@ namespace RENRELOR
 
         public IUnitBattle GetUnitBattle(int id)
         {
+            LoadUnits();
             for (int ndx = 0; ndx < units.Length; ndx++)
             {
                 if (units[ndx].ID == id)
