@@ -60,16 +60,13 @@ namespace RENRELOR
 
         void OnDestroy()
         {
-            if (Application.isEditor)
+            if (allMaterials != null)
             {
-                if (allMaterials != null)
+                for (int i = 0; i < allMaterials.Count; i++)
                 {
-                    for (int i = 0; i < allMaterials.Count; i++)
+                    if (allMaterials[i] != null)
                     {
-                        if (allMaterials[i] != null)
-                        {
-                            Destroy(allMaterials[i]);
-                        }
+                        Destroy(allMaterials[i]);
                     }
                 }
             }
