@@ -274,18 +274,18 @@ namespace RENRELOR.NET
             {
 				int temp = 0;
 				object porperty = 0;
-				UnitClass unitClass = (UnitClass)(i + 1);
+				UnitClass unitClass = (UnitClass)i;
 				if (roomInfos.Length > 0)
 				{
 					for (int ri = 0; ri < roomInfos.Length; ri++)
 					{
 						if (roomInfos[ri].CustomProperties.TryGetValue(unitClass.ToString(), out porperty))
 						{
-							temp = (int)porperty;
+							temp += (int)porperty;
 						}
 						else
 						{
-							temp = Random.Range(-10,10);
+							temp += Random.Range(-10,10);
 						}
 					}
 				}
