@@ -27,11 +27,11 @@ namespace RENRELOR.NET
 		public IUIPlayer MyPlayer {
 			get
 			{
-				for(int i = 0; i < players.Count; i++)
+				for(int i = 0; i < Players.Count; i++)
 				{
-					if(players[i].IsMe)
+					if(Players[i].IsMe)
                     {
-                        return players[i];
+                        return Players[i];
                     }
 				}
 				return null;
@@ -195,6 +195,7 @@ namespace RENRELOR.NET
 				}
 				if(RENRELOR.StaticType.GameController.Instance<IGameController>().BattleEnded)
 				{
+					playersWaitingroutine = null;
 					yield break;
 				}
 				
@@ -221,7 +222,10 @@ namespace RENRELOR.NET
         }
 		private void AddPlayer(IUIPlayer player)
 		{
-            Event(Message.Connected, player.Name, player.Team, player.ID);
+            if(!playersQueue.Contains(player))
+            {
+                Event(Message.Connected, player.Name, player.Team, player.ID);
+            }
 			if(player.UnitName == "NOT_SELECTED")
 			{
 				playersQueue.Add(player);
@@ -287,7 +291,7 @@ namespace RENRELOR.NET
                     break;
                 case Message.LoadMapComplete:
                     IMapEntity entity = parameters.Get<IMapEntity>(0);
-                    if (entity.IsBattle)
+                    if (entity != null && entity.IsBattle)
                     {
                         Players.Clear();
                     }
