@@ -190,8 +190,18 @@ namespace RENRELOR
             {
                 case NotificationType.ItemSelected:
                     for (int i = 0; i < StaticContainer.MainData.MyUnits.Count; i++)
-                        SetWarning(StaticContainer.MainData.MyUnits[i].ID, PlayerPrefs.GetInt("Notification_Module_" +
-                            StaticContainer.MainData.MyUnits[i].ID, 0) == 1);
+                    {
+                        int unitId = StaticContainer.MainData.MyUnits[i].ID;
+                        if (PlayerPrefs.GetInt("Notification_Module_" + unitId, 0) == 1)
+                        {
+                            if (!unitsWarning.Contains(unitId))
+                                unitsWarning.Add(unitId);
+                        }
+                        else
+                        {
+                            unitsWarning.Remove(unitId);
+                        }
+                    }
                     break;
                 default:
                     SetState((NotificationState)PlayerPrefs.GetInt("Notification_" + Type, 0));
