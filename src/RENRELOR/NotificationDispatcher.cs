@@ -123,7 +123,7 @@ namespace RENRELOR
 					case NotificationType.Module:
 						if(StaticContainer.MainData.SelectedHangarUnit == null)
 						{
-							return;
+							break;
 						}
 						ModuleType module = StaticContainer.MainData.SelectedHangarUnit.WaitingModuleType;
 						if (module != ModuleType.Default)
@@ -148,6 +148,10 @@ namespace RENRELOR
 			switch (type)
 			{
 				case NotificationType.Module:
+					if (StaticContainer.MainData.SelectedHangarUnit == null)
+					{
+						break;
+					}
 					ModuleType module = StaticContainer.MainData.SelectedHangarUnit.WaitingModuleType;
 					current.SetClamper(module == ModuleType.Default ? Clamper.Zero : StaticContainer.MainData.SelectedHangarUnit.Modules[module].ProgressTime);
 					break;
