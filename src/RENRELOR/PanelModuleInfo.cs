@@ -166,7 +166,7 @@ namespace RENRELOR
 					view.GetWidget("ButtonCaption").SetPos(new Vector3(110, 60, 0));
 					view.SetWidget("ButtonCaption", "UI_Sell");
 					buttonBuy.SetValue(ARGUETools.CurrencyFormat(ARGUEStatic.CurrentTemplateConsumable.SellPrice.Amount, false));
-					buttonBuy.SetIcon(ARGUEStatic.CurrentTemplateConsumable.CurrentPrice.Type);
+					buttonBuy.SetIcon(ARGUEStatic.CurrentTemplateConsumable.SellPrice.Type);
 					buttonBuy.view.GetWidget("Value").SetPos(new Vector3(-26, 0, 0));
 					if(WndTutorial.currentID == -1)
 						SetButtonPos(new Vector3(100, 20, 0), true);
@@ -181,7 +181,7 @@ namespace RENRELOR
 				buttonBuy.view.SetWidget("Background", replace ? btnBgrRed : btnBgrGreen);
 				if(WndTutorial.currentID == -1)
 					SetButtonPos(new Vector3(100, 20, 0), true);
-				var showConsumablePrice = price * (1 - ARGUEStatic.CurrentTemplateConsumable.Discount);
+				var showConsumablePrice = price - ARGUEStatic.CurrentTemplateConsumable.CurrentPrice.Amount * ARGUEStatic.CurrentTemplateConsumable.Discount;
 				buttonBuy.view.GetWidget("Value").SetPos(new Vector3(price != 0 && showConsumablePrice != 0 ? -26 : 0,  0, 0));				
 				
 				string cost = PSYTools.CurrencyFormat(price);
@@ -195,6 +195,8 @@ namespace RENRELOR
 				{
 					if(showConsumablePrice == 0)
 						cost = "UI_Free";
+					else if(showConsumablePrice < 0)
+						cost = "+" + PSYTools.CurrencyFormat((int)showConsumablePrice).Substring(1);
 					else
 						cost = PSYTools.CurrencyFormat((int)showConsumablePrice);
 				}
@@ -258,7 +260,7 @@ namespace RENRELOR
 					view.SetWidget("ButtonCaption", "UI_Sell");
 					view.GetWidget("ButtonCaption").SetPos(new Vector3(110, 60, 0));
 					buttonBuy.SetValue(PSYTools.CurrencyFormat(ARGUEStatic.CurrentTemplateConsumable.SellPrice.Amount, false));
-					buttonBuy.SetIcon(ARGUEStatic.CurrentTemplateConsumable.CurrentPrice.Type);
+					buttonBuy.SetIcon(ARGUEStatic.CurrentTemplateConsumable.SellPrice.Type);
 					
 					buttonBuy.view.Enable(false);
 				}
