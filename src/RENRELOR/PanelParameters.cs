@@ -126,7 +126,7 @@ namespace RENRELOR
 				t.anchorMin = new Vector2(Mathf.Clamp01(list[i].Value.Percent), t.anchorMin.y);
 				t.anchorMax = new Vector2(Mathf.Clamp01(list[i].Value.Percent), t.anchorMax.y);
 			}
-			itemsParent.GetComponent<RectTransform>().sizeDelta = new Vector2(itemsParent.GetComponent<RectTransform>().sizeDelta.x, 70*items.Count-startPos-20);
+			itemsParent.GetComponent<RectTransform>().sizeDelta = new Vector2(itemsParent.GetComponent<RectTransform>().sizeDelta.x, 70*list.Count-startPos-20);
 			
 			//Disable unwanted items
 			for(int i = items.Count-1; i >= list.Count; i--)
