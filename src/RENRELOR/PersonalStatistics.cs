@@ -10,7 +10,7 @@ namespace RENRELOR
         public string Name { get; set; }
 
         public Sprite Sprite { get; set; }
-        public int Rank => StaticType.Profile.Instance<IProfile>().LevelCalculator.Level;
+        public int Rank => Me ? StaticType.Profile.Instance<IProfile>().LevelCalculator.Level : Rating;
         public int Time => time;
         public Clamper Exp => StaticType.Profile.Instance<IProfile>().LevelCalculator.Clamper;
         public int Rating { get; set; }
