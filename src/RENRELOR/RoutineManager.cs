@@ -104,6 +104,8 @@ namespace RENRELOR
 
             if (!(reg.TryGetValue(ienumerator, out route))) { return; }
 
+            RemoveRoutine(obj, ienumerator);
+
             if(route == null) { return;}
 
             StopCoroutine(route);
@@ -113,6 +115,17 @@ namespace RENRELOR
             if(routine == null) { return; }
 
             StopCoroutine(routine);
+
+            foreach (var pair in routines)
+            {
+                foreach (var entry in pair.Value)
+                {
+                    if (entry.Value != routine) { continue; }
+
+                    RemoveRoutine(pair.Key, entry.Key);
+                    return;
+                }
+            }
         }
         #endregion
 
@@ -144,11 +157,27 @@ namespace RENRELOR
                 reg.Add(ienumerator, null);
             }
             
-            route = StartCoroutine(ienumerator);
-            reg[ienumerator] = route;
+            route = StartCoroutine(TrackRoutine(obj, ienumerator));
+            if (reg.ContainsKey(ienumerator)) { reg[ienumerator] = route; }
 
             return route;
             
+        }
+
+        private IEnumerator TrackRoutine(object obj, IEnumerator ienumerator)
+        {
+            while (ienumerator.MoveNext()) { yield return ienumerator.Current; }
+
+            RemoveRoutine(obj, ienumerator);
+        }
+
+        private void RemoveRoutine(object obj, IEnumerator ienumerator)
+        {
+            Dictionary<IEnumerator, Coroutine> reg = null;
+            if (!(routines.TryGetValue(obj, out reg))) { return; }
+
+            reg.Remove(ienumerator);
+            if (reg.Count == 0) { routines.Remove(obj); }
         }
 
         #endregion
