@@ -14,10 +14,11 @@ namespace RENRELOR
 
 		public SaveInt (int value, params SaveKey[] keys)
 		{
-			var nextKey = new SaveInt (keys [0], 0);
+			this.key = keys [0];
+			this.value = value;
 			for (int i = 1; i < keys.Length; i++) {
 				var key = new SaveInt (keys [i], 0);
-				nextKey.SetDepth (key);
+				this.SetDepth (key);
 			}
 		}
 
