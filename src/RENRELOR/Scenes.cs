@@ -281,7 +281,7 @@ namespace RENRELOR
                 Debug.LogError("Error! Please, add map entity " + SceneManager.GetActiveScene().name + " to 'Resources/Entities/Maps'", this);
             Event(Message.LoadMapProcess, 1);
             Event(Message.LoadMapComplete, currentMap, prevIsBattle);
-            if(currentMap.MapType == MapType.Hangar && prevIsBattle)
+            if(currentMap != null && currentMap.MapType == MapType.Hangar && prevIsBattle)
                 StartCoroutine(WaitForHangarReInit());
         }
 
