@@ -344,7 +344,12 @@ namespace RENRELOR
 
 			AudioSource source = GetSource(clip.name);
 
-			source = InitSource(source, soundMixer);
+			if (InitSource(source, soundMixer) == null)
+			{
+				source.gameObject.SetActive(false);
+				dynamicSources.Add(source);
+				return null;
+			}
 
 			return source;
 		}
