@@ -218,7 +218,7 @@ namespace RENRELOR
                     AddItemToSummary(StatisticParameter.Spawns, this.selectedUnitId, -1, 1);
                     break;
                 case Message.LoadMapComplete:
-                    if (parameters.Get<IMapEntity>(0).IsBattle) Clear();
+                    if (parameters.Get<IMapEntity>(0) != null && parameters.Get<IMapEntity>(0).IsBattle) Clear();
                     break;
                 default:
                     break;
@@ -361,11 +361,12 @@ namespace RENRELOR
         public Clamper GetProgress(ICondition condition)
         {
             if (this.SummaryStats == null) return new Clamper(0, 0, condition.Value);
-            for (int i = 0; i < summaryStats.Count; i++)
+            List<IStatisticItem> stat = SummStatByParameter(this.SummaryStats);
+            for (int i = 0; i < stat.Count; i++)
             {
-                if (condition.Parameter == summaryStats[i].Parameter)
+                if (condition.Parameter == stat[i].Parameter)
                 {
-                    return new Clamper(0, summaryStats[i].Value, condition.Value);
+                    return new Clamper(0, stat[i].Value, condition.Value);
                 }
             }
             return Clamper.Zero;
