@@ -139,7 +139,9 @@ namespace RENRELOR {
         public void TrySendTapjoyEngagement() {
             if (!IsTapjoyeble) return;
             if (Tapjoy.IsConnected == false) {
+                StopAllCoroutines();
                 StartCoroutine(DoReconnect());
+                Tapjoy.OnConnectSuccess -= TrySendTapjoyEngagement;
                 Tapjoy.OnConnectSuccess += TrySendTapjoyEngagement;
                 return;
             }

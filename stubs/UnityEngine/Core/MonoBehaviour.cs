@@ -59,6 +59,11 @@ namespace UnityEngine
             Coroutines.Stop(routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            Coroutines.StopAll(this);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);
