@@ -111,6 +111,7 @@ public class TeamManager : MonoBehaviour, ITeamManager {
 
     void UnitBattleDestroyed(IUnitBehaviour destroyed) {
         if (destroyed == null) { return; }
+        UnitsBattle.Remove(destroyed);
 
         // Subscribers receive the owner ID and the battle ID, not the unit object itself.
         Event(Message.UnitBattleDestroyed, destroyed.OwnerID, destroyed.UnitBattle.ID);
