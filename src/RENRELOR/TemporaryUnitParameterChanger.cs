@@ -41,7 +41,6 @@ namespace RENRELOR
                     // buff ID, consumable ID and maximum duration, cast to int.
                     Dispatcher.Send(EventId.StartBuff, new EventInfo_U(new object[] { vehicle.Data.playerId, vehicle.OwnerID, new int[] { buff.ConsumableOwnerID, buff.ID, buff.MyConsumable.ID, (int)buff.MyConsumable.Settings[Setting.Duration,false].Max } }), Dispatcher.EventTargetType.ToOthers, vehicle.Data.playerId);
                 }
-                StaticContainer.Get<IBuffDispatcher>(StaticType.BuffDispatcher).AddBuff(vehicle, buffs[i], false);
             }
         }
     }
