@@ -105,7 +105,7 @@ public class TimeDispatcher : MonoBehaviour, ITimeDispatcher {
         // going from 1.0 to a target of 0.5 with fadeIn 2 takes 1 scaled second, which is longer
         // in real time.
         float timeScale = Time.timeScale;
-        while (Time.timeScale > target) {
+        while (Time.timeScale > target && timeScale > 0.2f) {
             timeScale -= Time.deltaTime / fadeIn;
             // The clamp keeps the scale between 0.2 and 1.0 during both fades.
             timeScale = Mathf.Clamp(timeScale, 0.2f, 1.0f);
