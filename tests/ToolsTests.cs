@@ -460,7 +460,7 @@ namespace Program.Tests
             tweener.Play(host, joint);
             tweener.Play(host, joint);
             EngineLoop.Frame(0.02f);
-            Assert.True(joint.localPosition.magnitude < 1f);
+            Assert.True((joint.localPosition - new Vector3(0f, 3f, 0f)).magnitude < 1f);
             for (int i = 0; i < 10; i++)
             {
                 EngineLoop.Frame(0.02f);

@@ -54,7 +54,7 @@ namespace RENRELOR
                 if (time < 0f)
                     time = 0f;
 
-                transform.localPosition = UnityEngine.Random.insideUnitSphere * force * time;
+                transform.localPosition = localPosition + UnityEngine.Random.insideUnitSphere * force * time;
                 yield return null;
             }
 
