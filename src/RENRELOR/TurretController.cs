@@ -185,7 +185,7 @@ namespace RENRELOR
             {
                 turret = transform.Find("Body/Turret") ?? transform.Find("Turret");
             }
-            if (turretCollider == null)
+            if (turretCollider == null && turret != null)
             {
 				turretCollider = turret.GetComponentInChildren<MeshCollider>();
 			}
