@@ -26,7 +26,7 @@ namespace RENRELOR.UI
 
         public void Initialize(object[] parameters)
         {
-            Initialize(0, parameters.Get<string>(0), parameters.Get<string>(1), parameters.Get<string>(2), parameters.Get<int>(1));
+            Initialize(0, parameters.Get<string>(0), parameters.Get<string>(1), parameters.Get<string>(2), parameters.Get<int>(0));
         }
 
         public void DesrtoySelf()
