@@ -71,7 +71,7 @@ namespace RENRELOR.UI
                 // does not meet a duplicate key.
                 item.DesrtoySelf();
                 itemsByPlayerUnit.Remove(key);
-                index = (items[team].IndexOf(item) + 1) * (team != 0 ? -1 : 1);
+                index = -(items[team].IndexOf(item) + 2) * (team != 0 ? -1 : 1);
                 items[team].Remove(item);
             }
             Debug.Log(name + " AddNewItem - Tank: " + unit.Name + "; Tank Class: " + tClass + "; Team: " + team + "; PlayerID: " + playerID + "; unitID: " + unit.ID, this);
