@@ -213,6 +213,19 @@ namespace Program.Tests
                 File.ReadAllText(Path.Combine(folder, "JSONData", "1.txt")));
         }
 
+        // The tank's two saved armour-piercing shells are both sold: the tank's saved consumables no longer hold them.
+        [Fact]
+        public void SellingAllShellsEmptiesTheTanksSavedConsumables()
+        {
+            string folder = Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}");
+            Directory.CreateDirectory(Path.Combine(folder, "JSONData"));
+            File.WriteAllText(Path.Combine(folder, "JSONData", "1.txt"), "{\"0\":{\"id\":101,\"name\":\"\",\"slotType\":1,\"slotID\":8,"
+                + "\"amount\":{\"min\":0,\"current\":2,\"max\":-1},\"amountBase\":{\"min\":0,\"current\":2,\"max\":-1}}}");
+            InHangar("tap Equipment Equipment#6\nwait 2\ntap Ammunition minus1\ntap Ammunition minus1\ntap Ammunition button1\nwait 2\n"
+                + "tap PanelTop btnBack\nwait 2", folder);
+            Assert.DoesNotContain("\"id\":101", File.ReadAllText(Path.Combine(folder, "JSONData", "1.txt")));
+        }
+
         // The first camouflage slot opens the shop on camouflages; the tanks panel lists them and the chosen one is
         // put on the tank to try before it is bought.
         [Fact]

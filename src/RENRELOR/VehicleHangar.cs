@@ -1334,7 +1334,7 @@ namespace RENRELOR
 
         public void InstallConsumable(int consID, int slotID, int count)
         {
-            Event(Message.StoreAction, StoreActionType.Install, StoreItemType.Consumable, ID, consID, count);
+            InstallConsumables(new List<UniversalParams> { new UniversalParams(consID, slotID, count) });
         }
 
         void ConsumableStoreCallback(int currentConsumableID, int slotID, int count, StoreActionType actionType)
@@ -1598,6 +1598,7 @@ namespace RENRELOR
             List<IConsumableHangar> consumables = InstalledConsumables.GetHangarList();
             if (consumables.Count == 0)
             {
+                JSONController.Save(ID, Json.Serialize(new Dictionary<string, object>()));
                 return;
             }
 
@@ -1724,6 +1725,7 @@ namespace RENRELOR
                     {
                         PlayerPrefs.SetInt(Name + "_Status", (int)Status);
                         param = statusSaver;
+                        param.Set((int)Status);
                     }
                     break;
                 case SaveKey.Crew:
@@ -1735,7 +1737,8 @@ namespace RENRELOR
                 case SaveKey.Expa:
                     {
                         PlayerPrefs.SetInt(Name + "_Expa", expa);
-                        param = statusSaver;
+                        param = expaSaver;
+                        param.Set(expa);
                     }
                     break;
             }
@@ -1764,7 +1767,7 @@ namespace RENRELOR
                 case SaveKey.Expa:
                     {
                         int expaValue = PlayerPrefs.GetInt(Name + "_Expa", 0);
-                        ChangeExpa(expaValue);
+                        expa = expaValue;
                     }
                     break;
             }
