@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using RENRELOR;
@@ -15,6 +16,7 @@ namespace RENRELOR
         public ARController levelPrefab;
 
         private ICrew crew;
+        private readonly List<ARController> levelMarkers = new List<ARController>();
 
         protected override void Init()
         {
@@ -48,6 +50,8 @@ namespace RENRELOR
         private void UpdateUI()
         {
             crew = ARGUEStatic.CurrentUnitCrew;
+            if (crew == null)
+                return;
             param.view.SetWidget("Title", ARGUEStatic.CurrentUnit.Name, false);
 
             bar.view.SetWidget("Bar", crew.Progress, false);
@@ -83,9 +87,16 @@ namespace RENRELOR
 
             var levels = crew.BonusLevels;
 
+            foreach (var marker in levelMarkers)
+            {
+                if (marker != null) UnityEngine.Object.Destroy(marker.gameObject);
+            }
+            levelMarkers.Clear();
+
             foreach (var pair in levels)
             {
                 ARController level = (ARController) AddChild(levelPrefab, levelsParent);
+                levelMarkers.Add(level);
                 level.GetComponent<RectTransform>().anchorMin = new Vector2(pair.Key, 0.5f);
                 level.GetComponent<RectTransform>().anchorMax = new Vector2(pair.Key, 0.5f);
                 level.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -40);
