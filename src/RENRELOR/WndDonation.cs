@@ -264,6 +264,9 @@ namespace RENRELOR {
         protected override void UpdateEventHandler(PSYUpdateType type) {
             switch (type) {
                 case PSYUpdateType.Sec1:
+                    if (!types.Contains(DonationType.Actions)) {
+                        break;
+                    }
                     PSYController promo = title.GetChild(PSYItem.Tab, types.IndexOf(DonationType.Actions));
                     promo.view.SetWidget("Time", PSYTools.GetDigitTimeString(StaticContainer.UI.FullScreenSaleMinTime, 4, true, true));
                     if (setFFSModeOnUpdate) {
