@@ -52,9 +52,16 @@ namespace RENRELOR
         private List<ARController> taskItems = new List<ARController>();
         private List<ARController> buttonItems = new List<ARController>();
 
+        private IUIGMZone selectedZone;
+
         private IUIGMZone currentZone
         {
-            get { return data.Zones[PSYTools.GetRandom(data.Zones.Length)]; }
+            get
+            {
+                if (selectedZone == null)
+                    selectedZone = data.Zones[PSYTools.GetRandom(data.Zones.Length)];
+                return selectedZone;
+            }
         }
 
         protected override void Init()
@@ -94,6 +101,7 @@ namespace RENRELOR
                     SetLayout(Layout.Bonuses);
                     break;
             }
+            FillLayout();
         }
 
         private void FillCommon()
