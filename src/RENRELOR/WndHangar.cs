@@ -174,7 +174,8 @@ namespace RENRELOR
 					break;
 				case PSYEvent.UnitHangarSelected:
 				case PSYEvent.CrewUpdated:
-					crewLink.view.SetWidget("Text2", Mathf.RoundToInt(ARGUEStatic.CurrentUnitCrew.Progress * 100) + "%");
+					if (ARGUEStatic.CurrentUnitCrew != null)
+						crewLink.view.SetWidget("Text2", Mathf.RoundToInt(ARGUEStatic.CurrentUnitCrew.Progress * 100) + "%");
 					break;
 				case PSYEvent.FullScreenSale:
 					if (StaticContainer.UI.FullScreenSale != null)
