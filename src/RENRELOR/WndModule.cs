@@ -81,7 +81,7 @@ namespace RENRELOR
 
             for (int i = 0; i < bars.Count; i++)
             {
-                Destroy(bars[i]);
+                Destroy(bars[i].gameObject);
             }
             bars.Clear();
 
