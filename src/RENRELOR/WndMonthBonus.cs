@@ -163,7 +163,8 @@ namespace RENRELOR
 		{
 			set
 			{
-				status = Status.Completed;
+				if (value) status = Status.Completed;
+				else if (status == Status.Completed) status = Status.Unlocked;
 			}
 			get
 			{
@@ -174,7 +175,8 @@ namespace RENRELOR
 		{
 			set
 			{
-				status = Status.Examined;
+				if (value) status = Status.Examined;
+				else if (status == Status.Examined) status = Status.Unlocked;
 			}
 			get
 			{
