@@ -41,7 +41,7 @@ namespace RENRELOR
             if (length < text.Length)
             {
                 main.view.SetWidget("Message1", text.Substring(0, length));
-                main.view.SetWidget("Message2", text.Substring(length + 1));
+                main.view.SetWidget("Message2", text.Substring(text[length] == ' ' ? length + 1 : length));
             }
 
             Canvas.ForceUpdateCanvases();
