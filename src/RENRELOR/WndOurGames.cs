@@ -17,7 +17,8 @@ namespace RENRELOR
 
 		protected override void Init()
 		{
-			ar = ExtensionMethods.Instance<IGamesContainer>(StaticType.GamesContainer).Games;
+			if (ar == null)
+				ar = ExtensionMethods.Instance<IGamesContainer>(StaticType.GamesContainer).Games;
 			for (int i = 0; i < ar.Length; i++)
 			{
 				AddItem(ar[i]);
