@@ -263,7 +263,7 @@ namespace RENRELOR {
 						if(ARGUEManager.IsGamepad)
 							items [leftVisibleItem - i - 1].selectable.interactable = true;
 					}
-					if (rightVisibleItem + i < items.Count) {
+					if (rightVisibleItem - i < items.Count) {
 						items [rightVisibleItem - i].gameObject.SetActive (false);
 						if(ARGUEManager.IsGamepad)
 							items [rightVisibleItem - i].selectable.interactable = false;
@@ -318,6 +318,7 @@ namespace RENRELOR {
 					+ (0.5f - items[0].Rect.pivot.x) 
 					+ target - currentToHalf) / (items.Count - currentToHalf * 2);
 			
+			tweens.RemoveAll (t => !t.IsActive ());
 			tweens.Add (scrollRect.GetComponent<ScrollRect>().DOHorizontalNormalizedPos (Mathf.Clamp01(final), 0.3f));
 			return final;
 		}

@@ -332,6 +332,12 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>Whether the tween is still alive: neither killed nor run to its end.</summary>
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
         /// <summary>Stops the tween; with complete it first jumps to its end and calls OnComplete.</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
