@@ -18,6 +18,7 @@ namespace RENRELOR
         [SerializeField]
         private int buttonPosY = -900;
         private int currentIndex;
+        private bool buttonPosClamped;
 
         private Dictionary<int, List<int>> positions = new Dictionary<int, List<int>>()
         {
@@ -42,8 +43,9 @@ namespace RENRELOR
         #region Override Methods
         protected override void OnResolutionChange(PSYResolutionParams param)
         {
-            if (param.clampedY)
+            if (param.clampedY && !buttonPosClamped)
             {
+                buttonPosClamped = true;
                 buttonPosY += 200;
                 button.Rect.anchoredPosition = new Vector2(button.Rect.anchoredPosition.x, buttonPosY);
             }
