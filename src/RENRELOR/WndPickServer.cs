@@ -93,7 +93,7 @@ namespace RENRELOR
         }
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space))
+            if ((Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) && items.Count > 0)
             {
                 items[current].view.Click();
             }
