@@ -280,7 +280,7 @@ namespace RENRELOR
 				if (ratings.List.Count <= i)
 				{
 					places[i].view.Disable(false);
-					break;
+					continue;
 				}
 
 				SetupPlace(places[i], ratings.List[i]);
