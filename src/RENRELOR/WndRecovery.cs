@@ -123,7 +123,7 @@ namespace RENRELOR
             }
           }
 
-          if (right + i < _items.Count)
+          if (right - i < _items.Count)
           {
             _items[right - i].gameObject.SetActive(false);
             if (ARGUEManager.IsGamepad)
