@@ -91,7 +91,14 @@ namespace RENRELOR
         {
           bool isAutobuy;
           
-          if (ARGUEStatic.CurrentUnit.GetAutoBuy(ConsumableSlotType.Ammunition, out isAutobuy) && isAutobuy)
+          ConsumableSlotType tabType = ARGUEStatic.ConsumableTypes[currentTab];
+
+          if (tabType != ConsumableSlotType.Consumables &&
+              tabType != ConsumableSlotType.Provisions &&
+              tabType != ConsumableSlotType.Ammunition)
+            break;
+
+          if (ARGUEStatic.CurrentUnit.GetAutoBuy(tabType, out isAutobuy) && isAutobuy)
           {
             if (!toggle.view.isSelected)
             {
