@@ -155,6 +155,19 @@ namespace Program.Tests
             Assert.Contains("'Sherman(Clone)' try on camouflage", HostRun.Log);
         }
 
+        // Russia's tanks are of levels I and II, NATO's one tank (the M4 Sherman) of level II: a tab picked while the
+        // first tab's tanks are still being added shows only its own level.
+        [Fact]
+        public void TreeTabShowsOnlyItsOwnLevels()
+        {
+            string screen = InHangar("tap PanelBot btnTree\ntap TanksTree Tab#1\nwait 2\nscreen",
+                Player("", "{\"vehicleId\":1,\"status\":\"Bought\"}"));
+            string tree = Window(screen, "TanksTree");
+            Assert.Contains("rankPrefab(Clone): II\n", tree);
+            Assert.DoesNotContain("rankPrefab(Clone): I\n", tree);
+            Assert.DoesNotContain("InvalidOperationException", HostRun.Log);
+        }
+
         // The tree's tiles show each tank's price: KV-1 is researched for 2 000 experience.
         [Fact]
         public void TreeTileShowsTheTanksPrice()

@@ -46,6 +46,8 @@ namespace RENRELOR {
 		private		List<GameObject>	wires		=	new List<GameObject>();
 		private		List<GameObject>	wiresOld	=	new List<GameObject>();
 		private		List<ItemTankTree>	items		=	new List<ItemTankTree>();
+		private		List<GameObject>	ranks		=	new List<GameObject>();
+		private		Coroutine			addChildrenRoutine;
 		private		bool				byEye;
 
 		private	SortedList<int, List<IUIUnit>>	levelVehiclesdict		=	new SortedList<int, List<IUIUnit>>();
@@ -383,6 +385,19 @@ namespace RENRELOR {
 
 			items.Clear();
 
+			if(addChildrenRoutine != null)
+			{
+				StopCoroutine(addChildrenRoutine);
+				addChildrenRoutine	=	null;
+			}
+
+			for(var i = 0; i < ranks.Count; i++)
+			{
+				Destroy(ranks[i]);
+			}
+
+			ranks.Clear();
+
 			levelVehiclesdict.Clear();
 
 			var vehs	=	StaticContainer.MainData.GetUnitsByCountry(currentTab);
@@ -422,6 +437,8 @@ namespace RENRELOR {
 						itemSize.x / 2f + (itemSize.x + spacing) * (veh.Level - 1), 0f, 0f);
 
 					g.GetComponent<Text>().text	=	PSYTools.GetRomanNumber(veh.Level);
+
+					ranks.Add(g);
 				}
 
 				levelVehiclesdict[veh.Level].Add(veh);
@@ -468,7 +485,7 @@ namespace RENRELOR {
 				vipButton.view.Close(false);
 			}
 
-			StartCoroutine(AddChildrenCoroutine(minPos, maxPos, hasZero));
+			addChildrenRoutine	=	StartCoroutine(AddChildrenCoroutine(minPos, maxPos, hasZero));
 		}
 
 		private IEnumerator AddChildrenCoroutine(float min, float max, bool hasVIP)
@@ -594,6 +611,8 @@ namespace RENRELOR {
 
 				for(var j = 0; j < item.content.UnlockUnits.Count; j++)
 				{
+					unlockItem	=	null;
+
 					foreach(ItemTankTree it in items)
 					{
 						if(it.content.ID == item.content.UnlockUnits[j])
