@@ -126,6 +126,7 @@ namespace RENRELOR
 					return;
 				}
 				
+				contentDict.Remove(((ItemTask)currentItem).Content);
 				if(!contentDict.ContainsKey(task))
 				{
 					contentDict.Add(task, currentItem);
@@ -145,6 +146,7 @@ namespace RENRELOR
 				{
 					return;
 				}
+				waitingForMessageBoxResult = false;
 				if(param.Get<bool>())
 				{
 				    PSYGUI.Event(PSYEvent.TaskUpdate, PSYParams.New(((ItemTask)currentItem).Content.ID, false));
