@@ -115,6 +115,9 @@ namespace RENRELOR
 
 			RectTransform furhat = null, rTransform = null;
 			ARController item = null;
+			int id = currentID;
+			Clear();
+			currentID = id;
 			cont = ARGUETools.GetTutorialController(currentID);
 			for(int i = 0; i < cont.Count; i++)
 			{
@@ -139,6 +142,10 @@ namespace RENRELOR
 			for(int i = cont.Count; i < shine.Count; i++)
 			{
 				shine[i].sizeDelta = Vector2.zero;
+			}
+			if(rTransform == null)
+			{
+				return;
 			}
 			instructorPos = new Vector2(view.GetWidget("Background").Rect.anchoredPosition.x, (rTransform.anchorMin.y - 0.5f) * PSYCommon.DeveloperResolution.y + rTransform.anchoredPosition.y > 0 ? -780 : -200);
 			if(view.GetWidget("Background").Rect.anchoredPosition.y != instructorPos.y)
