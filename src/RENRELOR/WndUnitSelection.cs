@@ -355,7 +355,7 @@ namespace RENRELOR
 		#region - Animations
 		protected override void OnViewAnimationCompleted (PSYController cont, PSYAnimationEvent e)
 		{
-			if(cont.view.index != 22 && cont.view.item != PSYItem.Button)
+			if(cont.view.index != 22 || cont.view.item != PSYItem.Button)
 			{
 				return;
 			}
