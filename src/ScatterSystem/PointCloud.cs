@@ -193,8 +193,9 @@ namespace ScatterSystem {
 
       AvoidTags(avoidTags);
 
+      int beforeClose = points.Count;
       RemoveClosePoints();
-      delClose = allCount - points.Count;
+      delClose = beforeClose - points.Count;
 
 
       RemoveExtraPoints();
@@ -301,7 +302,7 @@ namespace ScatterSystem {
       meshCollider.sharedMesh = mf.sharedMesh;
 
       meshCollider.transform.SetPositionAndRotation( mf.transform.position, mf.transform.rotation );
-      meshCollider.transform.localScale = mf.transform.localScale;
+      meshCollider.transform.localScale = mf.transform.lossyScale;
 
 
       //array loop
@@ -341,7 +342,7 @@ namespace ScatterSystem {
 
             Vector3 bary = hit.barycentricCoordinate;
 
-            int[] trix = { mf.sharedMesh.triangles[hit.triangleIndex], mf.sharedMesh.triangles[hit.triangleIndex+1], mf.sharedMesh.triangles[hit.triangleIndex+2] };
+            int[] trix = { mf.sharedMesh.triangles[hit.triangleIndex*3], mf.sharedMesh.triangles[hit.triangleIndex*3+1], mf.sharedMesh.triangles[hit.triangleIndex*3+2] };
 
             if (mf.sharedMesh.colors.Length == mf.sharedMesh.vertexCount)
               point.color = mf.sharedMesh.colors[trix[0]] * bary.x + mf.sharedMesh.colors[trix[1]] * bary.y + mf.sharedMesh.colors[trix[2]] * bary.z;
@@ -377,7 +378,7 @@ namespace ScatterSystem {
       if (tags == null || tags == string.Empty)
         return null;
 
-      string[] all = tags.Split(',');
+      string[] all = tags.Split(',').Select(s => s.Trim()).ToArray();
 
       Transform[] trs = FindObjectsOfType<Transform>();
       List<Transform> inTags = new List<Transform>();
@@ -556,7 +557,7 @@ namespace ScatterSystem {
 
 
         //local area and transform to global space
-        area = Vector3.Cross(vrt_pos[0] - vrt_pos[1], vrt_pos[0] - vrt_pos[2]).magnitude / 2;
+        area = Vector3.Cross(tr.TransformVector(vrt_pos[0] - vrt_pos[1]), tr.TransformVector(vrt_pos[0] - vrt_pos[2])).magnitude / 2;
 
         count = 0;
         if (area > defaultArea * 0.1f)
@@ -598,8 +599,8 @@ namespace ScatterSystem {
           mainVert = 2;
         }
 
-        int countA = Mathf.Max(Mathf.FloorToInt(a.magnitude / averageSpacing), 1);
-        int countB = Mathf.Max(Mathf.FloorToInt(b.magnitude / averageSpacing), 1);
+        int countA = Mathf.Max(Mathf.FloorToInt(tr.TransformVector(a).magnitude / averageSpacing), 1);
+        int countB = Mathf.Max(Mathf.FloorToInt(tr.TransformVector(b).magnitude / averageSpacing), 1);
 
         float offsetStepA = 1f / countA;
         float offsetStepB = 1f / countB;
@@ -622,7 +623,7 @@ namespace ScatterSystem {
               float[] dists = GetBarycentric(ref vrt_pos, ref point.position);
 
               point.color = vrt_color[0] * dists[0] + vrt_color[1] * dists[1] + vrt_color[2] * dists[2];
-              point.uv = uvs[idx00] * dists[0] + uvs[idx01] * dists[1] + uvs[idx02] * dists[2];
+              if (uvs.Count == verts.Count) point.uv = uvs[idx00] * dists[0] + uvs[idx01] * dists[1] + uvs[idx02] * dists[2];
 
               point.normal = vrt_norm[0] * dists[0] + vrt_norm[1] * dists[1] + vrt_norm[2] * dists[2];
 

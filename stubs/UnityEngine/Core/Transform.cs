@@ -44,6 +44,11 @@ namespace UnityEngine
             get { return ReferenceEquals(m_Parent, null) ? m_LocalScale : Vector3.Scale(m_Parent.LossyScale, m_LocalScale); }
         }
 
+        public Vector3 lossyScale
+        {
+            get { return LossyScale; }
+        }
+
         public Transform parent
         {
             get { return m_Parent; }
@@ -130,6 +135,11 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
+        }
+
+        public Vector3 TransformVector(Vector3 vector)
+        {
+            return LocalToWorld.MultiplyVector(vector);
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
