@@ -198,7 +198,7 @@ namespace ScatterSystem
                         break;
                     num++;
                 }
-                replica.numPrototype = num;
+                replica.numPrototype = Mathf.Min(num, prototypes.Count - 1);
                 replica.bound = ToolsHelper.GetBoundHierarhy(prototypes[replica.numPrototype].prefab);
             }
         }
