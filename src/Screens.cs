@@ -102,7 +102,7 @@ public class screens : MonoBehaviour
 			} else{
 				Application.CaptureScreenshot(fileName, QS);	
 			}
-			NowModel++;
+			NowModel = (NowModel + 1) % GO.Length;
 			// Every entry is hidden first so only the newly selected model is visible in the next
 			// capture.
 			for(int i=0;i<=GO.Length-1;i++)
