@@ -38,6 +38,16 @@ public class ShellItemHolder: ScriptableObject, IShellItemHolder
     {
         ShellItem item;
 
+        if(dictById == null || dictById.Count == 0)
+        {
+            dictById = new Dictionary<int, ShellItem>();
+
+            foreach(ShellItem entry in content)
+            {
+                dictById[entry.id] = entry;
+            }
+        }
+
         if(dictById == null || dictById.TryGetValue(id, out item) == false)
         {
             item = content[0];
