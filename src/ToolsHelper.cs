@@ -21,9 +21,9 @@ public static class ToolsHelper {
         List<MeshFilter> mfs = go.GetComponentsInChildren<MeshFilter>().ToList();
         Bounds testBounds = new Bounds();
         if (mfs != null && mfs.Count > 0) {
-            retBounds = mfs[0].sharedMesh.bounds;
+            retBounds = TransformBounds(mfs[0].sharedMesh.bounds, go.transform.worldToLocalMatrix * mfs[0].transform.localToWorldMatrix);
             foreach (MeshFilter mf in mfs.Skip<MeshFilter>(1)) {
-                testBounds = mf.sharedMesh.bounds;
+                testBounds = TransformBounds(mf.sharedMesh.bounds, go.transform.worldToLocalMatrix * mf.transform.localToWorldMatrix);
                 retBounds.SetMinMax(new Vector3(
                     Mathf.Min(retBounds.min.x, testBounds.min.x),
                     Mathf.Min(retBounds.min.y, testBounds.min.y),
@@ -37,6 +37,15 @@ public static class ToolsHelper {
             }
         }
         return retBounds;
+    }
+
+    private static Bounds TransformBounds(Bounds b, Matrix4x4 m) {
+        Bounds r = new Bounds(m.MultiplyPoint3x4(b.center), Vector3.zero);
+        for (int i = 0; i < 8; i++) {
+            Vector3 c = b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+            r.Encapsulate(m.MultiplyPoint3x4(c));
+        }
+        return r;
     }
 
     public static void GetRandomPositionOnTris(ref Vector3[] vrt, ref Color[] clr, ref float[] wht, ref Vector3 pos, ref Color color, ref float weight) {

@@ -49,6 +49,16 @@ namespace UnityEngine
             get { return LossyScale; }
         }
 
+        public Matrix4x4 localToWorldMatrix
+        {
+            get { return LocalToWorld; }
+        }
+
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get { return LocalToWorld.InverseAffine(); }
+        }
+
         public Transform parent
         {
             get { return m_Parent; }

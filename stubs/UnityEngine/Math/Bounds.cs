@@ -28,6 +28,12 @@ namespace UnityEngine
             set { m_Extents = value * 0.5f; }
         }
 
+        public Vector3 extents
+        {
+            get { return m_Extents; }
+            set { m_Extents = value; }
+        }
+
         public Vector3 min
         {
             get { return m_Center - m_Extents; }
@@ -44,6 +50,14 @@ namespace UnityEngine
         {
             m_Extents = (max - min) * 0.5f;
             m_Center = min + m_Extents;
+        }
+
+        /// <summary>Grows the box to take in the point.</summary>
+        public void Encapsulate(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            SetMinMax(new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z)),
+                new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
         }
 
         internal bool Intersects(Bounds other)

@@ -48,7 +48,7 @@ namespace UnityEngine
             return m;
         }
 
-        internal Vector3 MultiplyPoint3x4(Vector3 p)
+        public Vector3 MultiplyPoint3x4(Vector3 p)
         {
             return new Vector3(
                 m00 * p.x + m01 * p.y + m02 * p.z + m03,
@@ -62,6 +62,11 @@ namespace UnityEngine
                 m00 * v.x + m01 * v.y + m02 * v.z,
                 m10 * v.x + m11 * v.y + m12 * v.z,
                 m20 * v.x + m21 * v.y + m22 * v.z);
+        }
+
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+        {
+            return Multiply(a, b);
         }
 
         internal static Matrix4x4 Multiply(Matrix4x4 a, Matrix4x4 b)
