@@ -85,7 +85,7 @@ public class WndAmmunition : ARController
         PSYDebug.Log(PSYDebug.Source.Temp, "val {0}", val);
         PSYDebug.Log(PSYDebug.Source.Temp, "ammo[0].Amount.Current {0}", ammo[0].Amount.Current);
         button1.view.SetWidget("Value", button1.view.isEnabled && valP == 0 ? (val > ammo[0].Amount.Current ? "UI_Free" : "UI_NoProfit") : PSYTools.CurrencyFormat(valP, false));
-        button1.view.SetWidget("Icon", button1.view.isEnabled && valP == 0 ? ARGUETools.EmptySprite : ARGUETools.LoadSprite("Money", "Money_" + ammo[0].CurrentPrice.Type));
+        button1.view.SetWidget("Icon", button1.view.isEnabled && valP == 0 ? ARGUETools.EmptySprite : ARGUETools.LoadSprite("Money", "Money_" + (val >= ammo[0].Amount.Current ? ammo[0].CurrentPrice : ammo[0].SellPrice).Type));
         button1.view.GetWidget("Value").SetXPos(button1.view.isEnabled && valP == 0 ? 0 : -32);
 
         if (slider1C.sound != -1)
