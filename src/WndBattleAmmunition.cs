@@ -62,6 +62,7 @@ public class WndBattleAmmunition : ARController, ISubscriber{
 			this.groups.Add (a2);
 			a2.view.SetWidget ("Background", new Vector2 (0f, 0f), false);
             ItemEquipmentBattle b = null;
+			int groupStart = this.items.Count;
 			for (int j = 0; j < slotsCount; j++) {
 				int idx = ARGUEStatic.ConsumableTypes.IndexOf (consumableSlotType [a2.view.index]);
 				if ((idx < 0) || (ARGUEStatic.ConsumablesSlotGroupStartIndex.Count <= idx)) {
@@ -75,9 +76,9 @@ public class WndBattleAmmunition : ARController, ISubscriber{
 				b.GetComponent<RectTransform>().sizeDelta = new Vector2((float)this.slotSize, (float)this.slotSize);
 				this.items.Add (b);
 			}
-			for (int j = 0; j < this.items.Count; j++) {
+			for (int j = groupStart; j < this.items.Count; j++) {
 				b = this.items [j];
-				b.Rect.anchoredPosition = new Vector2(PSYTools.GetCenteredItemsPosition (this.items.Count, j, b.Rect.sizeDelta.x, (float)this.slotSpacing), 0f);
+				b.Rect.anchoredPosition = new Vector2(PSYTools.GetCenteredItemsPosition (this.items.Count - groupStart, j - groupStart, b.Rect.sizeDelta.x, (float)this.slotSpacing), 0f);
 			}
 			c++;
 		}
