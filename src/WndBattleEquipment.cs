@@ -67,7 +67,7 @@ public class WndBattleEquipment : ARController
                 ItemEquipmentBattle item = null;
                 for (int j = 0; j < slotsCount; j++)
                 {
-                    var id = ARGUEStatic.ConsumableTypes.IndexOf(this.consumableSlotType[ctrl.view.index]);
+                    var id = ARGUEStatic.ConsumableTypes.IndexOf(consumableSlotType);
                     if (id < 0 || ARGUEStatic.ConsumablesSlotGroupStartIndex.Count <= id)
                     {
                         Debug.LogError("ARGUEStatic.ConsumablesSlotGroupStartIndex.Count is '" + ARGUEStatic.ConsumablesSlotGroupStartIndex.Count + "' bot we try to get '" + id + "'", this);
