@@ -121,7 +121,7 @@ public class WndBattleScoreOfCommand : ARController
                 // The back is turned by 180 degrees unless our team strictly leads; a tie also
                 // turns it.
                 angle.y = ourTeamScore > enemyTeamScore ? 0 : 180;
-                backRect.transform.eulerAngles = angle;
+                backRect.transform.localEulerAngles = angle;
 
             break;
         }
