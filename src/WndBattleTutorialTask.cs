@@ -168,6 +168,7 @@ public class WndBattleTutorialTask : ARController
 
         if (waitForShine)
         {
+            Clear();
             cont = ARGUETools.GetTutorialController(elementID);
 
             ARController cntrl = null;
