@@ -52,7 +52,7 @@ public class WndEquipment : ARController
 			totalSpace += spaceOfGroup[counter];
 			counter++;
 		}
-		groupSpacing = (slotsTotalAreaWidth - totalSpace) / (ARGUEStatic.ConsumableTypes.Count - 1);
+		groupSpacing = (slotsTotalAreaWidth - totalSpace) / Mathf.Max(counter - 1, 1);
 		groupSpacing = (int)Mathf.Clamp(groupSpacing, groupSpacingClamp.x, groupSpacingClamp.y);
 		counter = 0;
 		int slotIndex = 0;
