@@ -99,7 +99,7 @@ namespace RENRELOR
                     break;
                 case Message.LoadMapComplete:
                     var type = parameters.Get<IMapEntity>(0);
-                    inBattle = type.MapType == MapType.Battle;
+                    inBattle = type != null && type.MapType == MapType.Battle;
                     break;
                 case Message.StatisticsRedirect:
                     AddEvent(parameters.Get<IStatisticItem>(0));
