@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue 10 jobs 3 and 4 run through the program: the e-mail account (register, log in, the address and password
+    // Run through the program: the e-mail account (register, log in, the address and password
     // checks of the send button) and the social sign-in, which the stand-in refuses.
     public class AccountTests
     {

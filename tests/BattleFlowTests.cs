@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Jobs of issue 14 (battle flow, bases, score, end and results) run through the program as a player runs it.
+    // The battle jobs (flow, bases, score, end and results) run through the program as a player runs it.
     public class BattleFlowTests
     {
         // A returning player (server, side and name picked and both tutorials done at an earlier start) opens the hangar,
@@ -379,7 +379,7 @@ namespace Program.Tests
         private const string ShootTheBotDown = "wait 3\ntap BattleShooting button\nwait 8\ntap BattleShooting button\nwait 8\n" +
             "tap BattleShooting button\nwait 8\n";
 
-        // Issue 21 job 1: the award the result lists (normal, as the player has no VIP) is credited and saved: silver and
+        // The award the result lists (normal, as the player has no VIP) is credited and saved: silver and
         // experience, which also reaches rank 2 and its award (1000 silver) on top of the start balance and the day's 500.
         [Fact]
         public void AWonBattleCreditsTheAwardTheResultListsToTheProfile()
@@ -398,7 +398,7 @@ namespace Program.Tests
             Assert.Contains("Value: " + exp + "\n  Value: " + (5500 + silver + 1000) + "\n", Window(screen, "PanelTop"));
         }
 
-        // Issue 21 jobs 2, 3 and 6: the end screen's experience is the battle's damage; the result counts the three hits
+        // The end screen's experience is the battle's damage; the result counts the three hits
         // (not their damage) and their accuracy; its experience amounts group only their whole digits.
         [Fact]
         public void TheEndScreenAndTheResultShowTheBattlesOwnFigures()
@@ -414,7 +414,7 @@ namespace Program.Tests
             Assert.All(exps, m => Assert.Matches(@"^\d{1,3}( \d{3})*(\.\d+)?$", m.Groups[1].Value));
         }
 
-        // Issue 21 job 4: after a won battle the statistics page (PanelTop's statistics button) shows what the profile has
+        // After a won battle the statistics page (PanelTop's statistics button) shows what the profile has
         // recorded, and the battle's end asks for the ratings without an empty answer.
         [Fact]
         public void TheStatisticsPageShowsTheBattlesTheProfileRecorded()
@@ -433,7 +433,7 @@ namespace Program.Tests
             Assert.DoesNotContain("data == null", HostRun.Log);
         }
 
-        // Issue 21 job 5: in the tutorial battle the bot destroys the player's tank (its last hit near 555 s); the unit
+        // In the tutorial battle the bot destroys the player's tank (its last hit near 555 s); the unit
         // selection's spectator button then watches the live bot, not the dead tank.
         [Fact]
         public void SpectatingAfterDeathWatchesALiveTank()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue 15, job 1: the bots the master client puts in a battle its room did not fill.
+    // The bots the master client puts in a battle its room did not fill.
     public class BotTests
     {
         // The way into a battle and the screen's windows are the battle flow tests' (a returning player, a bot ahead).

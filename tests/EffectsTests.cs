@@ -268,7 +268,7 @@ namespace Program.Tests
             }
         }
 
-        // Issue 25 job 1, run in this process so the sources can be looked at: the saved volumes (master 0.5, music 0.5,
+        // Run in this process so the sources can be looked at: the saved volumes (master 0.5, music 0.5,
         // effects 0.8) reach the music's source and the mixers' sources the played sounds copy; a change from the sound
         // tab's sliders (music line 2, effects line 1) reaches them at once.
         [Fact]

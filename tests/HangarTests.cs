@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Hangar jobs (issue 11) run through the program: a returning player (side and nickname chosen, today's
+    // Hangar jobs run through the program: a returning player (side and nickname chosen, today's
     // bonus taken, tutorial done) starts the game, presses a key on the loader and acts in the hangar.
     public class HangarTests
     {
@@ -464,7 +464,7 @@ namespace Program.Tests
             Assert.Contains("[Model] CurrentUnit set to 1 T-34", HostRun.Log);
         }
 
-        // Issue 25 job 2: the UI sounds of the hangar's tank items and the tree's research and buy buttons are in the
+        // The UI sounds of the hangar's tank items and the tree's research and buy buttons are in the
         // first scene's sound table, played through the UI mixer's source.
         [Fact]
         public void HangarAndTreeButtonSoundsAreFoundInTheSoundTable()

@@ -305,7 +305,7 @@ namespace Program.Tests
             Assert.DoesNotContain("Battle; previous: Hangar", HostRun.Log);
         }
 
-        // Issue 22: texts on screen are the table's in the saved language (English where it has none): the hangar's
+        // Texts on screen are the table's in the saved language (English where it has none): the hangar's
         // no-ammunition line and page title (keys set for display), the daily bonus days counted from 1, and the
         // shop's tabs (keys the table lacked).
         [Theory]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue 17 jobs 1-3 run through the program: the platform hub, the offer wall, push and retention event, and the
+    // Run through the program: the platform hub, the offer wall, push and retention event, and the
     // hangar model, for a returning player who starts the game and presses a key on the loader.
     public class PlatformTests
     {

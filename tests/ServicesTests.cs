@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Jobs of issue 16 (console, settings, localisation, ...) run through the program as a player runs it.
+    // The services jobs (console, settings, localisation, ...) run through the program as a player runs it.
     public class ServicesTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Settings jobs (issue 10 job 2, issue 16 job 3, hangar.md job 48) run through the program: a returning
+    // Settings jobs run through the program: a returning
     // player opens the settings from the hangar's top panel and taps the rows' options.
     public class SettingsTests
     {
@@ -201,7 +201,7 @@ namespace Program.Tests
             Assert.StartsWith("== PickServer (WndPickServer)", screen);
         }
 
-        // Issue 25 job 3: the saved graphics quality (High) is read back at start, before the hangar map's load applies
+        // The saved graphics quality (High) is read back at start, before the hangar map's load applies
         // its material quality, so no quality index of -1 is met.
         [Fact]
         public void TheSavedQualityIsReadBeforeTheHangarMapLoads()

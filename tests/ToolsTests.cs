@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    // Issue 15 job 2 (the neural net), job 3 (the walking unit) and issue 17 job 4 (the scene tools).
+    // The neural net, the walking unit, the module holograms and the scene tools.
     public class ToolsTests
     {
         private class LogCapture : ILogHandler
@@ -42,7 +42,7 @@ namespace Program.Tests
             return float.Parse(line.Substring(prefix.Length), CultureInfo.InvariantCulture);
         }
 
-        // ---- Issue 15 job 2: the neural net ----
+        // ---- The neural net ----
 
         [Fact]
         public void NetStartsWithAForwardPassAndRepeatsIt()
@@ -142,7 +142,7 @@ namespace Program.Tests
             Assert.True(error < start, "error " + start + " -> " + error);
         }
 
-        // ---- Issue 15 job 3: the walking unit ----
+        // ---- The walking unit ----
 
         private static void Stick(string axis, float value, int frames)
         {
@@ -188,7 +188,7 @@ namespace Program.Tests
             EngineLoop.Reset();
         }
 
-        // ---- Issue 17 job 3: the hangar's module holograms ----
+        // ---- The hangar's module holograms ----
 
         // None shows at first; the upgrades page shows the gun's, a module picked in the upgrades window shows its own
         // alone, and another page hides them all.
@@ -221,7 +221,7 @@ namespace Program.Tests
             EngineLoop.Reset();
         }
 
-        // ---- Issue 17 job 4: the scene tools ----
+        // ---- The scene tools ----
 
         private static void LoadToolsScene()
         {
@@ -468,7 +468,7 @@ namespace Program.Tests
             Assert.Equal(new Vector3(0f, 3f, 0f), joint.localPosition);
             EngineLoop.Reset();
         }
-        // ---- Issue 25 job 6: scenes played by name at the start ----
+        // ---- Scenes played by name at the start ----
 
         // The walking unit, with the first scene's services: the typed stick walks it (its animator's input).
         [Fact]
