@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction, UnityAction<T0>, UnityEvent and UnityEvent<T0>
+// Stand-in for Unity's UnityEngine.Events: UnityAction, UnityAction<T0>, UnityAction<T0, T1> (the callback that
+// SceneManager.sceneLoaded carries), UnityEvent and UnityEvent<T0>
 // (runtime listeners only; Invoke calls them in the order they were added).
 using System;
 using System.Collections.Generic;
@@ -8,6 +9,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public class UnityEvent
