@@ -318,7 +318,7 @@ namespace RENRELOR
                     }
                     else
                     {
-                        MyVehicle.Settings[parameter].Set(MyVehicle.Settings[parameter] + ApplyCrewMultiplier(parameter, newParams[parameter]));
+                        MyVehicle.Settings[parameter].Set(MyVehicle.Settings[parameter] + ApplyCrewMultiplier(newParams[parameter]));
                     }
                     i++;
                 }
@@ -376,16 +376,15 @@ namespace RENRELOR
             return Clamper.Zero;
         }
 
-        private Clamper ApplyCrewMultiplier(Setting name, Clamper value)
+        private Clamper ApplyCrewMultiplier(Clamper value)
         {
             if (!MyVehicle.Settings.Contains(Setting.CrewSkillsMultiplier) || MyVehicle.Settings[Setting.CrewSkillsMultiplier].IsZero)
             {
                 return value;
             }
-            Settings scaled = new Settings();
-            scaled.Add(name, value.Clone());
+            Clamper scaled = value.Clone();
             scaled.Multiply(MyVehicle.Settings[Setting.CrewSkillsMultiplier]);
-            return scaled[name];
+            return scaled;
         }
 
         /// <summary>
@@ -408,7 +407,7 @@ namespace RENRELOR
                         if (parameter == MyVehicle.Settings.GetName(i))
                         {
                             Clamper param = MyVehicle.Settings[i];
-                            param.Set(param - ApplyCrewMultiplier(parameter, PrevLvlInfo.DependentParameters[j]));
+                            param.Set(param - ApplyCrewMultiplier(PrevLvlInfo.DependentParameters[j]));
                         }
                     }
                 }
