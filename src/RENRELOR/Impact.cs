@@ -5,7 +5,7 @@ namespace RENRELOR
     public abstract class Impact : IImpact
     {
         protected Settings delta;
-        private Settings target;
+        protected Settings target;
 
         public virtual void Replace(Settings value)
         {
@@ -126,7 +126,10 @@ namespace RENRELOR
 
         private void Revert()
         {
-            Replace(baseSettings);
+            for (int i = 0; i < delta.Count; i++)
+            {
+                target[delta.GetName(i)].Subtract(baseSettings[delta.GetName(i)] * delta[i]);
+            }
         }
     }
 
