@@ -28,6 +28,10 @@ namespace RENRELOR
 
         public override void Load()
         {
+            if (!File.Exists(FullPath))
+            {
+                return;
+            }
             var data = File.ReadAllText(FullPath);
             parameters = JsonUtility.FromJson< List<SaveParameter> >(data);
         }
