@@ -971,9 +971,8 @@ namespace RENRELOR
                 case Message.ConsumableInstall:
                     {
                         ID = parameters.Get<int>(0);
-                        consumable = (IConsumableHangar)InstalledConsumables.GetByID(ID);
-                        subID = parameters.Get<int>(1);
-                        InstallConsumable(consumable.ID, ID, subID);
+                        subID = parameters.Get<int>(2);
+                        InstallConsumable(ID, parameters.Get<int>(1), subID);
                     }
                     break;
 
