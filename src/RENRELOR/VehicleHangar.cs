@@ -884,7 +884,6 @@ namespace RENRELOR
         {
             int ID = 0;
             int subID = 0;
-            IConsumableHangar consumable;
             StoreActionType actionType;
             VehicleModule module;
 
